@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// All behaviour comes from DefinitionBase_ENDLIST.
+/// </summary>
+public class DESIGN_WORKS : DefinitionBase_ENDLIST
+{
+}

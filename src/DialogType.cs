@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Names give the number of buttons shown.
+/// </summary>
+public enum DialogType{
+	TwoButtons,
+	OneButton,
+	NoButton,
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// None marks an entry with no media.
+/// </summary>
+public enum GalleryType 
+{
+	None,
+	Image,
+	Movie
+}

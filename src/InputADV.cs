@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members in this file.
+/// </summary>
+public class InputADV
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// タブボタン管理オブジェクト
+/// </summary>
+public class MenuTubButtonManager : MonoBehaviour
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Only one particle kind exists.
+/// </summary>
+public enum Particle
+{
+	Dust,
+}
