@@ -137,7 +137,7 @@ public class Button : SpriteBase
 
     }
 
-    public void SetPressedImage(string str,bool setKeyAssign)
+    public void SetPressedImage(string str,bool setKeyAssign = false)
     {
         // Setting the same name again skips reloading; the name is stored so repeat calls stay
         // cheap. Each load builds a new sprite that reuses the current sprite's border for
@@ -182,7 +182,7 @@ public class Button : SpriteBase
         }
     }
 
-    public void SetNormalImage(string str,bool setKeyAssign)
+    public void SetNormalImage(string str,bool setKeyAssign = false)
     {
 
         if (str != "" && str != null && str != NormalImageName)
@@ -296,7 +296,7 @@ public class Button : SpriteBase
         SelectedObject.SetActive(isSelected);
     }
 
-    public void SetImage(string normal, string pressed, bool setKeyAssign)
+    public void SetImage(string normal, string pressed = null, bool setKeyAssign = false)
     {
         SetNormalImage(normal, setKeyAssign);
         SetPressedImage(pressed, setKeyAssign);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameSetting;
 using UnityEngine;
 
 /// <summary>
@@ -15,7 +14,7 @@ public class CustomMenuManager : MonoBehaviour {
 
     public Action<MenuType> UpdateHeader;
 
-    public void Create(CustomMenuSceneBase parentScene, List<MenuType> menuTypes, List<MenuType> disableType, int priority)
+    public void Create(CustomMenuSceneBase parentScene, List<MenuType> menuTypes, List<MenuType> disableType, int priority = 0)
     {
         int common_tab_button_startX = GameInitialize.DEFINITION.CUSTOM_MENU_SETTING.common_tab_button_startX;
         int common_tab_button_startY = GameInitialize.DEFINITION.CUSTOM_MENU_SETTING.common_tab_button_startY;

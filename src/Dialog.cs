@@ -1,8 +1,7 @@
 using UnityEngine;
 using System;
-using Conf;
 using System.Collections.Generic;
-using Localize;
+using static Localize;
 
 /// <summary>
 /// Modal popup with a dimmed backdrop, a message box and zero, one or two buttons. The buttons

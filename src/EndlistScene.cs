@@ -1,4 +1,3 @@
-using iPhone;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using UnityEngine;

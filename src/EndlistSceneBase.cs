@@ -1,4 +1,4 @@
-using Localize;
+using static Localize;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

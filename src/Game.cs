@@ -597,14 +597,16 @@ public sealed class Game : MonoBehaviour
 		float x,
 		float y,
 		string image,
-		bool setKeyAssign,
+		bool setKeyAssign = false,
 		float priority = 0.0f,
 		string text = null,
 		bool addCache = true,
 		int pt = 32,
-		Color c = new Color()
+		Color c = new Color(),
+		bool enableAutoPressedSound = false,
+		int sePressedOverride_seNumber = -1
 	) {
-		return NewButton(
+		return SetPressedSound(NewButton(
 			LoadImage(image, addCache), 
 			x, 
 			y, 
@@ -618,7 +620,7 @@ public sealed class Game : MonoBehaviour
 			addCache,
 			pt,
 			c
-		);
+		), enableAutoPressedSound, sePressedOverride_seNumber);
 	}
 	public static Button NewButtonSlice(
 		float x,
@@ -654,17 +656,19 @@ public sealed class Game : MonoBehaviour
 		float x,
 		float y,
 		string image,
-		bool setKeyAssign,
+		bool setKeyAssign = false,
 		float priority = 0.0f,
 		string text = null,
 		bool addCache = true,
 		int pt = 32,
-		Color c = new Color()
+		Color c = new Color(),
+		bool enableAutoPressedSound = false,
+		int sePressedOverride_seNumber = -1
 	) {
 		Texture2D t = LoadImage(image, addCache);
 		x = x - MyResolutionSystem.Deconversion(t.width / 2);
 		y = y - MyResolutionSystem.Deconversion(t.height / 2);
-		return NewButton(
+		return SetPressedSound(NewButton(
 			t,
 			x,
 			y,
@@ -678,7 +682,15 @@ public sealed class Game : MonoBehaviour
 			addCache,
 			pt,
 			c
-		);
+		), enableAutoPressedSound, sePressedOverride_seNumber);
+	}
+
+	// 押した時に鳴らすSEを差し替える
+	static Button SetPressedSound(Button button, bool enableAutoPressedSound, int seNumber) {
+		if (enableAutoPressedSound && seNumber >= 0) {
+			button.SE_Clicked = seNumber;
+		}
+		return button;
 	}
 	public static Button NewButtonSlice_ByCenterXY(
 		float x,
@@ -1019,7 +1031,7 @@ public sealed class Game : MonoBehaviour
 		string prefabName = "";
 
 		switch (particle) {
-		case Particle.DUST:
+		case Particle.Dust:
 			prefabName = "Particle_Dust";
 			break;
 		default:

@@ -1,4 +1,3 @@
-using Entity.Layout;
 using UnityEngine;
 
 /// <summary>

@@ -8,7 +8,7 @@ using UnityEngine.Video;
 public class MovieEffect : MonoBehaviour
 {
     [SerializeField]
-    VideoPlayer videoPlayer;
+    UnityEngine.Video.VideoPlayer videoPlayer;
     [SerializeField]
     MeshRenderer renderTarget;
 

@@ -90,12 +90,12 @@ public class MusicPlayer : MonoBehaviour
         seek.transform.localScale = Vector3.one;
         seek.transform.localPosition = new Vector3(0, 5f);
 
-        SpriteBase seekInside = Game.NewSpriteSlice(0, 0, "white", priority, new Vector2(420, 9.333333f), type: SpriteDrawMode.Tiled);
+        SpriteBase seekInside = Game.NewSpriteSlice(0, 0, "white", priority, new Vector2(420, 9.333333f), drawMode: SpriteDrawMode.Tiled);
         seekInside.transform.SetParent(seek.transform);
         seekInside.transform.localPosition = new Vector3(0, 0, seekInside.transform.localPosition.z);
         seekInside.GetComponent<SpriteRenderer>().color = new Color(0.5f, 0.5f, 0.5f);
 
-        SpriteBase seekOutside = Game.NewSpriteSlice(0, 0, "white", priority + 1, new Vector2(420, 9.333333f), type: SpriteDrawMode.Tiled);
+        SpriteBase seekOutside = Game.NewSpriteSlice(0, 0, "white", priority + 1, new Vector2(420, 9.333333f), drawMode: SpriteDrawMode.Tiled);
         seekOutside.transform.SetParent(seek.transform);
         seekOutside.transform.localPosition = new Vector3(0, 0,seekOutside.transform.localPosition.z);
         seekOutside.GetComponent<SpriteRenderer>().maskInteraction = SpriteMaskInteraction.VisibleInsideMask;

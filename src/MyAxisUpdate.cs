@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using KeyInput;
+using static KeyInput;
 
 // トリガー入力の判定に今のUnityの標準以外にも使えそうなframe単位で最新の値を保持するクラス
 public class MyAxisUpdate : MonoBehaviour {

@@ -1026,7 +1026,7 @@ public class SaveData
 		return false;
 	}
 
-	public static void SetFlag (FlagType type, int number, bool value)
+	public static void SetFlag (FlagType type, int number, bool value = true)
 	{
 		switch (type) {
 		case FlagType.System:

@@ -18,7 +18,7 @@ public class SplashScene : SceneBase {
         QualitySettings.vSyncCount = 1;
     }
 
-    bool skipable = false;
+    bool skipable = true;
     bool logoSkip = false;
 
     protected override void SceneStart() {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using UnityEngine;
 using UnityEngine.UI;
 

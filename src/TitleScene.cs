@@ -119,7 +119,7 @@ public class TitleScene : SceneBase {
         if (flash) {
             var fadein = Game.ConvertScriptTime(GameInitialize.DEFINITION.TITLE.flash_fadein_time);
 
-            var sp = Game.NewSpriteSlice(0f, 0f, "white", order, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY), sliceDrawMode: SpriteDrawMode.Sliced);
+            var sp = Game.NewSpriteSlice(0f, 0f, "white", order, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY), drawMode: SpriteDrawMode.Sliced);
             var r = sp.GetComponent<SpriteRenderer>();
             // An additive white overlay at alpha 0.8 brightens the whole screen, then fades to 0
             // over fadein.

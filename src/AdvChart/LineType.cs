@@ -20,6 +20,9 @@ namespace AdvChart{
 		line124,	//1,2,4番
 		line134,	//1,3,4番
 		line234,	//2,3,4番
-		line1234	//1,2,3,4番
+		line1234,	//1,2,3,4番
+		// 交差点（ボタンとして置く線）
+		grid12, grid13, grid14, grid123, grid124, grid134, grid234, grid1234,
+		line0 = noLine
 	}
 }

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the engine stand-in afresh with its own save folder, and drives frames and input the way
+/// the player does.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string SaveDir;
+
+	protected GameTest()
+	{
+		SaveDir = Path.Combine(Path.GetTempPath(), "vngame-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(SaveDir);
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveDir);
+	}
+
+	protected void Start(string scene, int frames = 1)
+	{
+		Host.Start(scene);
+		Host.Run(frames);
+	}
+
+	protected void Wait(int frames) { Host.Run(frames); }
+	protected void Key(KeyCode key, int frames = 2) { Host.Key(key); Host.Run(frames); }
+	protected void Click(float x, float y, int frames = 3) { Host.Click(x, y); Host.Run(frames); }
+
+	protected static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }
+
+	protected static bool Loaded(string scene) { return Game.IsSceneLoaded(scene); }
+
+	protected static bool Logged(string text) { return Host.Log.Exists(l => l.Contains(text)); }
+
+	/// <summary>Runs frames until the condition holds; fails after the limit.</summary>
+	protected static void WaitFor(Func<bool> condition, int limit = 1200)
+	{
+		for (int i = 0; i < limit; i++) {
+			if (condition()) return;
+			Host.Frame();
+		}
+		throw new Exception("condition not met after " + limit + " frames\n" + Host.Tree());
+	}
+
+	public void Dispose()
+	{
+		try { Directory.Delete(SaveDir, true); } catch (Exception) { }
+	}
+}
