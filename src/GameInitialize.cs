@@ -58,6 +58,17 @@ public static class GameInitialize
 		cam.orthographicSize = MyResolutionSystem.EngineResolutionY / 2f;
 		camera.transform.position = new Vector3(0, 0, -5000);
 		Object.DontDestroyOnLoad(camera);
+
+		// SoundControllerはAwakeでミキサーグループを使うので、非アクティブで作って設定してから起こす
+		AudioMixer mixer = new AudioMixer("AudioMixer");
+		GameObject sound = new GameObject("SoundController");
+		sound.SetActive(false);
+		SoundController controller = sound.AddComponent<SoundController>();
+		controller.MixerGroup = new List<AudioMixerGroup>();
+		foreach (string group in new string[] { "BGM", "SE", "VOICE", "SYSTEM", "MOVIE" }) {
+			controller.MixerGroup.Add(new AudioMixerGroup(mixer, group));
+		}
+		sound.SetActive(true);
 	}
 
 	/// <summary>
@@ -71,22 +82,14 @@ public static class GameInitialize
 		svc.MainCamera = Camera.main.gameObject;
 		Object.DontDestroyOnLoad(staticView);
 
-		// SoundControllerはAwakeでミキサーグループを使うので、非アクティブで作って設定してから起こす
-		AudioMixer mixer = new AudioMixer("AudioMixer");
-		GameObject sound = new GameObject("SoundController");
-		sound.SetActive(false);
-		SoundController controller = sound.AddComponent<SoundController>();
-		controller.MixerGroup = new List<AudioMixerGroup>();
-		foreach (string group in new string[] { "BGM", "SE", "VOICE", "SYSTEM", "MOVIE" }) {
-			controller.MixerGroup.Add(new AudioMixerGroup(mixer, group));
-		}
-		sound.SetActive(true);
-
 		GameObject axis = new GameObject("MyAxisUpdate");
 		axis.AddComponent<MyAxisUpdate>();
 
 		GameObject tap = new GameObject("TapEffectManager");
 		tap.AddComponent<TapEffectManager>();
 		Object.DontDestroyOnLoad(tap);
+
+		// ストアのDRMチェック（最初のシーンに置かれていたもの）
+		new GameObject("DmmDrm").AddComponent<DmmDrm>();
 	}
 }

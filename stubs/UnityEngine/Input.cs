@@ -80,7 +80,7 @@ namespace UnityEngine
             switch (name)
             {
                 case "Submit": return KeyCode.Return;
-                case "Cancel": return KeyCode.X;
+                case "Cancel": return KeyCode.Escape;   // as in Unity's default input settings
                 default: return null;
             }
         }

@@ -20,6 +20,7 @@ public class BootTests : GameTest
 		Assert.Contains("TitleScene/title_logo", tree);
 		Assert.Contains("TitleScene/sh_ti_bg_off", tree);
 		Assert.Contains("TitleScene/title_view/Particle_Dust", tree);
+		Assert.Contains("BGMSource:bgm01", AudioSource.PlayLog);
 		Assert.True(Logged("PriritecLibNewsView.NewsViewOn"));
 	}
 

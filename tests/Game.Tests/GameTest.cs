@@ -13,8 +13,12 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly string SaveDir;
 
+	static string ThisFile([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
+
 	protected GameTest()
 	{
+		// The stand-in finds Assets/ by walking up from the working folder: start at the project.
+		Environment.CurrentDirectory = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(ThisFile()), "..", ".."));
 		SaveDir = Path.Combine(Path.GetTempPath(), "vngame-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(SaveDir);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveDir);

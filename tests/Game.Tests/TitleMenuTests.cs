@@ -1,0 +1,50 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The title menu: first focus, arrow links, the quit dialog.</summary>
+public class TitleMenuTests : GameTest
+{
+	static KeyInput MenuKeys { get { return Game.FindRootObject("TitleSubScene").GetComponent<TitleSubScene>().key; } }
+
+	// The focused entry is known by its text image (START sh_ti_b01_off, CONTINUE sh_ti_b02_off, ...).
+	static bool Focused(string textImage) { return MenuKeys.target.transform.Find(textImage) != null; }
+
+	[Fact]
+	public void FocusStartsOnStartWithoutSavesAndArrowsFollowTheLinks()
+	{
+		Start("TitleSubScene", 30);
+		Assert.True(Focused("sh_ti_b01_off"));
+		Assert.Contains("BGMSource:bgm02", AudioSource.PlayLog);
+		Key(KeyCode.RightArrow, 10);
+		Assert.True(Focused("sh_ti_b02_off"));
+		Key(KeyCode.DownArrow, 10);
+		Assert.True(Focused("sh_ti_b04_off"));
+	}
+
+	[Fact]
+	public void FocusStartsOnContinueWhenASlotExists()
+	{
+		Directory.CreateDirectory(Path.Combine(SaveDir, "save", "release"));
+		File.WriteAllText(Path.Combine(SaveDir, "save", "release", "save5.json"), "");
+		Start("TitleSubScene", 30);
+		Assert.True(Focused("sh_ti_b02_off"));
+	}
+
+	[Fact]
+	public void ExitAsksFirstNoStaysAndYesQuits()
+	{
+		Start("TitleSubScene", 30);
+		Click(1240, 40, 30);
+		Assert.Contains("Dialog", Host.Tree());
+		Assert.False(MenuKeys.Enabled);
+		Click(510, 460, 60);	// 取消
+		Assert.DoesNotContain("Dialog", Host.Tree());
+		Assert.True(MenuKeys.Enabled);
+		Assert.False(Host.QuitRequested);
+
+		Click(1240, 40, 30);
+		Click(770, 460, 60);	// 確認
+		Assert.True(Host.QuitRequested);
+	}
+}
