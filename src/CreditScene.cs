@@ -99,7 +99,7 @@ public class CreditScene : SceneBase
                 SoundController.StopVoice();
                 SaveData.SaveCommon(() =>
                 {
-                    Game.ChangeScene(GameInitialize.ENDLIST_SCENE_NAME);
+                    Game.ChangeScene(GameInitialize.ENDLIST_SCENE_NAME, Game.SceneMode.Single);
                 });
             }));
         }

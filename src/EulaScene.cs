@@ -17,9 +17,9 @@ public class EulaScene : SceneBase
 
 		string EULA_VER = "";
 
-		// When EulaCheck returns false, nothing is built and the move to TitleSubScene is queued
-		// as a scene-change task instead of being run inside SceneStart.
-		if (!EulaCheck())
+		// Once agreed, nothing is built and the move to TitleSubScene is queued as a scene-change
+		// task instead of being run inside SceneStart.
+		if (EulaCheck())
 		{
 			SceneBase.AddSceneChangeTask(
 				() =>

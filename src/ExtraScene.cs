@@ -114,6 +114,15 @@ public class ExtraScene : SceneBase
 		Load();
 		Game.NewSprite(440, 10, "l18", 30, false);
 
+		// 章見出しボタン（項目のある章だけ、pageList の順）
+		for (int i = 0; i < pageList.Count; i++)
+		{
+			int l = pageList[i];
+			Button tab = Game.NewButton(80 + 140 * i, 120, titleButtonListOff[l], false, 30);
+			tab.OnClicked = () => { page(l); };
+			labelButton.Add(tab);
+		}
+
 
 		countMax = chapterList.Length;
 

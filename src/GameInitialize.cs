@@ -20,8 +20,8 @@ public static class GameInitialize
 	public static Language Lang = Language.JP;
 
 	// キャラクター別ボイス音量のグループ（キャラ番号の組）と表示名
-	public static int[][] AllCharaVoiceNum = new int[][] { new int[] { 1 }, new int[] { 2 } };
-	public static string[] AllCharaVoiceName = new string[] { "chara01", "chara02" };
+	public static int[][] AllCharaVoiceNum = new int[][] { new int[] { 1 } };
+	public static string[] AllCharaVoiceName = new string[] { "アキ" };
 
 	// システムフラグ番号
 	public static int HorrorFlag = 1;

@@ -45,6 +45,7 @@ public class MainScene : SceneBase
 	bool paused;
 	bool menuOpen;
 	float timer;
+	float menuToggleTime = -1;
 
 	// 次のメッセージの名前とボイス
 	string nextName = "";
@@ -70,6 +71,11 @@ public class MainScene : SceneBase
 	Button clickArea;
 	SpriteBase autoIcon;
 	SpriteBase skipIcon;
+	EffectManager effect;
+	ZoomCamera zoom;
+	Shogi shogi;
+	// キャラスロットに付けたアイテム（"スロット:番号"）と文字（"スロット:text"）
+	Dictionary<string, GameObject> slotObjects = new Dictionary<string, GameObject>();
 
 	#region 開始
 	/// <summary>
@@ -116,6 +122,8 @@ public class MainScene : SceneBase
 		slots = NewChild("SLOT", screen).AddComponent<ADV_SlotControll>();
 		slots.AutoPosition = true;
 		slots.Create();
+		zoom = screen.AddComponent<ZoomCamera>();
+		effect = NewChild("EFFECT", screen).AddComponent<EffectManager>();
 
 		CreateMessage();
 		CreateFooter();
@@ -131,7 +139,13 @@ public class MainScene : SceneBase
 		clickArea.OnClicked = OnSubmit;
 
 		key.OnSubmitKey = OnSubmit;
-		key.OnCancelKey = () => { if (menuOpen) CloseMenu(); else OpenMenu(); };
+		key.OnCancelKey = () =>
+		{
+			// 押した時と離した時の二度来ても一度だけ切り替える
+			if (Time.time - menuToggleTime < 0.2f) return;
+			menuToggleTime = Time.time;
+			if (menuOpen) CloseMenu(); else OpenMenu();
+		};
 		key.OnMenuKey = key.OnCancelKey;
 		key.OnOptionKey = ShowLog;
 		key.OnL1Key = ToggleAuto;
@@ -260,6 +274,7 @@ public class MainScene : SceneBase
 			}
 			return;
 		}
+		Quake();
 		if (paused || menuOpen || Game.SceneChangeLock || message.messageToast == null) return;
 
 		switch (state)
@@ -468,6 +483,7 @@ public class MainScene : SceneBase
 			case "CharaMove":
 				slots[Slot(args)].MoveTo(ArgFloat(args, 1, 0), ArgFloat(args, 2, 0), ScriptTime(args, 3));
 				slot.MoveTo[Slot(args)] = Arg(args, 1) + "," + Arg(args, 2);
+				slots.Arrange(ScriptTime(args, 3));
 				break;
 			case "CharaRotate":
 				slots[Slot(args)].RotateTo(ArgFloat(args, 1, 0), ScriptTime(args, 2));
@@ -480,9 +496,89 @@ public class MainScene : SceneBase
 					{
 						slots[i].Clear();
 						SaveData.ClearBustSlot(i);
+						ClearSlotObjects(i);
 					}
 				}
 				slots.Arrange(ScriptTime(args, 1));
+				break;
+
+			//エフェクト（最初の引数が OFF なら消す）
+			case "Blur":
+			case "GrayScale":
+			case "NegaPosi":
+			case "Mosaic":
+			case "Overlay":
+			case "MovieEffect":
+				Effect(name, args);
+				break;
+			case "Zoom":
+				Zoom(ArgInt(args, 0, 100), ArgInt(args, 1, 0), ArgInt(args, 2, 0), ArgInt(args, 3, 0), skip ? 0 : ArgInt(args, 4, 0));
+				break;
+			case "Quake":
+				slot.QuakeFlag = ArgInt(args, 0, 0) > 0 ? Arg(args, 0) : "";
+				break;
+
+			//文字枠・吹き出し・キャラスロットのアイテム
+			case "Fukidashi":
+				Fukidashi(args);
+				break;
+			case "SetWindowFull":
+				SetWindowFull(ArgOn(args, 0));
+				break;
+			case "SetWindow":
+				slot.SetWindow = Arg(args, 0);
+				messageObject.SetMessageBoxImage(slot.SetWindow != "" ? slot.SetWindow : "x00_c00");
+				break;
+			case "ImgItem":
+				ImgItem(Slot(args), ArgInt(args, 1, 0), Arg(args, 2));
+				break;
+			case "ImgText":
+				ImgText(Slot(args), Arg(args, 1));
+				break;
+
+			//将棋
+			case "Shogi":
+				ShogiBoard(Arg(args, 0));
+				break;
+			case "ShogiTurn":
+				if (shogi == null) break;
+				slot.ShogiTurn = Arg(args, 0);
+				shogi.ShogiTurn(slot.ShogiTurn, skip ? 0 : ArgInt(args, 1, 1));
+				break;
+			case "ShogiSelect":
+				ShogiSelect(args);
+				break;
+			case "ShogiZoom":
+				if (shogi == null) break;
+				slot.ShogiZoom = string.Join(",", args);
+				shogi.ShogiZoom(ArgFloat(args, 0, 1), ArgInt(args, 1, 5), ArgInt(args, 2, 5));
+				break;
+			case "ShogiBlink":
+				if (shogi == null) break;
+				slot.ShogiBlink = string.Join(",", args);
+				shogi.ShogiBlink(ArgInt(args, 0, 0), ArgInt(args, 1, 0));
+				break;
+
+			//ムービー・エンディング・クレジット（戻るまで止める）
+			case "Movie":
+				if (skip) break;
+				paused = true;
+				timer = 0;
+				state = State.Wait;
+				Game.PlayVideo(Arg(args, 0), () => { paused = false; });
+				break;
+			case "Ending":
+				// エンディングから戻ると Operate で続きを実行する
+				paused = true;
+				timer = 0;
+				state = State.Wait;
+				EndingScene.OpenEndingScene("script/" + Arg(args, 0));
+				break;
+			case "Credit":
+				// スタッフロールの後は CreditScene がエンドリストへ移る
+				if (label != "") SaveData.PutLabel(label, 2, true);
+				state = State.End;
+				ToScene("CreditScene");
 				break;
 
 			default:
@@ -843,11 +939,199 @@ public class MainScene : SceneBase
 		}
 		slots.Arrange();
 
+		for (int i = 0; i < SaveData.ADV_SLOT_SIZE; i++)
+		{
+			for (int k = 0; k < slot.ImgItem[i].Length; k++)
+			{
+				if (!string.IsNullOrEmpty(slot.ImgItem[i][k])) ImgItem(i, k, slot.ImgItem[i][k]);
+			}
+			if (!string.IsNullOrEmpty(slot.ImgText[i])) ImgText(i, slot.ImgText[i]);
+		}
+		RestoreEffects();
+
 		mesColor = ParseColor(slot.MesColor);
 		messageObject.gameObject.SetActive(slot.MesWin != "OFF");
 		nextName = slot.MesName ?? "";
 		UpdateFooter();
 		skip = oldSkip;
+	}
+	#endregion
+
+	#region エフェクト・ズーム・吹き出し・将棋
+	void Effect(string name, string[] args)
+	{
+		SaveData.SlotData slot = SaveData.Slot;
+		bool off = args.Length == 0 || Arg(args, 0).ToUpper() == "OFF";
+		string value = off ? "" : string.Join(",", args);
+		int layer = ArgInt(args, 0, -1);
+		switch (name)
+		{
+			case "Blur":
+				slot.Blur = value;
+				if (off) effect.BlurOFF(); else effect.BlurON(layer, ArgFloat(args, 1, 1));
+				break;
+			case "GrayScale":
+				slot.GrayScale = value;
+				if (off) effect.GrayScaleOFF(); else effect.GrayScaleON(layer, Arg(args, 1).ToUpper() == "SEPIA");
+				break;
+			case "NegaPosi":
+				slot.NegaPosi = value;
+				if (off) effect.NegaPosiOFF(); else effect.NegaPosiON(layer);
+				break;
+			case "Mosaic":
+				slot.Mosaic = value;
+				if (off) effect.MosaicOFF(); else effect.MosaicON(layer, ArgInt(args, 1, 3));
+				break;
+			case "Overlay":
+				slot.Overlay = value;
+				if (off) effect.OverlayOFF(); else effect.OverlayON(layer, Arg(args, 1));
+				break;
+			case "MovieEffect":
+				slot.MovieEffect = value;
+				MovieEffectType type;
+				if (off) effect.MovieEffectOFF();
+				else effect.MovieEffect(layer, Arg(args, 1), Enum.TryParse(Arg(args, 2), out type) ? type : MovieEffectType.Normal);
+				break;
+		}
+	}
+
+	// ロード時: エフェクト、ズーム、揺れ、文字枠、将棋
+	void RestoreEffects()
+	{
+		SaveData.SlotData slot = SaveData.Slot;
+		string[][] effects = new string[][] {
+			new string[] { "Blur", slot.Blur }, new string[] { "GrayScale", slot.GrayScale }, new string[] { "NegaPosi", slot.NegaPosi },
+			new string[] { "Mosaic", slot.Mosaic }, new string[] { "Overlay", slot.Overlay }, new string[] { "MovieEffect", slot.MovieEffect } };
+		foreach (string[] e in effects)
+		{
+			if (!string.IsNullOrEmpty(e[1])) Effect(e[0], e[1].Split(','));
+		}
+		string[] z = (slot.ZoomCamera ?? "").Split(',');
+		if (z.Length == 4) Zoom(ArgInt(z, 0, 100), ArgInt(z, 1, 0), ArgInt(z, 2, 0), ArgInt(z, 3, 0), 0);
+		if (!string.IsNullOrEmpty(slot.Fukidashi)) Fukidashi(slot.Fukidashi.Split(','));
+		if (slot.SetWindowFull == "ON") SetWindowFull(true);
+		if (!string.IsNullOrEmpty(slot.SetWindow)) messageObject.SetMessageBoxImage(slot.SetWindow);
+
+		string turn = slot.ShogiTurn, blink = slot.ShogiBlink, shogiZoom = slot.ShogiZoom;
+		if (!string.IsNullOrEmpty(slot.ShogiBoard)) ShogiBoard(slot.ShogiBoard);
+		if (!string.IsNullOrEmpty(turn)) Command("ShogiTurn", new string[] { turn, "0" });
+		if (!string.IsNullOrEmpty(blink)) Command("ShogiBlink", blink.Split(','));
+		if (!string.IsNullOrEmpty(shogiZoom)) Command("ShogiZoom", shogiZoom.Split(','));
+	}
+
+	/// <summary>
+	/// 拡大率（%）、注視点、角度へ time（スクリプト時間）で動かす
+	/// </summary>
+	void Zoom(int scale, int x, int y, int angle, int time)
+	{
+		SaveData.Slot.ZoomCamera = scale + "," + x + "," + y + "," + angle;
+		zoom.Zoom(scale, x, y, angle, zoom.Percent, zoom.ZoomX, zoom.ZoomY, zoom.Angle, time);
+	}
+
+	// 画面揺れ: QuakeFlag が揺れ幅（ピクセル）
+	void Quake()
+	{
+		int w;
+		if (int.TryParse(SaveData.Slot.QuakeFlag, out w) && w > 0 && !paused)
+		{
+			root.transform.localPosition = new Vector3(UnityEngine.Random.Range(-w, w + 1), UnityEngine.Random.Range(-w, w + 1), 0);
+		}
+		else
+		{
+			root.transform.localPosition = Vector3.zero;
+		}
+	}
+
+	// #Fukidashi(スロット[,ずらしX,ずらしY]) / #Fukidashi(OFF)
+	void Fukidashi(string[] args)
+	{
+		bool off = args.Length == 0 || Arg(args, 0).ToUpper() == "OFF";
+		SaveData.Slot.Fukidashi = off ? "" : string.Join(",", args);
+		if (!off) message.SetTargetSlot(Slot(args), ArgFloat(args, 1, 0), ArgFloat(args, 2, 0));
+		message.FukidashiMode(!off);
+	}
+
+	// 全画面の文字枠（MESSAGE_BOX_FULL と MESSAGE_FULL）と通常の枠の切り替え
+	void SetWindowFull(bool full)
+	{
+		DefinitionManager def = GameInitialize.DEFINITION;
+		SaveData.Slot.SetWindowFull = full ? "ON" : "";
+		if (full)
+		{
+			messageObject.SetMessageBoxSize(def.MESSAGE_BOX_FULL.sizeX, def.MESSAGE_BOX_FULL.sizeY);
+			messageObject.SetMessageBoxPosition(def.MESSAGE_BOX_FULL.posX, def.MESSAGE_BOX_FULL.posY);
+		}
+		else
+		{
+			messageObject.SetMessageBoxSize(def.MESSAGE_BOX.sizeX, def.MESSAGE_BOX.sizeY);
+			messageObject.SetMessageBoxPosition(def.MESSAGE_BOX.posX, def.MESSAGE_BOX.posY);
+		}
+		int x = full ? def.MESSAGE_FULL.posX : def.MESSAGE.posX;
+		int y = full ? def.MESSAGE_FULL.posY : def.MESSAGE.posY;
+		message.transform.localPosition = new Vector3(x - MyResolutionSystem.EngineResolutionX / 2f, MyResolutionSystem.EngineResolutionY / 2f - y, message.transform.localPosition.z);
+	}
+
+	void ImgItem(int s, int index, string image)
+	{
+		if (index < 0 || index >= SaveData.Slot.ImgItem[s].Length) return;
+		SaveData.Slot.ImgItem[s][index] = image;
+		SetSlotObject(s, s + ":" + index, string.IsNullOrEmpty(image) ? null : Game.NewSprite(0, 0, image, slots[s].Priority + 3, true).gameObject);
+	}
+
+	void ImgText(int s, string text)
+	{
+		SaveData.Slot.ImgText[s] = text;
+		SetSlotObject(s, s + ":text", string.IsNullOrEmpty(text) ? null : Game.NewText(0, 0, (int)slots[s].Priority + 4, Game.ReplaceVariableData(text), 24, new Rect(), Color.white));
+	}
+
+	void SetSlotObject(int s, string id, GameObject obj)
+	{
+		GameObject old;
+		if (slotObjects.TryGetValue(id, out old) && old != null) Destroy(old);
+		slotObjects.Remove(id);
+		if (obj == null) return;
+		obj.transform.SetParent(slots[s].transform, false);
+		obj.transform.localPosition = new Vector3(0, 0, -3);
+		slotObjects[id] = obj;
+	}
+
+	void ClearSlotObjects(int s)
+	{
+		foreach (string id in new List<string>(slotObjects.Keys))
+		{
+			if (id.StartsWith(s + ":")) SetSlotObject(s, id, null);
+		}
+	}
+
+	// #Shogi(棋譜) で盤を出す、#Shogi() で消す
+	void ShogiBoard(string file)
+	{
+		SaveData.SlotData slot = SaveData.Slot;
+		slot.ShogiBoard = file;
+		slot.ShogiTurn = "";
+		slot.ShogiBlink = "";
+		slot.ShogiZoom = "";
+		if (shogi != null) Destroy(shogi.gameObject);
+		shogi = null;
+		if (string.IsNullOrEmpty(file)) return;
+		shogi = Game.NewGameObject("Shogi").AddComponent<Shogi>();
+		shogi.CreateShogi();
+		shogi.LoadBoard(file);
+	}
+
+	// #ShogiSelect(手, 分岐1のラベル, 分岐2のラベル, ...): 棋譜の「手_1」～「手_4」から選ぶ
+	void ShogiSelect(string[] args)
+	{
+		if (shogi == null) return;
+		state = State.Select;
+		skip = false;
+		UpdateIcons();
+		shogi.ShogiSelect(Arg(args, 0), key, (i) =>
+		{
+			Debug.Log("将棋の選択: " + i);
+			Jump(Arg(args, i + 1));
+			state = State.Run;
+		});
 	}
 	#endregion
 

@@ -94,6 +94,9 @@ public class MessageObject : MonoBehaviour {
             messageBox.gameObject.SetAlpha(alpha);
         }
     }
+    public void SetMessageBoxImage(string image) {
+        messageBox.SetTexture(image);
+    }
     public void SetMessageToastPosition(int x, int y) {
         messageToast.setPos(x, y, 1, 1);
     }

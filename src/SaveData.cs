@@ -603,6 +603,7 @@ public class SaveData
 			JsonUtility.FromJsonOverwrite (json, Slot);
         } else {
 				Debug.Log (slot + "のファイルが空か壊れているようです");
+				return;	// the fresh slot from DefSlot stays: its encoded fields are null
 			}
 		
 

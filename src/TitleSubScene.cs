@@ -621,7 +621,7 @@ public class TitleSubScene : SceneBase
 
                 buttonTips.OnClicked = new Action(() =>
                 {
-                    Game.ChangeScene(GameInitialize.TIPS_SCENE_NAME);
+                    WordScene.OpenWordScene(WordScene.WordData.Note);
                     firstFocus = "TIPS";
                 });
 

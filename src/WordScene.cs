@@ -110,7 +110,7 @@ public class WordScene : SceneBase
         scroll = this.gameObject.AddComponent<Scroll>();
 
         // *** BG & UI ***
-        var back = Game.BackButton();
+        var back = Game.BackButton(20, 10, 30);
         back.OnClicked = delegate { SaveData.SaveCommon(() => Game.ReturnScene()); };
         Game.NewSprite(440, 10, Data == WordData.Note ? "sh_l03b" : "sh_l03c", 30);
         Game.NewSprite(0, 0, "bg01");
@@ -119,7 +119,7 @@ public class WordScene : SceneBase
         Game.NewSprite(0, 690, "opt_back_shade02", 20);
 
         // *** Left Buttons ***
-        filterButton = Game.NewButton(70, 110, "b30a_off", sound: (int)SoundTable.Decide);
+        filterButton = Game.NewButton(70, 110, "b30a_off", enableAutoPressedSound: true, sePressedOverride_seNumber: (int)SoundTable.Decide);
         filterButton.SetPressedImage("b30a_on");
         // Cycles through Filter, Read and None. Leaving None goes back to Filter only if a
         // category filter was active during the last Sort; otherwise it skips straight to Read.
@@ -139,7 +139,7 @@ public class WordScene : SceneBase
             Sort();
             Page();
         };
-        var filter = Game.NewButton(750f, 110, "b31_off", sound: (int)SoundTable.Decide);
+        var filter = Game.NewButton(750f, 110, "b31_off", enableAutoPressedSound: true, sePressedOverride_seNumber: (int)SoundTable.Decide);
         filter.SetPressedImage("b31_on");
         filter.OnClicked = () =>
         {
@@ -152,7 +152,7 @@ public class WordScene : SceneBase
                 GameObject.Find("WordOptionScene").GetComponent<WordOptionScene>().SetWordScene(this);
             });
         };
-        var readall = Game.NewButton(980f, 110, "b32_off", sound: (int)SoundTable.Decide);
+        var readall = Game.NewButton(980f, 110, "b32_off", enableAutoPressedSound: true, sePressedOverride_seNumber: (int)SoundTable.Decide);
         readall.SetPressedImage("b32_on");
         readall.OnClicked = () => AllRead();
 
@@ -223,7 +223,7 @@ public class WordScene : SceneBase
         // *** Main Page ***
 
         var y = 0;
-        scroll.Clear();
+        scroll.Clear(true);
         activeList.Clear();
 
         foreach(var w in buttonList.Values) // old active buttons hide
@@ -231,12 +231,12 @@ public class WordScene : SceneBase
             w.button.gameObject.SetActive(false);
         }
 
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < this.list.Count; i++)
         {
-            if (list[i].show)
+            if (this.list[i].show)
             {
                 WordButton w = null;
-                if(buttonList.TryGetValue(list[i].s0, out w)) // get objects
+                if(buttonList.TryGetValue(this.list[i].s0, out w)) // get objects
                 {
                     w.button.gameObject.SetActive(true);
                     // Each row is 80 px high, starting at y 210. scrollTo's offset maths relies on
@@ -530,11 +530,11 @@ public class WordScene : SceneBase
         if (f.Equals(default(Word))) return;
 
         rightText = Game.NewGameObject();
-        Game.NewText(540, 235, 32, f.name, size: 32, wrapWidth: new Rect(0, 0, 640, 48), Color: new Color(255f / 255f, 63f / 255f, 127f / 255f), align: Game.TextAlign.Center).transform.parent = rightText.transform;
-        Game.NewText(540, 235, 32, "No." + f.s0.ToString(), size: 24, wrapWidth: new Rect(0, 0, 640, 48), Color: new Color(255f / 255f, 63f / 255f, 127f / 255f)).transform.parent = rightText.transform;
-        Game.NewText(540, 283, 32, f.t1 + "  " + f.t0, size: 24, wrapWidth: new Rect(0, 0, 640, 36), Color: new Color(168f / 255f, 168f / 255f, 168f / 255f), align: Game.TextAlign.Right).transform.parent = rightText.transform;
+        Game.NewText(540, 235, 32, f.name, fontsize: 32, inRect: new Rect(0, 0, 640, 48), color: new Color(255f / 255f, 63f / 255f, 127f / 255f), align: Game.TextAlign.Center).transform.parent = rightText.transform;
+        Game.NewText(540, 235, 32, "No." + f.s0.ToString(), fontsize: 24, inRect: new Rect(0, 0, 640, 48), color: new Color(255f / 255f, 63f / 255f, 127f / 255f)).transform.parent = rightText.transform;
+        Game.NewText(540, 283, 32, f.t1 + "  " + f.t0, fontsize: 24, inRect: new Rect(0, 0, 640, 36), color: new Color(168f / 255f, 168f / 255f, 168f / 255f), align: Game.TextAlign.Right).transform.parent = rightText.transform;
 
-        Game.NewText(540, 379, 32, f.body, size: 32, wrapWidth: new Rect(0, 0, 640, 264), Color: new Color(255f / 255f, 255f / 255f, 255f / 255f)).transform.parent = rightText.transform;
+        Game.NewText(540, 379, 32, f.body, fontsize: 32, inRect: new Rect(0, 0, 640, 264), color: new Color(255f / 255f, 255f / 255f, 255f / 255f)).transform.parent = rightText.transform;
 
         if (f.image != null)
         {
@@ -622,10 +622,10 @@ public class WordScene : SceneBase
             var y = 210;
             // left list
             var button = Game.NewButton(x, y, "ch_c_off", false, 11f);
-            Game.NewText(x + 24, y + 20, 12, size: 14, text: "No." + list[i].s0.ToString("D3"), wrapWidth: new Rect(x, y, 70, 40)).transform.parent = button.transform;
-            Game.NewText(x + 94, y + 10, 12, size: 20, text: list[i].name, wrapWidth: new Rect(x, y, 304, 40)).transform.parent = button.transform;
-            Game.NewText(x + 94, y + 44, 12, size: 12, text: "[" + list[i].t0 + "]", wrapWidth: new Rect(x, y, 259, 18), align: Game.TextAlign.Right).transform.parent = button.transform;
-            Game.NewText(x + 96, y + 44, 12, size: 12, text: list[i].t1, wrapWidth: new Rect(x, y, 120, 18)).transform.parent = button.transform;
+            Game.NewText(x + 24, y + 20, 12, fontsize: 14, str: "No." + list[i].s0.ToString("D3"), inRect: new Rect(x, y, 70, 40)).transform.parent = button.transform;
+            Game.NewText(x + 94, y + 10, 12, fontsize: 20, str: list[i].name, inRect: new Rect(x, y, 304, 40)).transform.parent = button.transform;
+            Game.NewText(x + 94, y + 44, 12, fontsize: 12, str: "[" + list[i].t0 + "]", inRect: new Rect(x, y, 259, 18), align: Game.TextAlign.Right).transform.parent = button.transform;
+            Game.NewText(x + 96, y + 44, 12, fontsize: 12, str: list[i].t1, inRect: new Rect(x, y, 120, 18)).transform.parent = button.transform;
 
             var w = new WordButton();
             w.button = button;

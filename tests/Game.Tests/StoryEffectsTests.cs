@@ -1,0 +1,143 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Story effects and special commands (script/effects01): effects, zoom and quake, speech bubbles, shogi, movie and ending.</summary>
+public class StoryEffectsTests : GameTest
+{
+	static MainScene Main { get { return Game.FindRootObject("MainScene").GetComponent<MainScene>(); } }
+
+	static string Message {
+		get {
+			GameObject text = GameObject.Find("MainScene/ROOT/MESSAGE/Message/parent/message/text");
+			return text == null ? "" : text.GetComponent<TextMesh>().text;
+		}
+	}
+
+	static SaveData.SlotData Slot { get { return SaveData.Slot; } }
+
+	void Play(string label, string text)
+	{
+		Start("TitleSubScene", 30);
+		MainScene.StartMain("effects01", label);
+		WaitFor(() => Loaded("MainScene") && !Game.SceneChangeLock && Message.Contains(text));
+		Host.Run(30);
+	}
+
+	/// <summary>Saves to slot 3 and loads it back, as the load screen does.</summary>
+	void SaveAndLoad(string text)
+	{
+		SaveData.SaveSlot(3);
+		SaveData.LoadSlot(3, () => MainScene.StartMain("", "", true, SaveData.Slot.FromBadEnd, false));
+		WaitFor(() => Logged("StartMain effects01  (load)") && Loaded("MainScene") && !Game.SceneChangeLock && Message.Contains(text));
+		Host.Run(30);
+	}
+
+	void Next(string text)
+	{
+		for (int i = 0; i < 10 && !Message.Contains(text); i++) Key(KeyCode.Return, 30);
+		Assert.Contains(text, Message);
+	}
+
+	static GameObject Find(string path) { return GameObject.Find("MainScene/ROOT/" + path); }
+
+	static float Factor(string effect, string name) { return Find("SCREEN/EFFECT/" + effect).GetComponent<SpriteRenderer>().material.GetFloat(name); }
+
+	[Fact]
+	public void EffectsTurnOnAndOffAsTheScriptSaysAndComeBackAfterALoad()
+	{
+		Play("effects", "エフェクトを全部かけた");
+		Assert.Equal("0,2", Slot.Blur);
+		Assert.Equal("-1,SEPIA", Slot.GrayScale);
+		Assert.Equal("1", Slot.NegaPosi);
+		Assert.Equal("-1,4", Slot.Mosaic);
+		Assert.Equal("-1,ov_rain", Slot.Overlay);
+		Assert.Equal("-1,op,Loop", Slot.MovieEffect);
+		SaveAndLoad("エフェクトを全部かけた");
+		foreach (string effect in new[] { "Blur", "GrayScale", "NegaPosi", "Mosaic", "Overlay", "MovieEffectPrefab(Clone)/Movie" })
+			Assert.NotNull(Find("SCREEN/EFFECT/" + effect));
+		Assert.Equal(2, Factor("Blur", "_Factor"));
+		Assert.Equal(1, Factor("GrayScale", "_Sepia"));
+		Assert.Equal(32, Factor("Mosaic", "_BoxSize"));
+		// the layer puts the quad just in front of that character slot, -1 in front of all
+		Assert.Equal(-39, Find("SCREEN/EFFECT/Blur").transform.localPosition.z);
+		Assert.Equal(-59, Find("SCREEN/EFFECT/NegaPosi").transform.localPosition.z);
+		Assert.Equal(-200, Find("SCREEN/EFFECT/Mosaic").transform.localPosition.z);
+		UnityEngine.Video.VideoPlayer movie = Find("SCREEN/EFFECT/MovieEffectPrefab(Clone)").GetComponent<UnityEngine.Video.VideoPlayer>();
+		Assert.Equal("op", movie.clip.name);
+		Assert.True(movie.isPlaying && movie.isLooping);
+
+		Next("エフェクトを消した");
+		foreach (string effect in new[] { "Blur", "GrayScale", "NegaPosi", "Mosaic", "Overlay", "MovieEffectPrefab(Clone)/Movie" })
+			Assert.Null(Find("SCREEN/EFFECT/" + effect));
+		Assert.Equal("", Slot.Blur + Slot.GrayScale + Slot.NegaPosi + Slot.Mosaic + Slot.Overlay + Slot.MovieEffect);
+	}
+
+	[Fact]
+	public void AStoryBackgroundListedInGallerydefUnlocksThatEntry()
+	{
+		Play("effects", "エフェクトを全部かけた");
+		Assert.True(SaveData.GetFlag(FlagType.Gallery, 1));	// cg01a
+		Assert.False(SaveData.GetFlag(FlagType.Gallery, 2));
+	}
+
+	[Fact]
+	public void ZoomAndQuakeMoveTheScreenAndComeBackAfterALoad()
+	{
+		Play("zoom", "拡大して揺らす");
+		Assert.Equal("150,200,100,10", Slot.ZoomCamera);
+		Assert.Equal("8", Slot.QuakeFlag);
+		SaveAndLoad("拡大して揺らす");
+		Transform screen = Find("SCREEN").transform;
+		Assert.Equal(new Vector3(1.5f, 1.5f, 1), screen.localScale);
+		Assert.Equal(new Vector3(-200, -100, 0), screen.localPosition);
+		Assert.Equal(10, screen.localEulerAngles.z, 3);
+		// the quake shakes the whole screen by up to its width
+		bool moved = false;
+		for (int i = 0; i < 10; i++) {
+			Vector3 p = Find("").transform.localPosition;
+			Assert.InRange(p.x, -8, 8);
+			Assert.InRange(p.y, -8, 8);
+			moved |= p != Vector3.zero;
+			Wait(1);
+		}
+		Assert.True(moved);
+
+		Next("元に戻した");
+		Wait(5);
+		Assert.True(screen.localScale.x > 1 && screen.localScale.x < 1.5f);	// zooming back over half a second
+		Wait(40);
+		Assert.Equal(Vector3.one, screen.localScale);
+		Assert.Equal(Vector3.zero, screen.localPosition);
+		Assert.Equal(Vector3.zero, Find("").transform.localPosition);
+		Assert.Equal("", Slot.QuakeFlag);
+	}
+
+	[Fact]
+	public void SpeechBubbleFullWindowAndSlotItemsFollowTheScriptAndALoad()
+	{
+		Play("window", "吹き出しで話す");
+		SaveAndLoad("吹き出しで話す");
+		Assert.Equal("0,0,200", Slot.Fukidashi);
+		Assert.NotNull(Find("MESSAGE/Message/parent/fukidashiWindow"));
+		Assert.NotNull(Find("SCREEN/SLOT/0/item_book"));
+		Assert.Contains("SLOT/0/Text(Clone)  @(640,360) text=\"アキ\"", Host.Tree());
+
+		Next("全画面の文字枠");
+		Assert.Null(Find("MESSAGE/Message/parent/fukidashiWindow"));
+		Assert.Equal("ON", Slot.SetWindowFull);
+		Assert.Contains("MESSAGE/Message/parent/message/text  @(266,56)", Host.Tree());	// MESSAGE_FULL
+		SaveAndLoad("全画面の文字枠");
+		Assert.Contains("MESSAGE/Message/parent/message/text  @(266,56)", Host.Tree());
+		Assert.Equal("x00_c01", Find("MESSAGE/MessageBackGround/x00_c00").GetComponent<SpriteBase>().ImageName);
+
+		Next("メニューのボタンを隠した");
+		Assert.Contains("MESSAGE/Message/parent/message/text  @(210,456)", Host.Tree());
+		Assert.Equal("x00_c00", Find("MESSAGE/MessageBackGround/x00_c00").GetComponent<SpriteBase>().ImageName);
+		Assert.Null(GameObject.Find("MainScene/FOOTER"));
+		Key(KeyCode.Return, 30);
+		// #CharaClear takes the items and texts off the slots
+		Assert.Null(Find("SCREEN/SLOT/0/item_book"));
+		Assert.DoesNotContain("SLOT/0/Text(Clone)", Host.Tree());
+		Assert.Equal("", Slot.ImgItem[0][0] + Slot.ImgText[0]);
+	}
+}

@@ -1,0 +1,109 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The story player: messages, choices, jumps, flags, variables, read state, log, autosave.</summary>
+public class StoryTests : GameTest
+{
+	static MainScene Main { get { return Game.FindRootObject("MainScene").GetComponent<MainScene>(); } }
+
+	static string Message {
+		get {
+			GameObject text = GameObject.Find("MainScene/ROOT/MESSAGE/Message/parent/message/text");
+			return text == null ? "" : text.GetComponent<TextMesh>().text;
+		}
+	}
+
+	/// <summary>Presses Return until the message window shows the text.</summary>
+	void AdvanceTo(string text, int presses = 40)
+	{
+		for (int i = 0; i < presses; i++) {
+			if (Message.Contains(text)) return;
+			Key(KeyCode.Return, 30);
+		}
+		Assert.Contains(text, Message);
+	}
+
+	void StartFromTheTitle()
+	{
+		Start("TitleSubScene", 30);
+		Key(KeyCode.LeftArrow, 10);	// START, also when a slot puts the focus on CONTINUE
+		Key(KeyCode.Return);
+		WaitFor(() => Loaded("MainScene") && Message != "");
+	}
+
+	[Fact]
+	public void StartPlaysMessagesAChoiceAndAJump()
+	{
+		StartFromTheTitle();
+		Wait(120);
+		Assert.Equal("おはよう。今日から新しい学期だね。", Message);
+		Assert.Contains("text=\"アキ\"", Host.Tree());
+		Assert.Contains("ROOT/SCREEN/SLOT/0/ch_aki_body", Host.Tree());
+		AdvanceTo("放課後はどこへ行く");
+		Key(KeyCode.Return, 30);
+		WaitFor(() => Main.state == MainScene.State.Select);
+		Key(KeyCode.Return, 30);	// the first choice: 図書室へ行く
+		AdvanceTo("図書室に行くんだって？");
+		Assert.True(SaveData.GetFlag(FlagType.Local, 1));
+		Assert.Equal("図書室", SaveData.GetVariable("place"));
+		AdvanceTo("静かに本を読みたいんだ。");	// #If(S1=ON,library_talk)
+	}
+
+	[Fact]
+	public void LabelsAreReadStateAndTheAutosaveSlot()
+	{
+		StartFromTheTitle();
+		string release = Path.Combine(SaveDir, "save", "release");
+		Assert.True(File.Exists(Path.Combine(release, "save0.json")));
+		Assert.True(File.Exists(Path.Combine(release, "common.json")));
+		AdvanceTo("放課後はどこへ行く");
+		Key(KeyCode.Return, 30);
+		WaitFor(() => Main.state == MainScene.State.Select);
+		Key(KeyCode.DownArrow, 10);
+		Key(KeyCode.Return, 30);	// the second choice: 屋上へ行く
+		AdvanceTo("風が気持ちよさそうだから。");
+		Assert.False(SaveData.GetFlag(FlagType.Local, 1));
+		Assert.Equal(2, SaveData.GetLabel("scenario01"));
+		Assert.Equal(2, SaveData.GetLabel("rooftop"));
+		Assert.Equal(0, SaveData.GetLabel("library"));
+		Assert.Equal("after", SaveData.Slot.LastSaveLabel);
+	}
+
+	[Fact]
+	public void SkipStopsAtTheFirstUnreadLine()
+	{
+		StartFromTheTitle();
+		AdvanceTo("放課後はどこへ行く");
+		Key(KeyCode.Return, 30);
+		WaitFor(() => Main.state == MainScene.State.Select);
+		Key(KeyCode.Return, 30);
+		AdvanceTo("静かに本を読みたいんだ。");
+
+		// a second reading skips what was read up to the choice; the unread branch can't be skipped
+		StartFromTheTitle();
+		Key(KeyCode.S, 2);
+		WaitFor(() => Main.state == MainScene.State.Select, 60);
+		Key(KeyCode.DownArrow, 10);
+		Key(KeyCode.Return, 30);
+		Key(KeyCode.S, 10);
+		Assert.False(Main.skip);
+		Assert.Equal("屋上", SaveData.GetVariable("place"));
+	}
+
+	[Fact]
+	public void TheLogShowsEarlierLinesAndClosesBackToTheStory()
+	{
+		StartFromTheTitle();
+		AdvanceTo("放課後はどこへ行く");
+		Key(KeyCode.C, 60);
+		WaitFor(() => Loaded("BacklogScene") && !Game.SceneChangeLock);
+		string tree = Host.Tree();
+		Assert.Contains("おはよう。今日から新しい学期だね。", tree);
+		Assert.Contains("log_vo_off", tree);	// the first line has a voice
+		Key(KeyCode.X, 60);
+		WaitFor(() => !Loaded("BacklogScene") && !Game.SceneChangeLock);
+		Assert.Equal("MainScene", ActiveScene);
+		Assert.True(Main.key.Enabled);
+	}
+}
