@@ -78,6 +78,8 @@ public class StoryEffectsTests : GameTest
 		Play("effects", "エフェクトを全部かけた");
 		Assert.True(SaveData.GetFlag(FlagType.Gallery, 1));	// cg01a
 		Assert.False(SaveData.GetFlag(FlagType.Gallery, 2));
+		// the gallery lists it as opened: one of the two files of group 1
+		Assert.Equal("cg01a", Assert.Single(GalleryDataManager.GetOpened(1)).path);
 	}
 
 	[Fact]
@@ -102,8 +104,8 @@ public class StoryEffectsTests : GameTest
 		}
 		Assert.True(moved);
 
-		Next("元に戻した");
-		Wait(5);
+		Key(KeyCode.Return, 10);
+		Assert.Contains("元に戻した", Message);
 		Assert.True(screen.localScale.x > 1 && screen.localScale.x < 1.5f);	// zooming back over half a second
 		Wait(40);
 		Assert.Equal(Vector3.one, screen.localScale);
@@ -139,5 +141,78 @@ public class StoryEffectsTests : GameTest
 		Assert.Null(Find("SCREEN/SLOT/0/item_book"));
 		Assert.DoesNotContain("SLOT/0/Text(Clone)", Host.Tree());
 		Assert.Equal("", Slot.ImgItem[0][0] + Slot.ImgText[0]);
+	}
+
+	/// <summary>The piece image on a square of the shogi board ("" for none).</summary>
+	static string Koma(int file, int rank)
+	{
+		Transform board = GameObject.Find("MainScene/Shogi").transform;
+		Vector3 pos = board.Find("shogipos_" + (9 - file) + "_" + (rank - 1)).position;
+		foreach (SpriteBase s in board.GetComponentsInChildren<SpriteBase>())
+			if (s.ImageName.StartsWith("shogi/koma") && Mathf.Abs(s.transform.position.x - pos.x) < 0.01f && Mathf.Abs(s.transform.position.y - pos.y) < 0.01f) return s.ImageName;
+		return "";
+	}
+
+	[Fact]
+	public void TheShogiBoardShowsTheKifuPlaysItsMovesAndLetsThePlayerChooseOne()
+	{
+		Play("shogi", "将棋盤。二手目まで進めた。");
+		Assert.Equal("kifu01/2/3,4/1.5,3,4", Slot.ShogiBoard + "/" + Slot.ShogiTurn + "/" + Slot.ShogiBlink + "/" + Slot.ShogiZoom);
+		SaveAndLoad("将棋盤。二手目まで進めた。");
+		// ▲7六歩 △3四歩 from the start position
+		Assert.Equal("shogi/koma_fu", Koma(7, 6));
+		Assert.Equal("", Koma(7, 7));
+		Assert.Equal("shogi/koma_fu_r", Koma(3, 4));
+		Assert.Equal("shogi/koma_hi", Koma(2, 8));
+		Assert.Equal(1.5f, GameObject.Find("MainScene/Shogi").transform.localScale.x);
+		string tree = Host.Tree();
+		Assert.Contains("MainScene/Shogi/shogi/waku_base", tree);	// the blink on 3四
+		Assert.Contains("MainScene/ShogiMask/New Game Object/te_2", tree);
+
+		Key(KeyCode.Return, 30);
+		Assert.Equal(MainScene.State.Select, Main.state);
+		Assert.Null(GameObject.Find("MainScene/Shogi/shogi/waku_base"));
+		Assert.Contains("shogisel_off/Text(Clone)  @(317,526) text=\"▲2六歩\"", Host.Tree());
+		Assert.Contains("shogisel_off/Text(Clone)  @(587,526) text=\"▲6六歩\"", Host.Tree());
+		// a click shows where the move goes, Submit on the focused move plays it
+		Click(630, 540, 30);
+		Assert.Equal(MainScene.State.Select, Main.state);
+		Assert.Contains("MainScene/shogi/waku_select  @(570,260)", Host.Tree());	// 6六
+		Key(KeyCode.Return, 90);
+		Assert.Contains("▲6六歩と指した。", Message);
+		Assert.Equal("3_2", Slot.ShogiTurn);
+		Assert.Equal("shogi/koma_fu", Koma(6, 6));
+		Assert.Equal("", Koma(6, 7));
+		Assert.Equal("shogi/koma_fu", Koma(7, 6));
+		Assert.Contains("MainScene/ShogiMask/New Game Object/te_3", Host.Tree());
+		Assert.DoesNotContain("shogisel_off", Host.Tree());
+
+		Key(KeyCode.Return, 30);	// #Shogi() takes the board away
+		Assert.Null(GameObject.Find("MainScene/Shogi"));
+		Assert.Null(GameObject.Find("MainScene/ShogiMask"));
+		Assert.Equal("", Slot.ShogiBoard + Slot.ShogiTurn);
+	}
+
+	[Fact]
+	public void AMovieEndsByCancelThenTheEndingRollsAndReturnsToTheStory()
+	{
+		Start("TitleSubScene", 30);
+		MainScene.StartMain("effects01", "movie");
+		WaitFor(() => GameObject.Find("VideoPlayer") != null);
+		Wait(36);	// Cancel is taken half a second in; the clip lasts a second
+		Key(KeyCode.X, 3);
+		Assert.Null(GameObject.Find("VideoPlayer"));
+		WaitFor(() => Message.Contains("ムービーを見た。"), 60);
+		Assert.Null(GameObject.Find("MainScene/MENU"));
+
+		Key(KeyCode.Return);
+		WaitFor(() => Loaded("EndingScene") && !Game.SceneChangeLock);
+		Assert.Equal(MainScene.State.Wait, Main.state);
+		WaitFor(() => !Loaded("EndingScene") && Message.Contains("エンディングから戻った。"), 600);
+		Assert.Equal("MainScene", ActiveScene);
+
+		Key(KeyCode.Return);	// #Credit()
+		WaitFor(() => Loaded("CreditScene"));
+		Assert.Equal(2, SaveData.GetLabel("movie"));
 	}
 }
