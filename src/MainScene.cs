@@ -45,7 +45,6 @@ public class MainScene : SceneBase
 	bool paused;
 	bool menuOpen;
 	float timer;
-	float menuToggleTime = -1;
 
 	// 次のメッセージの名前とボイス
 	string nextName = "";
@@ -141,9 +140,6 @@ public class MainScene : SceneBase
 		key.OnSubmitKey = OnSubmit;
 		key.OnCancelKey = () =>
 		{
-			// 押した時と離した時の二度来ても一度だけ切り替える
-			if (Time.time - menuToggleTime < 0.2f) return;
-			menuToggleTime = Time.time;
 			if (menuOpen) CloseMenu(); else OpenMenu();
 		};
 		key.OnMenuKey = key.OnCancelKey;

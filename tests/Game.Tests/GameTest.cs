@@ -40,6 +40,25 @@ public abstract class GameTest : IDisposable
 
 	protected static bool Logged(string text) { return Host.Log.Exists(l => l.Contains(text)); }
 
+	protected static MainScene Main { get { return Game.FindRootObject("MainScene").GetComponent<MainScene>(); } }
+
+	/// <summary>The text in the story's message window.</summary>
+	protected static string Message {
+		get {
+			GameObject text = GameObject.Find("MainScene/ROOT/MESSAGE/Message/parent/message/text");
+			return text == null ? "" : text.GetComponent<TextMesh>().text;
+		}
+	}
+
+	/// <summary>Presses Return until the message window shows the text.</summary>
+	protected void AdvanceTo(string text, int presses = 40)
+	{
+		for (int i = 0; i < presses && !Message.Contains(text); i++) {
+			Key(KeyCode.Return, 30);
+		}
+		Xunit.Assert.Contains(text, Message);
+	}
+
 	/// <summary>Runs frames until the condition holds; fails after the limit.</summary>
 	protected static void WaitFor(Func<bool> condition, int limit = 1200)
 	{

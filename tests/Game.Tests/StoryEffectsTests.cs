@@ -4,15 +4,6 @@ using Xunit;
 /// <summary>Story effects and special commands (script/effects01): effects, zoom and quake, speech bubbles, shogi, movie and ending.</summary>
 public class StoryEffectsTests : GameTest
 {
-	static MainScene Main { get { return Game.FindRootObject("MainScene").GetComponent<MainScene>(); } }
-
-	static string Message {
-		get {
-			GameObject text = GameObject.Find("MainScene/ROOT/MESSAGE/Message/parent/message/text");
-			return text == null ? "" : text.GetComponent<TextMesh>().text;
-		}
-	}
-
 	static SaveData.SlotData Slot { get { return SaveData.Slot; } }
 
 	void Play(string label, string text)
@@ -30,12 +21,6 @@ public class StoryEffectsTests : GameTest
 		SaveData.LoadSlot(3, () => MainScene.StartMain("", "", true, SaveData.Slot.FromBadEnd, false));
 		WaitFor(() => Logged("StartMain effects01  (load)") && Loaded("MainScene") && !Game.SceneChangeLock && Message.Contains(text));
 		Host.Run(30);
-	}
-
-	void Next(string text)
-	{
-		for (int i = 0; i < 10 && !Message.Contains(text); i++) Key(KeyCode.Return, 30);
-		Assert.Contains(text, Message);
 	}
 
 	static GameObject Find(string path) { return GameObject.Find("MainScene/ROOT/" + path); }
@@ -66,7 +51,7 @@ public class StoryEffectsTests : GameTest
 		Assert.Equal("op", movie.clip.name);
 		Assert.True(movie.isPlaying && movie.isLooping);
 
-		Next("エフェクトを消した");
+		AdvanceTo("エフェクトを消した");
 		foreach (string effect in new[] { "Blur", "GrayScale", "NegaPosi", "Mosaic", "Overlay", "MovieEffectPrefab(Clone)/Movie" })
 			Assert.Null(Find("SCREEN/EFFECT/" + effect));
 		Assert.Equal("", Slot.Blur + Slot.GrayScale + Slot.NegaPosi + Slot.Mosaic + Slot.Overlay + Slot.MovieEffect);
@@ -124,7 +109,7 @@ public class StoryEffectsTests : GameTest
 		Assert.NotNull(Find("SCREEN/SLOT/0/item_book"));
 		Assert.Contains("SLOT/0/Text(Clone)  @(640,360) text=\"アキ\"", Host.Tree());
 
-		Next("全画面の文字枠");
+		AdvanceTo("全画面の文字枠");
 		Assert.Null(Find("MESSAGE/Message/parent/fukidashiWindow"));
 		Assert.Equal("ON", Slot.SetWindowFull);
 		Assert.Contains("MESSAGE/Message/parent/message/text  @(266,56)", Host.Tree());	// MESSAGE_FULL
@@ -132,7 +117,7 @@ public class StoryEffectsTests : GameTest
 		Assert.Contains("MESSAGE/Message/parent/message/text  @(266,56)", Host.Tree());
 		Assert.Equal("x00_c01", Find("MESSAGE/MessageBackGround/x00_c00").GetComponent<SpriteBase>().ImageName);
 
-		Next("メニューのボタンを隠した");
+		AdvanceTo("メニューのボタンを隠した");
 		Assert.Contains("MESSAGE/Message/parent/message/text  @(210,456)", Host.Tree());
 		Assert.Equal("x00_c00", Find("MESSAGE/MessageBackGround/x00_c00").GetComponent<SpriteBase>().ImageName);
 		Assert.Null(GameObject.Find("MainScene/FOOTER"));

@@ -5,25 +5,6 @@ using Xunit;
 /// <summary>The story player: messages, choices, jumps, flags, variables, read state, log, autosave.</summary>
 public class StoryTests : GameTest
 {
-	static MainScene Main { get { return Game.FindRootObject("MainScene").GetComponent<MainScene>(); } }
-
-	static string Message {
-		get {
-			GameObject text = GameObject.Find("MainScene/ROOT/MESSAGE/Message/parent/message/text");
-			return text == null ? "" : text.GetComponent<TextMesh>().text;
-		}
-	}
-
-	/// <summary>Presses Return until the message window shows the text.</summary>
-	void AdvanceTo(string text, int presses = 40)
-	{
-		for (int i = 0; i < presses; i++) {
-			if (Message.Contains(text)) return;
-			Key(KeyCode.Return, 30);
-		}
-		Assert.Contains(text, Message);
-	}
-
 	void StartFromTheTitle()
 	{
 		Start("TitleSubScene", 30);
