@@ -47,4 +47,22 @@ public class TitleMenuTests : GameTest
 		Click(770, 460, 60);	// 確認
 		Assert.True(Host.QuitRequested);
 	}
+
+	[Theory]
+	[InlineData(280, 390, "MainScene")]	// START
+	[InlineData(440, 390, "SaveLoadScene")]	// CONTINUE
+	[InlineData(280, 550, "Ihanashi_GalleryScene")]	// GALLERY
+	[InlineData(440, 550, "OptionScene")]	// OPTION
+	[InlineData(600, 390, "EndlistScene2")]	// ENDLIST
+	[InlineData(600, 550, "Ihanashi_ExtraScene")]	// EXTRA
+	[InlineData(760, 390, "ChartScene")]	// CHART
+	[InlineData(760, 550, "MainScene")]	// EPISODE
+	[InlineData(920, 390, "WordScene")]	// TIPS
+	public void EachEntryOpensItsScreen(float x, float y, string scene)
+	{
+		Start("TitleSubScene", 30);
+		Click(x, y);
+		WaitFor(() => Loaded(scene) && !Game.SceneChangeLock);
+		Assert.Equal(scene, ActiveScene);
+	}
 }
