@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 /// <summary>
@@ -42,6 +43,16 @@ public abstract class MessageBase : MonoBehaviour
 	int shown = -1;
 	bool skipping;
 
+	// ルビ：読みの文字と、親文字の最後の文字の表示位置（text の添字）
+	List<GameObject> rubyObjects = new List<GameObject>();
+	List<int> rubyEnds = new List<int>();
+	// Wrap が求める、改行前の文字ごとの text の添字・横位置・行
+	List<int> charIndex = new List<int>();
+	List<float> charX = new List<float>();
+	List<int> charLine = new List<int>();
+	// 表示される全角一文字の幅と、行の送り
+	float em, linePitch;
+
 	protected virtual void Start()
 	{
 		Setup();
@@ -68,32 +79,74 @@ public abstract class MessageBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// メッセージを表示する。skip なら全文を一度に出す。表示する文（改行込み）を返す
+	/// メッセージを表示する。skip なら全文を一度に出す。表示する文（折り返しの改行込み）を返す
 	/// </summary>
 	public virtual string Mes(string message, bool skip = false)
 	{
 		Setup();
 		if (textObject != null) Destroy(textObject);
+		foreach (GameObject g in rubyObjects) Destroy(g);
+		rubyObjects.Clear();
+		rubyEnds.Clear();
 
 		// @n で改行。各行はセーブ一覧と同じ規則で制御コードを取り除く
 		List<string> lines = new List<string>();
+		// %rbs親文字(読み)%rbe の親文字の位置（改行前の文の添字）、長さ、読み
+		List<KeyValuePair<int, int>> rubySpans = new List<KeyValuePair<int, int>>();
+		List<string> readings = new List<string>();
+		int offset = 0;
 		foreach (string part in (message ?? "").Split(new string[] { "@n" }, System.StringSplitOptions.None))
 		{
-			lines.Add(Localize.ScriptMes(part));
+			foreach (Match m in Regex.Matches(part, "%rbs([^(\\[{]+)[(\\[{]([^)\\]}]*)[)\\]}]"))
+			{
+				// 空の文は全角空白になるので、先頭の親文字は 0
+				int start = m.Index == 0 ? 0 : Localize.ScriptMes(part.Substring(0, m.Index)).Length;
+				rubySpans.Add(new KeyValuePair<int, int>(offset + start, Localize.ScriptMes(m.Groups[1].Value).Length));
+				readings.Add(m.Groups[2].Value);
+			}
+			string line = Localize.ScriptMes(part);
+			lines.Add(line);
+			offset += line.Length + 1;
 		}
 		string plain = string.IsNullOrEmpty(message) ? "" : string.Join("\n", lines);
-		text = Wrap(plain);
 
 		textObject = Game.NewText(PosX, PosY, Priority, "", fontSize, new Rect(), color, Game.TextAlign.None);
 		textObject.name = "text";
+		// 折り返しは表示される大きさで測る
+		TextMesh mesh = textObject.GetComponent<TextMesh>();
+		mesh.text = "あ";
+		em = textObject.Width();
+		float height = textObject.Height();
+		mesh.text = "あ\nあ";
+		linePitch = textObject.Height() - height;
+		text = Wrap(plain);
 		textObject.transform.SetParent(messageParent.transform);
 		textObject.transform.localPosition = Vector3.zero;
+
+		// ルビは rubySize（未設定なら本文の半分）で親文字の上の中央に置く
+		int size = rubySize > 0 ? rubySize : fontSize / 2;
+		FontResource font = FontManager.GetSystemFontResource();
+		for (int i = 0; RubyActive && i < rubySpans.Count; i++)
+		{
+			int start = rubySpans[i].Key, end = start + rubySpans[i].Value - 1;
+			if (rubySpans[i].Value <= 0 || end >= charIndex.Count || readings[i].Length == 0) continue;
+			float baseWidth = charX[end] + CharWidth(plain[end]) - charX[start];
+			GameObject ruby = Game.NewText(0, 0, Priority, readings[i], size, new Rect(), color, Game.TextAlign.None);
+			ruby.name = "ruby";
+			float width = ruby.Width();
+			// 親文字の字面の上端（行の上端から全角の高さ × A 下）に、ルビの字面の下端（ルビの上端から高さ × B）を合わせる
+			float y = -charLine[start] * linePitch - height * font.RubyPosScaleA + ruby.Height() * font.RubyPosScaleB;
+			ruby.transform.SetParent(messageParent.transform);
+			ruby.transform.localPosition = new Vector3(charX[start] + (baseWidth - width) / 2, y, 0);
+			rubyObjects.Add(ruby);
+			rubyEnds.Add(charIndex[end]);
+		}
 
 		skipping = skip;
 		count = skip ? text.Length : 0;
 		shown = -1;
 		Apply();
-		return plain;
+		return text;
 	}
 
 	// 全文を表示し終えたか
@@ -142,23 +195,34 @@ public abstract class MessageBase : MonoBehaviour
 		{
 			tm.text = s;
 		}
+		// ルビは親文字を出し終えてから出す
+		for (int i = 0; i < rubyObjects.Count; i++)
+		{
+			rubyObjects[i].SetActive(n > rubyEnds[i]);
+		}
 	}
 
 	float CharWidth(char c)
 	{
-		return c < 0x80 || (c >= 0xff61 && c <= 0xff9f) ? fontSize * 0.5f : fontSize;
+		return c < 0x80 || (c >= 0xff61 && c <= 0xff9f) ? em * 0.5f : em;
 	}
 
-	// 折り返し幅で改行を入れ、Width/Height/MesLastX/MesLastY を求める
+	// 折り返し幅で改行を入れ、Width/Height/MesLastX/MesLastY と文字ごとの位置を求める
 	string Wrap(string s)
 	{
 		StringBuilder sb = new StringBuilder();
 		float x = 0, maxX = 0;
 		int lineCount = 1;
+		charIndex.Clear();
+		charX.Clear();
+		charLine.Clear();
 		foreach (char c in s)
 		{
 			if (c == '\n')
 			{
+				charIndex.Add(sb.Length);
+				charX.Add(x);
+				charLine.Add(lineCount - 1);
 				sb.Append(c);
 				x = 0;
 				lineCount++;
@@ -172,15 +236,17 @@ public abstract class MessageBase : MonoBehaviour
 				x = 0;
 				lineCount++;
 			}
+			charIndex.Add(sb.Length);
+			charX.Add(x);
+			charLine.Add(lineCount - 1);
 			sb.Append(c);
 			x += w;
 			maxX = Mathf.Max(maxX, x);
 		}
-		float lineHeight = fontSize * 1.4f;
 		Width = maxX;
-		Height = s.Length == 0 ? 0 : lineCount * lineHeight;
+		Height = s.Length == 0 ? 0 : lineCount * linePitch;
 		MesLastX = (int)x;
-		MesLastY = -(int)(lineCount * lineHeight);
+		MesLastY = -(int)(lineCount * linePitch);
 		return sb.ToString();
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -37,6 +38,16 @@ public abstract class GameTest : IDisposable
 	protected static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }
 
 	protected static bool Loaded(string scene) { return Game.IsSceneLoaded(scene); }
+
+	/// <summary>Screen position of an object as the tree shows it (the first one of that path).</summary>
+	protected static Vector2 At(string path)
+	{
+		Match m = Regex.Match(Host.Tree(), "(?m)^" + Regex.Escape(path) + @"  @\((-?\d+),(-?\d+)\)");
+		Xunit.Assert.True(m.Success, path);
+		return new Vector2(int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value));
+	}
+
+	protected static void ClickOn(string path, int frames = 10) { Vector2 p = At(path); Host.Click(p.x, p.y); Host.Run(frames); }
 
 	protected static bool Logged(string text) { return Host.Log.Exists(l => l.Contains(text)); }
 

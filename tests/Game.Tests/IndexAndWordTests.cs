@@ -22,16 +22,6 @@ public class IndexAndWordTests : GameTest
 		SaveData.SaveCommon();
 	}
 
-	// Screen position of an object as the tree shows it.
-	static Vector2 At(string path)
-	{
-		Match m = Regex.Match(Host.Tree(), "(?m)^" + Regex.Escape(path) + @"  @\((-?\d+),(-?\d+)\)");
-		Assert.True(m.Success, path);
-		return new Vector2(int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value));
-	}
-
-	static void ClickOn(string path, int frames = 10) { Vector2 p = At(path); Host.Click(p.x, p.y); Host.Run(frames); }
-
 	static int Count(string line) { return Regex.Matches(Host.Tree(), "(?m)^" + Regex.Escape(line) + "  @").Count; }
 
 	string CommonJson { get { return File.ReadAllText(Path.Combine(SaveDir, "save", "release", "common.json")); } }

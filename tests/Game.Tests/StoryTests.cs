@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -73,18 +74,51 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void TheLogShowsEarlierLinesAndClosesBackToTheStory()
+	public void TheVoicePlaysAndTheLogShowsEarlierLinesAndPlaysItAgain()
 	{
 		StartFromTheTitle();
+		WaitFor(() => AudioSource.PlayLog.Contains("VoiceSource1:v_a001"), 60);
 		AdvanceTo("放課後はどこへ行く");
 		Key(KeyCode.C, 60);
 		WaitFor(() => Loaded("BacklogScene") && !Game.SceneChangeLock);
-		string tree = Host.Tree();
-		Assert.Contains("おはよう。今日から新しい学期だね。", tree);
-		Assert.Contains("log_vo_off", tree);	// the first line has a voice
+		Assert.Contains("おはよう。今日から新しい学期だね。", Host.Tree());
+		AudioSource.PlayLog.Clear();
+		ClickOn("BacklogScene/Scroll/log_object/log_vo_off");	// the first line's voice
+		Assert.Contains("VoiceSource1:v_a001", AudioSource.PlayLog);
 		Key(KeyCode.X, 60);
 		WaitFor(() => !Loaded("BacklogScene") && !Game.SceneChangeLock);
 		Assert.Equal("MainScene", ActiveScene);
 		Assert.True(Main.key.Enabled);
+	}
+
+	[Fact]
+	public void ALongLineIsWrappedInTheWindowAndTheLog()
+	{
+		StartFromTheTitle();
+		AdvanceTo("この行は長いので");
+		Wait(120);
+		Assert.Contains("\n", Message);
+		AdvanceTo("この行は一度に表示される。");	// the log lists the lines before the current one
+		Key(KeyCode.C, 60);
+		WaitFor(() => Loaded("BacklogScene") && !Game.SceneChangeLock);
+		TextMesh log = Object.FindObjectsOfType<TextMesh>().First(t => t.text.StartsWith("ユウ\nこの行は長いので"));
+		Bounds b = log.GetComponent<Renderer>().bounds;
+		Assert.Equal(3, log.text.Split('\n').Length);
+		Assert.InRange(b.min.x, -640, 640);
+		Assert.InRange(b.max.x, -640, 640);
+	}
+
+	[Fact]
+	public void AReadingShowsAboveItsWord()
+	{
+		StartFromTheTitle();
+		AdvanceTo("図書室に行くんだって？");
+		Wait(60);
+		const string ruby = "MainScene/ROOT/MESSAGE/Message/parent/message/ruby";
+		Assert.Equal("ほうかご", GameObject.Find(ruby).GetComponent<TextMesh>().text);
+		// 放課後 begins the second line, at x 210 and y 456 + one line
+		Vector2 p = At(ruby);
+		Assert.InRange(p.x, 211, 210 + 3 * 36 - 1);
+		Assert.InRange(p.y, 457, 456 + 36 - 1);
 	}
 }
