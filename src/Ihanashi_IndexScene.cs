@@ -83,8 +83,7 @@ public class Ihanashi_IndexScene : SceneBase
         }
         
         KeyInput.SetAutoOrder(indexButtons.ToArray());
-        // Throws when no chapter button was created.
-        key.FirstTarget = indexButtons[0].gameObject;
+        if (indexButtons.Count > 0) key.FirstTarget = indexButtons[0].gameObject;
     }   
 
     void Load()

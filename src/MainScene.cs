@@ -383,6 +383,12 @@ public class MainScene : SceneBase
 			case "GFlag":
 				SaveData.SetFlag(FlagType.Global, ArgInt(args, 0, 0), ArgOn(args, 1));
 				break;
+			case "TipsFlag":
+				SaveData.SetFlag(FlagType.Tips, ArgInt(args, 0, 0), ArgOn(args, 1));
+				break;
+			case "SystemFlag":
+				SaveData.SetFlag(FlagType.System, ArgInt(args, 0, 0), ArgOn(args, 1));
+				break;
 			case "Var":
 				int value;
 				if (int.TryParse(Arg(args, 1), out value)) SaveData.SetVariableInt(Arg(args, 0), value);
@@ -417,7 +423,7 @@ public class MainScene : SceneBase
 
 			//背景
 			case "Bg":
-				Bg(Arg(args, 0), skip ? "" : Arg(args, 1), ArgInt(args, 2, -1));
+				Bg(Arg(args, 0), skip ? "" : Arg(args, 1), ArgInt(args, 2, -1), ArgInt(args, 3, 0), ArgInt(args, 4, 0), ArgInt(args, 5, 0));
 				break;
 
 			//サウンド
@@ -538,8 +544,9 @@ public class MainScene : SceneBase
 				break;
 			case "ShogiTurn":
 				if (shogi == null) break;
-				slot.ShogiTurn = Arg(args, 0);
-				shogi.ShogiTurn(slot.ShogiTurn, skip ? 0 : ArgInt(args, 1, 1));
+				// 棋譜にない手は盤が受けないので、セーブにも残さない
+				if (Arg(args, 0) == "0" || shogi.FindTurnList(Arg(args, 0)).Count > 0) slot.ShogiTurn = Arg(args, 0);
+				shogi.ShogiTurn(Arg(args, 0), skip ? 0 : ArgInt(args, 1, 1));
 				break;
 			case "ShogiSelect":
 				ShogiSelect(args);
@@ -855,7 +862,8 @@ public class MainScene : SceneBase
 	#endregion
 
 	#region 背景・サウンド
-	void Bg(string image, string type, int time)
+	// direction（1 右 2 下 3 左 4 上から入る）と fade は、type が空のときに slideTime / fade の時間で効く
+	void Bg(string image, string type, int time, int direction = 0, int fade = 0, int slideTime = 0)
 	{
 		SaveData.Slot.ImgBack = image;
 		if (string.IsNullOrEmpty(image))
@@ -863,7 +871,7 @@ public class MainScene : SceneBase
 			bg.Destroy();
 			return;
 		}
-		bg.ImgBack(skip, type, time, ViewController.BgNumber(image), 0, 0, true, false, 0, 0, 0);
+		bg.ImgBack(skip, type, time, ViewController.BgNumber(image), 0, 0, true, false, direction, fade, slideTime);
 		GalleryDataManager.OpenGalleryByImage(image);
 	}
 
@@ -1311,6 +1319,11 @@ public class MainScene : SceneBase
 				CloseMenu();
 				paused = true;
 				Game.ChangeScene("Ihanashi_IndexScene");
+				break;
+			case "CHART":
+				CloseMenu();
+				paused = true;
+				ChartScene.OpenChartScene();
 				break;
 			case "TITLE":
 				key.ButtonInput = false;

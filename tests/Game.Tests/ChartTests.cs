@@ -81,23 +81,31 @@ public class ChartTests : GameTest
 	}
 
 	[Fact]
-	public void MarksTheCurrentPositionOfTheSlotsLastLabelWhichAlsoChoosesTheChart()
+	public void ChartFromTheStorysMenuMarksTheCurrentLabelWhichAlsoChoosesTheChart()
 	{
-		Start("TitleSubScene", 60);
+		Start("MainScene", 120);
 		SaveData.SetFlag(FlagType.Global, 1001, true);
-		SaveData.Slot.LastSaveLabel = "after";	// a slot in play, as the story leaves it
-		OpenChart();
+		AdvanceTo("図書室に行くんだって？");	// label "after"
+		Key(KeyCode.Z, 30);
+		ClickOn("MainScene/MENU/CHART");
+		WaitChart("G0004");
 		Vector2 marker = At(Find("Scroll/ui_chart/ch_no01"));
 		Vector2 chip = At(Chip("G0004"));
 		Assert.True(Near(chip.x, marker.x));
 		Assert.True(Near(chip.y - 70 * Zoom, marker.y));
 		Assert.Contains(Find("minimap/chips").GetComponentsInChildren<SpriteRenderer>(), r => r.color.r == 1 && r.color.g == 0 && r.color.b == 0);
 
-		// No chart given: the label's position picks CH0001 and its cell
 		Key(KeyCode.X);
 		WaitFor(() => !Loaded("ChartScene") && !Game.SceneChangeLock);
-		SaveData.Slot.LastSaveLabel = "episode01";
-		ChartScene.OpenChartScene();
+		Assert.Equal("MainScene", ActiveScene);
+		AdvanceTo("静かに本を読みたいんだ。");
+
+		// The title's EPISODE plays episode01, whose position is on CH0001
+		Start("TitleSubScene", 30);
+		Click(760, 550);
+		WaitFor(() => Loaded("MainScene") && Message != "");
+		Key(KeyCode.Z, 30);
+		ClickOn("MainScene/MENU/CHART");
 		WaitChart("G0101");
 		Assert.NotNull(Find("ui_chart/ch_title02"));
 		Assert.True(Near(At(Chip("G0101")).x, At(Find("Scroll/ui_chart/ch_no01")).x));

@@ -50,6 +50,21 @@ public class IndexAndWordTests : GameTest
 	}
 
 	[Fact]
+	public void TheMenusIndexWithNoChapterOpensEmptyAndBackResumesTheStory()
+	{
+		Start("MainScene", 120);
+		Key(KeyCode.Z, 30);
+		ClickOn("MainScene/MENU/INDEX");
+		Settle();
+		Assert.Equal("Ihanashi_IndexScene", ActiveScene);
+		Assert.DoesNotContain("idx_c0", Host.Tree());
+		Key(KeyCode.X, 10);
+		Settle();
+		Assert.Equal("MainScene", ActiveScene);
+		AdvanceTo("放課後はどこへ行く");
+	}
+
+	[Fact]
 	public void ExtraCalendarTabsShowTheUnlockedEntriesTheirBodyAndReadTheNovel()
 	{
 		SaveFlags(new[] { 1001 }, new int[0]);
@@ -153,6 +168,22 @@ public class IndexAndWordTests : GameTest
 	{
 		return Regex.Matches(Host.Tree(), "(?m)^Scroll/ch_c_off/Text\\(Clone\\)  @\\(-?\\d+,(-?\\d+)\\) text=\"No\\.(\\d+)\"")
 			.Cast<Match>().OrderBy(m => int.Parse(m.Groups[1].Value)).Select(m => int.Parse(m.Groups[2].Value)).ToList();
+	}
+
+	[Fact]
+	public void PlayingTheStoryUnlocksItsWordsInTheGlossary()
+	{
+		Start("MainScene", 120);
+		AdvanceTo("おしまい。");
+		Key(KeyCode.Return, 30);
+		WaitFor(() => Main.state == MainScene.State.Select);
+		Key(KeyCode.Return, 30);	// タイトルへ戻る
+		WaitFor(() => ActiveScene == "TitleSubScene" && !Game.SceneChangeLock);
+		Host.Click(TipsX, TipsY);
+		Settle();
+		Assert.Equal(new List<int> { 7, 4 }, Listed());
+		ClickOn("Scroll/ch_c_off");	// 放課後
+		Assert.Contains("text=\"授業が終わったあとの時間。\"", Host.Tree());
 	}
 
 	void Option() { Key(KeyCode.C, 10); Settle(); }
