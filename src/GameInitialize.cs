@@ -30,10 +30,10 @@ public static class GameInitialize
 	// シーン名
 	public const string SAVELOAD_SCENE_NAME = "SaveLoadScene";
 	public const string OPTION_SCENE_NAME = "OptionScene";
-	public const string GALLERY_SCENE_NAME = "Ihanashi_GalleryScene";
+	// ADV_SETTING.GalleryType：空白は GalleryScene（タブとミュージック）、Ihanashi は Ihanashi_GalleryScene
+	public static string GALLERY_SCENE_NAME { get { return DEFINITION.ADV_SETTING.GalleryType == "Ihanashi" ? "Ihanashi_GalleryScene" : "GalleryScene"; } }
 	public const string ENDLIST_SCENE_NAME = "EndlistScene2";
 	public const string EXTRA_SCENE_NAME = "Ihanashi_ExtraScene";
-	public const string TIPS_SCENE_NAME = "WordScene";
 
 	// Resources内のスクリーンショット用プレハブ
 	public const string ScreenShotCameraPrefabName = "Prefab/ScreenShotCamera";

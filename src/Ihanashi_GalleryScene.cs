@@ -136,7 +136,7 @@ public class Ihanashi_GalleryScene : SceneBase
                             movieCover.transform.SetParent(galleryGameButton.transform);
                             // With width 200 and height 150, the mark sits at (80, -55) from the
                             // button centre.
-                            movieCover.transform.localPosition = new Vector3((width - 40) / 2, -(height - 40) / 2, movieCover.transform.localPosition.z);
+                            movieCover.transform.localPosition = new Vector3((width - 40) / 2 / galleryGameButton.transform.localScale.x, -(height - 40) / 2 / galleryGameButton.transform.localScale.y, movieCover.transform.localPosition.z);
                         }
 
                         galleryGameButton.OnClicked = () => {

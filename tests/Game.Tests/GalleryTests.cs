@@ -5,7 +5,8 @@ using Xunit;
 /// <summary>The CG gallery (Ihanashi_GalleryScene), its movies, the tabbed gallery (GalleryScene) and its music player.</summary>
 public class GalleryTests : GameTest
 {
-	// def/gallerydef: group 1 = cg01a, cg01b (flags 1, 2); 2 = cg02 (3); 3 = movie op (4); 4 = cg03 (5); 5 = cg04 (6).
+	// def/gallerydef: group 1 = cg01a, cg01b (flags 1, 2); 2 = cg02, cg02b (3, 7); 3 = movie op (id 4, opened by 7,
+	// which showing cg02b sets); 4 = cg03 (5); 5 = cg04 (6).
 	// The grid is 2x2 (GALLERY in def_ui); def/mediadef lists music01..03, two seconds each.
 
 	// Gallery flags are kept in the common save, which is read at start.
@@ -62,7 +63,7 @@ public class GalleryTests : GameTest
 	[Fact]
 	public void AMovieEntryPlaysToItsEndOrUntilCancel()
 	{
-		Unlock(4);
+		Unlock(7);
 		Start("Ihanashi_GalleryScene", 30);
 		GameObject scene = Game.FindRootObject("Ihanashi_GalleryScene");
 		OpenGroup(KeyCode.DownArrow);
@@ -209,7 +210,7 @@ public class GalleryTests : GameTest
 	[Fact]
 	public void GroupsTakeTheFirstRowsThumbAndOpenByTheirFlags()
 	{
-		Unlock(2, 4);
+		Unlock(2, 7);
 		Start("Ihanashi_GalleryScene", 2);
 		Assert.Equal(5, GalleryDataManager.GetGalleryMaxNumber());
 		Assert.Equal("cg01_s", GalleryDataManager.GetGalleryData(1).thumb);

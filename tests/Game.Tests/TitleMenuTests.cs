@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -51,7 +53,6 @@ public class TitleMenuTests : GameTest
 	[Theory]
 	[InlineData(280, 390, "MainScene")]	// START
 	[InlineData(440, 390, "SaveLoadScene")]	// CONTINUE
-	[InlineData(280, 550, "Ihanashi_GalleryScene")]	// GALLERY
 	[InlineData(440, 550, "OptionScene")]	// OPTION
 	[InlineData(600, 390, "EndlistScene2")]	// ENDLIST
 	[InlineData(600, 550, "Ihanashi_ExtraScene")]	// EXTRA
@@ -62,6 +63,20 @@ public class TitleMenuTests : GameTest
 	{
 		Start("TitleSubScene", 30);
 		Click(x, y);
+		WaitFor(() => Loaded(scene) && !Game.SceneChangeLock);
+		Assert.Equal(scene, ActiveScene);
+	}
+
+	[Theory]
+	[InlineData("Ihanashi", "Ihanashi_GalleryScene")]
+	[InlineData("", "GalleryScene")]
+	public void GalleryTypePicksTheGalleryThatGalleryOpens(string type, string scene)
+	{
+		Start("TitleSubScene", 30);
+		var data = (Dictionary<string, Dictionary<string, DefData>>)typeof(DefFile)
+			.GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DefinitionManager.DEF_ADV);
+		data["ADV_SETTING"]["GalleryType"] = new DefData(type);
+		Click(280, 550);	// GALLERY
 		WaitFor(() => Loaded(scene) && !Game.SceneChangeLock);
 		Assert.Equal(scene, ActiveScene);
 	}
