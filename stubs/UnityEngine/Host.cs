@@ -86,6 +86,8 @@ namespace UnityEngine
                     }
                     var tm = g.GetComponent<TextMesh>();
                     if (tm != null) sb.Append(" text=\"" + (tm.text ?? "").Replace("\n", "\\n") + "\"");
+                    var au = g.GetComponent<AudioSource>();
+                    if (au != null && au.isPlaying && au.clip != null) sb.Append(" plays=" + au.clip.name);
                     if (sr != null && sr.color.a < 1f)
                         sb.Append(" alpha=" + sr.color.a.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
                     sb.Append('\n');
