@@ -378,16 +378,11 @@ public class MainScene : SceneBase
 
 			//フラグ・変数
 			case "Flag":
-				SaveData.SetFlag(FlagType.Local, ArgInt(args, 0, 0), ArgOn(args, 1));
-				break;
 			case "GFlag":
-				SaveData.SetFlag(FlagType.Global, ArgInt(args, 0, 0), ArgOn(args, 1));
-				break;
 			case "TipsFlag":
-				SaveData.SetFlag(FlagType.Tips, ArgInt(args, 0, 0), ArgOn(args, 1));
-				break;
 			case "SystemFlag":
-				SaveData.SetFlag(FlagType.System, ArgInt(args, 0, 0), ArgOn(args, 1));
+				FlagType type = name == "Flag" ? FlagType.Local : name == "GFlag" ? FlagType.Global : name == "TipsFlag" ? FlagType.Tips : FlagType.System;
+				SaveData.SetFlag(type, ArgInt(args, 0, 0), ArgOn(args, 1));
 				break;
 			case "Var":
 				int value;
