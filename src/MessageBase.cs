@@ -218,19 +218,10 @@ public abstract class MessageBase : MonoBehaviour
 		charLine.Clear();
 		foreach (char c in s)
 		{
-			if (c == '\n')
-			{
-				charIndex.Add(sb.Length);
-				charX.Add(x);
-				charLine.Add(lineCount - 1);
-				sb.Append(c);
-				x = 0;
-				lineCount++;
-				continue;
-			}
-			float w = CharWidth(c);
+			bool newline = c == '\n';
+			float w = newline ? 0 : CharWidth(c);
 			// 句読点は行頭に来ないように、はみ出しを許す
-			if (x + w > WrapWidth && x > 0 && c != '、' && c != '。')
+			if (!newline && x + w > WrapWidth && x > 0 && c != '、' && c != '。')
 			{
 				sb.Append('\n');
 				x = 0;
@@ -240,6 +231,12 @@ public abstract class MessageBase : MonoBehaviour
 			charX.Add(x);
 			charLine.Add(lineCount - 1);
 			sb.Append(c);
+			if (newline)
+			{
+				x = 0;
+				lineCount++;
+				continue;
+			}
 			x += w;
 			maxX = Mathf.Max(maxX, x);
 		}
