@@ -318,14 +318,14 @@ public class KeyInput : MonoBehaviour
 				case KeyInput.KeyPhase.Release: return
 						Input.GetKeyUp( alt )
 					||	Input.GetKeyUp( KeyCode.X )
-					||	Input.GetButtonDown("Cancel")
+					||	Input.GetButtonUp("Cancel")
 					||	Input.GetMouseButtonUp(1)
 					||	(SaveData.Common.SwapKey && MyAxisUpdate.isAxis( altAxis, altThres, phase ));
 				
 				default: return
 						Input.GetKey( alt )
 					||	Input.GetKey( KeyCode.X )
-					||	Input.GetButtonDown("Cancel")
+					||	Input.GetButton("Cancel")
 					||	Input.GetMouseButton(1)
 					||	(SaveData.Common.SwapKey && MyAxisUpdate.isAxis( altAxis, altThres, phase ));
 			}
@@ -345,13 +345,13 @@ public class KeyInput : MonoBehaviour
 				case KeyInput.KeyPhase.Release: return
 						Input.GetKeyUp( KeyCode.Joystick1Button3 )
 					||	Input.GetKeyUp( KeyCode.Z )
-					||	Input.GetButtonDown("Menu")
+					||	Input.GetButtonUp("Menu")
 					||	(SaveData.Common.SwapKey && MyAxisUpdate.isAxis( altAxis, altThres, phase ));
 				
 				default: return
 						Input.GetKey( KeyCode.Joystick1Button3 )
 					||	Input.GetKey( KeyCode.Z )
-					||	Input.GetButtonDown("Menu")
+					||	Input.GetButton("Menu")
 					||	(SaveData.Common.SwapKey && MyAxisUpdate.isAxis( altAxis, altThres, phase ));
 			}
 		}
@@ -370,13 +370,13 @@ public class KeyInput : MonoBehaviour
 				case KeyInput.KeyPhase.Release: return
 						Input.GetKeyUp( KeyCode.Joystick1Button2 )
 					||	Input.GetKeyUp( KeyCode.C )
-					||	Input.GetButtonDown("Option")
+					||	Input.GetButtonUp("Option")
 					||	(SaveData.Common.SwapKey && MyAxisUpdate.isAxis( altAxis, altThres, phase ));
 				
 				default: return
 						Input.GetKey( KeyCode.Joystick1Button2 )
 					||	Input.GetKey( KeyCode.C )
-					||	Input.GetButtonDown("Option")
+					||	Input.GetButton("Option")
 					||	(SaveData.Common.SwapKey && MyAxisUpdate.isAxis( altAxis, altThres, phase ));
 			}
 		}
@@ -392,12 +392,12 @@ public class KeyInput : MonoBehaviour
 				case KeyInput.KeyPhase.Release: return
 						Input.GetKeyUp( KeyCode.Joystick1Button7 )
 					||	Input.GetKeyUp( KeyCode.V )
-					||	Input.GetButtonDown("Plus");
+					||	Input.GetButtonUp("Plus");
 				
 				default: return
 						Input.GetKey( KeyCode.Joystick1Button7 )
 					||	Input.GetKey( KeyCode.V )
-					||	Input.GetButtonDown("Plus");
+					||	Input.GetButton("Plus");
 			}
 		}
 		bool MouseRightClick(KeyInput.KeyPhase phase=KeyInput.KeyPhase.Default)

@@ -50,6 +50,20 @@ public class TitleMenuTests : GameTest
 		Assert.True(Host.QuitRequested);
 	}
 
+	[Fact]
+	public void CancelClosesTheQuitDialogOnRelease()
+	{
+		Start("TitleSubScene", 30);
+		Click(1240, 40, 30);
+		Host.KeyDown(KeyCode.Escape);	// the Cancel button
+		Wait(30);
+		Assert.Contains("Dialog", Host.Tree());
+		Host.KeyUp(KeyCode.Escape);
+		Wait(30);
+		Assert.DoesNotContain("Dialog", Host.Tree());
+		Assert.False(Host.QuitRequested);
+	}
+
 	[Theory]
 	[InlineData(280, 390, "MainScene")]	// START
 	[InlineData(440, 390, "SaveLoadScene")]	// CONTINUE
