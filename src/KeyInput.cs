@@ -708,12 +708,12 @@ public class KeyInput : MonoBehaviour
 		}
 		
 		//カーソル移動
-		if(CursorInput)
+		if(CursorInput && target == null)
 		{
-			// This runs in the same frame as the block above when no arrow moved the target there.
-			// It is the path that brings the cursor back: an arrow press restores FirstTarget,
-			// which is usually the button that was last focused before a mouse click cleared the
-			// cursor.
+			// This runs only while no target is set; otherwise the block above alone reports the
+			// arrows. It is the path that brings the cursor back: an arrow press restores
+			// FirstTarget, which is usually the button that was last focused before a mouse click
+			// cleared the cursor.
 			var arrows = new Func<KeyInput.KeyPhase, bool>[]{ Up, Down, Left, Right };
 			var dirs = new Direction[]{ Direction.Up, Direction.Down, Direction.Left, Direction.Right };
 			for(int i = 0; i < 4; i++)

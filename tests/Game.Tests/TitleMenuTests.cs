@@ -64,6 +64,21 @@ public class TitleMenuTests : GameTest
 		Assert.False(Host.QuitRequested);
 	}
 
+	[Fact]
+	public void AHeldArrowIsReportedOnceAFrame()
+	{
+		Start("TitleSubScene", 30);
+		int holds = 0, releases = 0;
+		MenuKeys.OnArrowKeyHold = d => holds++;
+		MenuKeys.OnArrowKeyRelease = d => releases++;
+		Host.KeyDown(KeyCode.DownArrow);
+		Wait(10);	// a press, then nine frames held
+		Host.KeyUp(KeyCode.DownArrow);
+		Wait(5);
+		Assert.Equal(9, holds);
+		Assert.Equal(1, releases);
+	}
+
 	[Theory]
 	[InlineData(280, 390, "MainScene")]	// START
 	[InlineData(440, 390, "SaveLoadScene")]	// CONTINUE
