@@ -190,10 +190,9 @@ public class Scroll : MonoBehaviour
     }
 
     /// <summary>
-    /// The X defaults have min above max, which pins scrollX to float.MinValue on the next
-    /// DoScroll.
+    /// The X defaults leave horizontal scrolling unbounded.
     /// </summary>
-    public void SetScrollBounds(float yMin, float yMax, float xMin = float.MaxValue, float xMax = float.MinValue)
+    public void SetScrollBounds(float yMin, float yMax, float xMin = float.MinValue, float xMax = float.MaxValue)
     {
         this.yMin = yMin;
         this.yMax = yMax;

@@ -197,7 +197,7 @@ public class Scroll2 : MonoBehaviour
     /// <summary>
     /// Unlike Scroll, this overload also stores the viewport used by CenterToObject.
     /// </summary>
-    public void SetScrollBounds(Rect inRect, float yMin, float yMax, float xMin = float.MaxValue, float xMax = float.MinValue)
+    public void SetScrollBounds(Rect inRect, float yMin, float yMax, float xMin = float.MinValue, float xMax = float.MaxValue)
     {
         scrollInRect = inRect;
         this.yMin = yMin;
@@ -238,7 +238,7 @@ public class Scroll2 : MonoBehaviour
         }
         yMin = 0f - margin.y;
         yMax = Mathf.Max(num2 - num - inRect.height, 0f) + margin.height;
-        xMin = Mathf.Max(num4 - num3 - inRect.width, 0f) - margin.x;
+        xMin = 0f - Mathf.Max(num4 - num3 - inRect.width, 0f) - margin.x;
         xMax = 0f + margin.width;
         scrollX = 0f;
         scrollY = 0f;
@@ -286,7 +286,7 @@ public class Scroll2 : MonoBehaviour
         targetscale.x = SizeTo;
         targetscale.y = SizeTo;
         ScrollObject.transform.localScale = targetscale;
-        Vector2 pos = ScrollObject.transform.localPosition;
+        Vector2 pos = ScrollObject.transform.position;
         pos.x = (pos.x * SizeTo) / scale;
         pos.y = (pos.y * SizeTo) / scale;
         ScrollToPosition(pos);
