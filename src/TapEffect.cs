@@ -4,7 +4,7 @@ using UnityEngine;
 public class TapEffect : MonoBehaviour
 {
     /// <summary>
-    /// This adds a logo_large sprite at this object's origin, then ends after one frame.
+    /// This adds a logo_large sprite at this object's origin, then removes itself after one frame.
     /// </summary>
     IEnumerator Start()
     {
@@ -12,5 +12,6 @@ public class TapEffect : MonoBehaviour
         plate.transform.SetParent(transform);
         plate.transform.localPosition = Vector3.zero;
         yield return null;
+        Destroy(gameObject);
     }
 }

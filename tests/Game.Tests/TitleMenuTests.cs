@@ -79,6 +79,16 @@ public class TitleMenuTests : GameTest
 		Assert.Equal(1, releases);
 	}
 
+	[Fact]
+	public void TapEffectsDoNotPileUp()
+	{
+		Start("TitleSubScene", 30);
+		Click(600, 650);
+		Click(700, 650);
+		Click(800, 650, 10);
+		Assert.DoesNotContain("TapEffect(Clone)", Host.Tree());
+	}
+
 	[Theory]
 	[InlineData(280, 390, "MainScene")]	// START
 	[InlineData(440, 390, "SaveLoadScene")]	// CONTINUE
