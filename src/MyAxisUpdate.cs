@@ -11,6 +11,7 @@ public class MyAxisUpdate : MonoBehaviour {
 	/// </summary>
 	private static Dictionary<string, float> AxisLastValues = new Dictionary<string, float>();
 	private static Dictionary<string, float> AxisValues = new Dictionary<string, float>();
+	private static MyAxisUpdate instance;
 
 	static public bool IsAxisInput {
 		get {
@@ -27,6 +28,9 @@ public class MyAxisUpdate : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
+		// A second copy would update the shared values twice a frame, so only the first one stays.
+		if (instance != null) { Destroy(gameObject); return; }
+		instance = this;
 		DontDestroyOnLoad (gameObject);
 		Initialize();
 	}
