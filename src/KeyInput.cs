@@ -892,9 +892,9 @@ public class KeyInput : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Finds every 2D collider under the mouse. Results are sorted by sorting layer ID ascending,
-	/// then by sortingOrder descending, then by z ascending, so the first hit is treated as the
-	/// front-most. Callers rely on this order when they stop early at a Breakable button.
+	/// Finds every 2D collider under the mouse. Results are sorted by sorting layer draw order
+	/// descending, then by sortingOrder descending, then by z ascending, so the first hit is treated
+	/// as the front-most. Callers rely on this order when they stop early at a Breakable button.
 	/// </summary>
 	RaycastHit2D[] RaycastHitAll()
 	{
@@ -908,7 +908,7 @@ public class KeyInput : MonoBehaviour
 			if(rx == null || ry == null) return 0;
 			else if(x.collider.gameObject == y.collider.gameObject) return 0;
 			if(rx.sortingLayerID != ry.sortingLayerID){
-				return rx.sortingLayerID - ry.sortingLayerID;
+				return SortingLayer.GetLayerValueFromID(ry.sortingLayerID) - SortingLayer.GetLayerValueFromID(rx.sortingLayerID);
 			}
 			if(rx.sortingOrder != ry.sortingOrder){
 				return ry.sortingOrder - rx.sortingOrder;

@@ -51,6 +51,12 @@ namespace UnityEngine
         }
     }
 
+    // A layer's draw order: here the order in which its name was first used ("Default" first).
+    public struct SortingLayer
+    {
+        public static int GetLayerValueFromID(int id) => id;
+    }
+
     // World-space boxes of flat (x/y) shapes under a transform.
     internal static class MediaGeometry
     {
