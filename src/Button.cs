@@ -234,7 +234,8 @@ public class Button : SpriteBase
         {
             SelectedImage = null;
         }
-        NormalImage = GetComponent<SpriteRenderer>().sprite;
+        // While selected, the shown sprite is the selected one, not the normal one.
+        if (!isSelected) NormalImage = GetComponent<SpriteRenderer>().sprite;
     }
     public void SetSelectedImage_Key(string str)
     {

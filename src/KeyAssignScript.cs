@@ -14,6 +14,7 @@ public class KeyAssignScript : MonoBehaviour {
 	public KeyAssignType assignType;
 
 	private bool IsGamepad { get { return CheckGamePadInput.IsInputGamePad; } }
+	private bool wasGamepad;
 
 	/// <summary>
 	/// Runs every frame, so a settings change takes effect without any caller having to re-run the
@@ -22,9 +23,11 @@ public class KeyAssignScript : MonoBehaviour {
 	private void Update() {
 		GameObject thisGameObject = this.keyAssignParent;
 		// 表示状態が設定と食い違っていれば同期する。
-		if (thisGameObject != null && thisGameObject.gameObject.activeSelf != SaveData.Common.KeyAssign) {
-			// The layout is recomputed only when the active state differs from the setting. That
-			// avoids repositioning on every frame.
+		if (thisGameObject != null && (thisGameObject.gameObject.activeSelf != SaveData.Common.KeyAssign || this.wasGamepad != this.IsGamepad)) {
+			// The layout is recomputed only when the active state differs from the setting or the
+			// device changed, since the guide's width depends on it. That avoids repositioning on
+			// every frame.
+			this.wasGamepad = this.IsGamepad;
 			this.KeyAssignUpdate();
 		}
 
