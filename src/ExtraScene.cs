@@ -147,16 +147,20 @@ public class ExtraScene : SceneBase
 		pageCount = 0;
 		page(pageCount);
 
-		// Both values are 1-based and must both be set. The section is used as a button index, so
-		// section N has to be the Nth entry after sorting. They are reset afterwards so they apply
-		// only once.
+		// Both values are 1-based and must both be set. The button is the entry's place among the
+		// chapter's unlocked entries; a locked entry selects none. They are reset afterwards so they
+		// apply only once.
 		if (InitialChapter != -1 && InitialSection != -1)
 		{
 			page(InitialChapter - 1);
 			var extra = Find(InitialChapter, InitialSection);
 			Show(extra);
-			scroll.CenterToObject(buttonList[InitialSection - 1]);
-			key.FirstTarget = buttonList[InitialSection - 1].gameObject;
+			int index = pageExtraList.IndexOf(extra);
+			if (index >= 0)
+			{
+				scroll.CenterToObject(buttonList[index]);
+				key.FirstTarget = buttonList[index].gameObject;
+			}
 			InitialChapter = InitialSection = -1;
 		}
 	}
@@ -206,13 +210,14 @@ public class ExtraScene : SceneBase
 
 		scroll.Clear(false);
 
-		// A chapter with no unlocked entries shows "No Data" and leaves no cursor target.
+		// A chapter with no unlocked entries shows "No Data" (held in text, so the next page
+		// removes it) and leaves no cursor target.
 		if (pageExtraList.Count == 0)
 		{
 			key.ClearCursor();
 			key.FirstTarget = null;
 
-			Game.NewText(80, 160, 100, "No Data", 40, new Rect(80, 160, 1120, 530), default(Color),
+			text = Game.NewText(80, 160, 100, "No Data", 40, new Rect(80, 160, 1120, 530), default(Color),
 				Game.TextAlign.Center);
 			return;
 		}

@@ -127,11 +127,11 @@ public class GalleryDataManager
           {
               if (data.type == GalleryType.Image)
               {
-                  // This matches the exact path of Image entries only, and sets the flag by entry
-                  // id, not by openFlag.
-                  if (image.Equals(data.path) && !SaveData.GetFlag(FlagType.Gallery, data.id))
+                  // This matches the exact path of Image entries only, and sets the entry's openFlag,
+                  // which the gallery reads.
+                  if (image.Equals(data.path) && !SaveData.GetFlag(FlagType.Gallery, data.openFlag))
                   {
-                    SaveData.SetFlag(FlagType.Gallery, data.id);
+                    SaveData.SetFlag(FlagType.Gallery, data.openFlag);
                   }
               }
           }

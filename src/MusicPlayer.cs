@@ -213,6 +213,8 @@ public class MusicPlayer : MonoBehaviour
     public void AddMusicData(MusicData musicData)
     {
         MusicList.Add(musicData);
+        // A track added while shuffling joins the end of the shuffle order.
+        if (mode == PlayMode.Shuffle) shuffleIndex.Add(MusicList.Count - 1);
     }
 
     public void Play()
@@ -458,7 +460,7 @@ public class MusicPlayer : MonoBehaviour
             }
 
             // Sorting by a fresh Guid per element gives a random permutation. The order is rebuilt
-            // every time Shuffle is switched on, and later AddMusicData calls are not added to it.
+            // every time Shuffle is switched on; AddMusicData appends later tracks to it.
             shuffleIndex = shuffleIndex.OrderBy(a => Guid.NewGuid()).ToList();
         }
 
@@ -547,9 +549,8 @@ public class MusicPlayer : MonoBehaviour
             }
             else
             {
-                // If the shuffle order is empty, this throws. That happens when Shuffle was turned
-                // on while MusicList was empty, or when tracks were added after the shuffle.
-                nextIndex = shuffleIndex[0];
+                // An empty shuffle order (no tracks) gives -1, which Play(int) ignores.
+                nextIndex = shuffleIndex.Count > 0 ? shuffleIndex[0] : -1;
             }
 
             Play(nextIndex);
@@ -582,7 +583,7 @@ public class MusicPlayer : MonoBehaviour
             // the shuffle order.
             if (currentIndex2 - 1 < 0)
             {
-                nextIndex = shuffleIndex[shuffleIndex.Count - 1];
+                nextIndex = shuffleIndex.Count > 0 ? shuffleIndex[shuffleIndex.Count - 1] : -1;
             }
             else
             {

@@ -222,6 +222,8 @@ public class MusicPlayer_old : MonoBehaviour
     public void AddMusicData(MusicData musicData)
     {
         MusicList.Add(musicData);
+        // A track added while shuffling joins the end of the shuffle order.
+        if (modeShuffle) shuffleIndex.Add(MusicList.Count - 1);
     }
 
     /// <summary>
@@ -446,8 +448,8 @@ public class MusicPlayer_old : MonoBehaviour
         {
             modeRepeat = false;
 
-            // The order is rebuilt only when shuffle is turned on. Tracks added later are not in
-            // it until shuffle is toggled again.
+            // The order is rebuilt when shuffle is turned on; AddMusicData appends tracks added
+            // later.
             shuffleIndex = new List<int>();
 
             for (var i = 0; i < MusicList.Count; i++)
@@ -536,8 +538,9 @@ public class MusicPlayer_old : MonoBehaviour
             }
             else
             {
-                // At the end of the shuffle order, playback wraps to its start.
-                nextIndex = shuffleIndex[0];
+                // At the end of the shuffle order, playback wraps to its start. An empty order
+                // gives -1, which Play(int) ignores.
+                nextIndex = shuffleIndex.Count > 0 ? shuffleIndex[0] : -1;
             }
 
             Play(nextIndex);
@@ -575,7 +578,7 @@ public class MusicPlayer_old : MonoBehaviour
             // Going back from the first shuffled entry, or from -1, wraps to the last one.
             if (shuffleCurrentIndex - 1 < 0)
             {
-                nextIndex = shuffleIndex[shuffleIndex.Count - 1];
+                nextIndex = shuffleIndex.Count > 0 ? shuffleIndex[shuffleIndex.Count - 1] : -1;
             }
             else
             {

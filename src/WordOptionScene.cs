@@ -226,16 +226,16 @@ public sealed class WordOptionScene : SceneBase
 		
 		if(order == WordScene.SortOrder.S0)
 		{
-			button1.SetImage("as_b02_on");
-			button2.SetImage("as_b00_gray");
+			button1.SetImage("as_b00_on");
+			button2.SetImage("as_b02_gray");
 		}else if(order == WordScene.SortOrder.S1)
 		{
-			button1.SetImage("as_b02_gray");
-			button2.SetImage("as_b00_on");
+			button1.SetImage("as_b00_gray");
+			button2.SetImage("as_b02_on");
 		}else if(order == WordScene.SortOrder.S2)
 		{
-			button1.SetImage("as_b02_gray");
-			button2.SetImage("as_b00_gray");
+			button1.SetImage("as_b00_gray");
+			button2.SetImage("as_b02_gray");
 		}
 		
 		for(int i = 0; i < 6; i++)

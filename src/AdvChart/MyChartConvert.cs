@@ -71,14 +71,14 @@ namespace AdvChart {
 		}
 
 		/// <summary>
-		/// Text width is not written, so a custom width is lost when the row is saved and read
-		/// back.
+		/// A custom (positive) text width is written as the fourth field, as StrToGridGraphic reads it.
 		/// </summary>
 		public static string GridGraphicToStr(string ID, GridGraphic gridGraphic){
-			string[] param = new string[3];
+			string[] param = new string[gridGraphic.textWidth > 0 ? 4 : 3];
 			param [0] = ID;
 			param [1] = gridGraphic.ImageName;
 			param [2] = gridGraphic.stopImageName;
+			if (gridGraphic.textWidth > 0) param [3] = gridGraphic.textWidth.ToString ();
 			return string.Join (",",param);
 		}
 

@@ -224,6 +224,9 @@ public class ChartTests : GameTest
 		string id;
 		Assert.Equal(120, MyChartConvert.StrToGridGraphic("GN03,on,off,120", out id).textWidth);
 		Assert.Equal(-1, MyChartConvert.StrToGridGraphic("GN03,on,off,0", out id).textWidth);
+		// a custom width is written back and reads the same
+		Assert.Equal(120, MyChartConvert.StrToGridGraphic(MyChartConvert.GridGraphicToStr("GN03", new GridGraphic("on", "off", 120)), out id).textWidth);
+		Assert.Equal("GN03,on,off", MyChartConvert.GridGraphicToStr("GN03", new GridGraphic("on", "off")));
 		GridGraphic gg = MyChartConvert.StrToGridGraphic("GN09", out id);
 		Assert.Equal("GN09", id);
 		Assert.Null(gg.ImageName);

@@ -208,6 +208,32 @@ public class GalleryTests : GameTest
 	}
 
 	[Fact]
+	public void ShuffleOnAnEmptyListDoesNothingAndTakesTracksAddedLater()
+	{
+		Start("GalleryScene", 30);
+		CustomMenuSceneBase scene = Game.FindRootObject("GalleryScene").GetComponent<CustomMenuSceneBase>();
+		MusicPlayer music = new GameObject("P").AddComponent<MusicPlayer>();
+		music.Create(scene, 10);
+		music.Shuffle();
+		music.PlayNext();
+		music.PlayBefore();
+		Assert.Null(music.LastMusicData);
+		music.AddMusicData(new MusicData("Track One", "music01"));
+		music.PlayNext();
+		Assert.Equal("Track One", music.LastMusicData.Title);
+
+		MusicPlayer_old old = new GameObject("O").AddComponent<MusicPlayer_old>();
+		old.Create(scene, 10);
+		old.Shuffle();
+		old.PlayNext();
+		old.PlayBefore();
+		Assert.Null(old.LastMusicData);
+		old.AddMusicData(new MusicData("Track One", "music01"));
+		old.PlayBefore();
+		Assert.Equal("Track One", old.LastMusicData.Title);
+	}
+
+	[Fact]
 	public void GroupsTakeTheFirstRowsThumbAndOpenByTheirFlags()
 	{
 		Unlock(2, 7);
@@ -240,5 +266,12 @@ public class GalleryTests : GameTest
 		Assert.False(SaveData.GetFlag(FlagType.Gallery, 4));
 		Assert.False(SaveData.GetFlag(FlagType.Gallery, 5));
 		Assert.Equal("cg02", Assert.Single(GalleryDataManager.GetOpened(2)).path);
+
+		// an entry whose open flag differs from its id opens by its open flag
+		GalleryDataManager.GetGalleryData(4).AddData(8, GalleryType.Image, "cg03b", 9);
+		GalleryDataManager.OpenGalleryByImage("cg03b");
+		Assert.True(SaveData.GetFlag(FlagType.Gallery, 9));
+		Assert.False(SaveData.GetFlag(FlagType.Gallery, 8));
+		Assert.Equal("cg03b", Assert.Single(GalleryDataManager.GetOpened(4)).path);
 	}
 }

@@ -90,6 +90,29 @@ public class IndexAndWordTests : GameTest
 	}
 
 	[Fact]
+	public void ExtraCalendarOpensOnAnEntryAfterALockedOneAndNoDataGoesWithItsChapter()
+	{
+		// 1002 alone: chapter 1 is empty, chapter 2 holds section 2 but not section 1
+		SaveFlags(new[] { 1002 }, new int[0]);
+		Start("ExtraScene", 30);
+		Assert.Contains("text=\"No Data\"", Host.Tree());
+		Click(80, 120, 10);	// chapter 2
+		Assert.DoesNotContain("No Data", Host.Tree());
+		Assert.Contains("Scroll/ch_b_off/Text(Clone)  @(90,231) text=\"after\"", Host.Tree());
+
+		// the scene's start section set before it starts, as its public fields allow
+		Start("ExtraScene", 0);
+		ExtraScene extra = Game.FindRootObject("ExtraScene").GetComponent<ExtraScene>();
+		extra.InitialChapter = 2;
+		extra.InitialSection = 2;
+		Wait(30);
+		Assert.False(Logged("ArgumentOutOfRangeException"));
+		Assert.DoesNotContain("No Data", Host.Tree());
+		Assert.Contains("text=\"放課後のつづきの話。\"", Host.Tree());
+		Assert.Equal("after", extra.key.FirstTarget.GetComponentInChildren<TextMesh>().text);
+	}
+
+	[Fact]
 	public void CharacterBookShowsUnlockedSlotsAndACharactersVariantsByPage()
 	{
 		SaveFlags(new[] { 1001 }, new int[0]);
@@ -215,13 +238,20 @@ public class IndexAndWordTests : GameTest
 		Assert.Contains("103,True", CommonJson);
 	}
 
+	// the sort key buttons are named after the images they were made with
+	static Button SortButton(string name) { return GameObject.Find("WordOptionScene/" + name).GetComponent<Button>(); }
+
 	[Fact]
 	public void SortOptionsReorderTheListOnlyOnOkAndStayInTheCommonSave()
 	{
 		OpenGlossary();
 		Option();
 		Assert.Equal("WordOptionScene", ActiveScene);
+		Assert.Equal("as_b00_on", SortButton("as_b00_off").NormalImageName);	// each sort key keeps its own label
+		Assert.Equal("as_b02_gray", SortButton("as_b02_off").NormalImageName);
 		Click(390, 200);	// second sort key
+		Assert.Equal("as_b00_gray", SortButton("as_b00_off").NormalImageName);
+		Assert.Equal("as_b02_on", SortButton("as_b02_off").NormalImageName);
 		Click(1010, 200);	// ascending
 		OkOption();
 		Assert.Equal(new List<int> { 2, 3, 1, 4, 6, 7, 8 }, Listed());
