@@ -102,7 +102,7 @@ public partial class ChartScene
 
         // Picks whichever axis is tighter for a 100 by 400 area; scale is capped at 1, i.e. at
         // most 8 units per cell.
-        if ((ListChips_maxX - ListChips_minX) * minimapSizeY < (ListChips_maxY) * minimapSizeX)
+        if ((ListChips_maxX - ListChips_minX) * minimapSizeY < (ListChips_maxY - ListChips_minY) * minimapSizeX)
         {
             chipscale = (minimapSizeY / ((ListChips_maxY - ListChips_minY) * MinimapChipSize));
         }

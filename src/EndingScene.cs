@@ -603,8 +603,8 @@ public class EndingScene : SceneBase
     /// </summary>
     void StopBGM()
     {
-        // Assumes audioSource exists; it is only reached after a clip has been assigned.
-        audioSource.Stop();
+        // A fade with no earlier PlayBGM has no audio source to stop.
+        if (audioSource != null) audioSource.Stop();
         VolumeBGM_fade = 1;
         time_FadeBGM_start = 0;
         time_FadeBGM_end = 0;

@@ -422,9 +422,8 @@ public class Ihanashi_ExtraScene : SceneBase
         // カーソル移動
         KeyInput.SetAutoOrder(new List<Button>(buttonList.Values).ToArray(),
                 1.0f, 1.0f, float.MaxValue, float.MaxValue);
-        // Throws if GALLERY is not in the menu list or has no off image, because the dictionary
-        // indexer requires the key.
-        key.FirstTarget = buttonList["GALLERY"].gameObject;
+        // A menu without GALLERY (or with no off image for it) leaves the first target unset.
+        if (buttonList.ContainsKey("GALLERY")) key.FirstTarget = buttonList["GALLERY"].gameObject;
     }
 
     /// <summary>

@@ -15,6 +15,8 @@ public class MenuContentElementSaveLoad : MenuContentElementBase
 	private TextMesh messageText2;
 
 	private SpriteRenderer icon;
+	// The auto-save thumbnail, made once and reused by every SetSlot of slot 0.
+	private Sprite autoThumb;
 
 	public int Slot { get { return slot; } }
 
@@ -60,8 +62,8 @@ public class MenuContentElementSaveLoad : MenuContentElementBase
 			//Thumb
 			if( slot == 0 ) {
 				Texture2D tex = Game.LoadImage("save_auto", true);
-				var sp = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), 100);
-				thumb.sprite = sp;
+				if( autoThumb == null ) autoThumb = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), 100);
+				thumb.sprite = autoThumb;
 			} else {
 				Sprite sp = SaveData.GetThumbSprite(this.slot);
 				thumb.sprite = sp;
@@ -103,8 +105,8 @@ public class MenuContentElementSaveLoad : MenuContentElementBase
 					break;
 			}
 			if( iconTex != null ) {
-				var sp = Sprite.Create(iconTex, new Rect(0f, 0f, iconTex.width, iconTex.height), new Vector2(0.5f, 0.5f), 100);
-				icon.sprite = sp;
+				// A new sprite only when the icon's image changes.
+				if( icon.sprite == null || icon.sprite.texture != iconTex ) icon.sprite = Sprite.Create(iconTex, new Rect(0f, 0f, iconTex.width, iconTex.height), new Vector2(0.5f, 0.5f), 100);
 				icon.gameObject.SetActive(true);
 			} else {
 				icon.gameObject.SetActive(false);

@@ -236,7 +236,7 @@ public class Shogi : MonoBehaviour {
 	//駒の移動アニメーション
 	public void MoveAnimation(SpriteBase obj, int[] from, int[] to, Action callback) {
 		// A drop passes the same square as from and to, so only the scale pulse plays.
-		if (obj==null && from[0]!=0 && to[0]!=0) {
+		if (obj==null) {
 			Debug.Log("移動元には駒がありません/"+from[0]+","+from[1]);
 			return;
 		}

@@ -509,7 +509,7 @@ public class WordScene : SceneBase
 
         foreach (var w in buttonList.Values)
         {
-            if (w.id == f.s0)
+            if (w.id == f.s0 && !f.Equals(default(Word)))
             {
                 w.button.SetImage("ch_c_on", "ch_c_on");
                 if (w.newSprite != null)
