@@ -22,8 +22,8 @@ public class FollowFade : MonoBehaviour {
 		var parent = this.gameObject.transform.parent;
 		gameObject.SetColor(parent.gameObject.GetColor());
 
-		// The material colour is copied only when the parent has a Renderer.
-		if(parent.GetComponent<Renderer>() != null && parent.GetComponent<Renderer>() != null)
+		// The material colour is copied only when the parent and this object both have a Renderer.
+		if(parent.GetComponent<Renderer>() != null && this.gameObject.GetComponent<Renderer>() != null)
 			this.gameObject.GetComponent<Renderer>().material.color = parent.GetComponent<Renderer>().material.color;
 
 		

@@ -12,6 +12,7 @@ public sealed class Game : MonoBehaviour
 	private static Stack<GameObject> sceneHistory = new Stack<GameObject>();
 
 	private static Queue<string> ToastQueue = new Queue<string>();
+	private static Coroutine ToastCoroutine;
 	public static int Layer = 0;
 	public const int LayerUI = 100;
 	public const int LayerBG = -1;
@@ -459,9 +460,7 @@ public sealed class Game : MonoBehaviour
 
 		if (drawMode != SpriteDrawMode.Simple) {
 			g.GetComponent<SpriteRenderer>().drawMode = drawMode;
-			// This compares the nullable size with zero, so a null size passes and sets the
-			// renderer size to zero.
-			if (size != Vector2.zero) {
+			if (sizeValue != Vector2.zero) {
 				g.GetComponent<SpriteRenderer>().size = MyResolutionSystem.Conversion(sizeValue) / s.pixelsPerUnit;
 			}
 		}
@@ -1061,7 +1060,7 @@ public sealed class Game : MonoBehaviour
 	/// <summary>
 	/// Only one toast exists at a time, found by the name "Toast". New messages wait in ToastQueue
 	/// and are shown 0.5 seconds after the previous toast is destroyed. Immediately drops the queue
-	/// and stops every coroutine on Mono, which includes unrelated ones.
+	/// and stops the shown toast's timer.
 	/// </summary>
 	public static void ShowToast(string str, bool Immediately = false) {
 		Debug.Log("Toast" + ToastQueue.Count);
@@ -1069,7 +1068,7 @@ public sealed class Game : MonoBehaviour
 		if (toast != null) {
 			if (Immediately) {
 				ToastQueue.Clear();
-				Mono.StopAllCoroutines();
+				Mono.StopCoroutine(ToastCoroutine);
 				Destroy(toast);
 			} else {
 				ToastQueue.Enqueue(str);
@@ -1093,10 +1092,10 @@ public sealed class Game : MonoBehaviour
 
 		iTween.MoveTo(g, new Vector3(0, -72, 0), 0.3f);
 		// Timing: 0.3 s to slide in, 2 s on screen, 0.3 s to slide out, then destroy.
-		Mono.StartCoroutine(Delay(0.3f, () => {
-			Mono.StartCoroutine(Delay(2.0f, () => {
+		ToastCoroutine = Mono.StartCoroutine(Delay(0.3f, () => {
+			ToastCoroutine = Mono.StartCoroutine(Delay(2.0f, () => {
 				iTween.MoveTo(g, new Vector3(0, 72, 0), 0.3f);
-				Mono.StartCoroutine(Delay(0.3f, () => {
+				ToastCoroutine = Mono.StartCoroutine(Delay(0.3f, () => {
 					Destroy(g);
 					if (ToastQueue.Count > 0) {
 						Mono.StartCoroutine(Delay(0.5f, () => {
@@ -1174,11 +1173,8 @@ public sealed class Game : MonoBehaviour
 				Layer += 10;
 				ope = SceneManager.LoadSceneAsync(name, LoadSceneMode.Additive);
 				SceneBase scene = g.GetComponent<SceneBase>();
-				// WaitWhile waits while the predicate is true, so passing ope.isDone makes this
-				// wait only while the load is already done; the deactivation then runs one frame
-				// later through Delay.
 				Mono.StartCoroutine(Game.WaitWhile(() => {
-					return ope.isDone;
+					return !ope.isDone;
 				}, () => {
 					Game.Mono.StartCoroutine(Game.Delay(0.01f, () => {
 						scene.gameObject.SetActive(false);
@@ -1274,7 +1270,7 @@ public sealed class Game : MonoBehaviour
 	/// Returns to the previous scene on the history stack. The fade-in is started in the same
 	/// callback as the unload, so it overlaps the unload. With a single scene loaded it falls back
 	/// to loading name in Single mode; if name is null or empty in that case, nothing is loaded and
-	/// SceneChangeLock is never released.
+	/// SceneChangeLock is released.
 	/// </summary>
 	public static void ReturnScene(string name, float fadeTime, bool immediate, UnityAction OnEnd) {
 		if (SceneChangeLock) {
@@ -1305,7 +1301,7 @@ public sealed class Game : MonoBehaviour
 				Scene unloadScene = SceneManager.GetActiveScene();
 				AsyncOperation op = SceneManager.UnloadSceneAsync(unloadScene);
 				Game.Mono.StartCoroutine(Game.WaitWhile(() => {
-					return op.isDone;
+					return !op.isDone;
 				}, () => {
 					// After the top scene unloads, the scene that owns the popped root becomes
 					// active again, so objects made from now on are parented under it.
@@ -1321,6 +1317,8 @@ public sealed class Game : MonoBehaviour
 				Layer = 0;
 				AsyncOperation ope = SceneManager.LoadSceneAsync(name, LoadSceneMode.Single);
 				Mono.StartCoroutine(ChangeSceneNext(ope, fadeTime, false, OnEnd));
+			} else {
+				SceneChangeLock = false;
 			}
 		}));
 	}

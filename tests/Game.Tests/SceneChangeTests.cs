@@ -84,4 +84,59 @@ public class SceneChangeTests : GameTest
 		WaitFor(() => !Game.SceneChangeLock);
 		Assert.Equal("TitleScene", ActiveScene);
 	}
+
+	[Fact]
+	public void ReturningWaitsForTheUnloadAndAReturnWithNothingToLoadFreesTheLock()
+	{
+		Start("TitleScene", 10);
+		Game.ChangeScene("TitleSubScene");
+		WaitFor(() => !Game.SceneChangeLock);
+		bool goneAtEnd = false;
+		Game.ReturnScene(null, 0.5f, () => { goneAtEnd = !Loaded("TitleSubScene"); });
+		WaitFor(() => !Game.SceneChangeLock);
+		// the end comes only once the top scene is gone
+		Assert.True(goneAtEnd);
+		Assert.Equal("TitleScene", ActiveScene);
+
+		// one scene loaded and no name: nothing to load, and later changes still run
+		Game.ReturnScene();
+		WaitFor(() => !Game.SceneChangeLock);
+		Game.ChangeScene("TitleSubScene");
+		WaitFor(() => !Game.SceneChangeLock);
+		Assert.Equal("TitleSubScene", ActiveScene);
+	}
+
+	[Fact]
+	public void AnImmediateToastReplacesTheShownOneAndLeavesASceneChangeRunning()
+	{
+		Start("TitleScene", 10);
+		Game.ShowToast("first");
+		Game.ChangeScene("TitleSubScene");
+		Game.ShowToast("second", true);
+		WaitFor(() => !Game.SceneChangeLock, 300);
+		Assert.Equal("TitleSubScene", ActiveScene);
+		Assert.Contains("text=\"second\"", Host.Tree());
+		Assert.DoesNotContain("text=\"first\"", Host.Tree());
+		WaitFor(() => GameObject.Find("Toast") == null, 300);
+	}
+
+	[Fact]
+	public void ASlicedSpriteWithoutASizeKeepsItsImageSizeAndAChildFollowsItsParentsFade()
+	{
+		Start("TitleScene", 10);
+		SpriteBase sliced = Game.NewSpriteSlice(0, 0, "white");
+		Assert.NotEqual(Vector2.zero, sliced.GetComponent<SpriteRenderer>().size);
+
+		// a child with no renderer of its own takes its parent's colour
+		SpriteBase parent = Game.NewSprite(0, 0, "white");
+		parent.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0.25f);
+		GameObject child = new GameObject("child");
+		child.transform.parent = parent.transform;
+		SpriteBase grandchild = Game.NewSprite(0, 0, "white");
+		grandchild.transform.parent = child.transform;
+		child.AddComponent<FollowFade>();
+		Wait(3);
+		Assert.False(Logged("NullReferenceException"));
+		Assert.Equal(0.25f, grandchild.GetComponent<SpriteRenderer>().color.a);
+	}
 }
