@@ -360,8 +360,7 @@ public class SoundController : MonoBehaviour {
 
 		sound.bgmFadeCountTime = 0;
 		sound.bgmFadeMaxTime = 0f;
-		// An unknown number leaves BGM empty, so the bundle path's Split('/')[1] has no second
-		// element.
+		// An unknown number leaves BGM empty, and no clip is loaded.
 		string BGM = "";
 		if(BGMPath.ContainsKey(bgmNum.ToString()))
 		{
@@ -371,7 +370,7 @@ public class SoundController : MonoBehaviour {
 		if(GameInitialize.UseSoundAssetBundle)
 		{
 			AssetBundle bdl = Game.OpenBundle("sound.unity3d");
-			sound.currentPlayBgm = bdl.LoadAsset<AudioClip>(BGM.Split('/')[1]);
+			sound.currentPlayBgm = BGM.Length == 0 ? null : bdl.LoadAsset<AudioClip>(BGM.Split('/')[1]);
 		}
 		else
 			sound.currentPlayBgm = AssetBundleManager.LoadClip(BGM, true);
@@ -428,7 +427,7 @@ public class SoundController : MonoBehaviour {
 	//BGM再演奏
 	public static void RePlayBGM()
 	{
-		// Unlike the other entry points, this uses sound without calling Find() first.
+		if(!Find()) return;
 		if(sound.currentPlayBgmNum >= 0)
 		{
 			PlayBGM(sound.currentPlayBgmNum);
@@ -555,6 +554,7 @@ public class SoundController : MonoBehaviour {
 	public static void PlayME(int meNum, float currentVolume = 1f)
 	{
 		if(!Find()) return;
+		if(!SEPath.ContainsKey(meNum.ToString())) return;
 
 		sound.meFadeCountTime = 0;
 		sound.meFadeMaxTime = 0f;
@@ -562,7 +562,7 @@ public class SoundController : MonoBehaviour {
 		if(GameInitialize.UseSoundAssetBundle)
 		{
 			AssetBundle bdl = Game.OpenBundle("sound.unity3d");
-			// ME numbers are looked up in the SE table, and a missing key throws here.
+			// ME numbers are looked up in the SE table.
 			sound.currentPlayMe = bdl.LoadAsset<AudioClip>(SEPath[meNum.ToString()].Split('/')[1]);
 		}
 		else

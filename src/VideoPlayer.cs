@@ -64,6 +64,12 @@ public class VideoPlayer : MonoBehaviour
         }));
 
         Debug.Log("Start Mivie");
+        UnityEngine.Video.VideoPlayer player = target.AddComponent<UnityEngine.Video.VideoPlayer>();
+        player.renderMode = VideoRenderMode.CameraNearPlane;
+        player.targetCamera = Camera.main;
+        player.clip = AssetBundleManager.LoadVideoClip(movieName);
+        player.loopPointReached += V_loopPointReached;
+        player.Play();
     }
     static void V_loopPointReached(UnityEngine.Video.VideoPlayer source)
     {

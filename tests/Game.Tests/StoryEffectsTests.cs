@@ -200,4 +200,19 @@ public class StoryEffectsTests : GameTest
 		WaitFor(() => Loaded("CreditScene"));
 		Assert.Equal(2, SaveData.GetLabel("movie"));
 	}
+
+	[Fact]
+	public void TheSingleMoviePlayerPlaysItsClipAndEndsWhenTheClipEnds()
+	{
+		Start("TitleSubScene", 30);
+		bool ended = false;
+		GameObject video = VideoPlayer.PlayVideo("op", () => ended = true);
+		Assert.Null(VideoPlayer.PlayVideo("op"));	// one at a time
+		Wait(2);
+		Assert.Equal("op", video.GetComponent<UnityEngine.Video.VideoPlayer>().clip.name);
+		WaitFor(() => ended, 120);	// the clip lasts a second
+		Wait(2);
+		Assert.Null(GameObject.Find("VideoPlayer"));
+		Assert.NotNull(VideoPlayer.PlayVideo("op"));
+	}
 }

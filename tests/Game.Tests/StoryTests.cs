@@ -121,4 +121,18 @@ public class StoryTests : GameTest
 		Assert.InRange(p.x, 211, 210 + 3 * 36 - 1);
 		Assert.InRange(p.y, 457, 456 + 36 - 1);
 	}
+
+	[Fact]
+	public void ReplayingFirstAndUnknownMEOrBGMNumbersThrowNothing()
+	{
+		Start("DownloadScene");
+		SoundController.RePlayBGM();	// nothing played yet: nothing to replay
+		SoundController.PlayME(99);	// not in the table
+		GameInitialize.UseSoundAssetBundle = true;
+		try { SoundController.PlayBGM(99); } finally { GameInitialize.UseSoundAssetBundle = false; }
+		SoundController.PlayBGM(3);
+		Wait(3);
+		Assert.Contains("BGMSource:bgm03", AudioSource.PlayLog);
+		Assert.DoesNotContain(AudioSource.PlayLog, l => l.StartsWith("MESource"));
+	}
 }
