@@ -128,7 +128,7 @@ public class DefFile
     {
         if (data.ContainsKey(NAME) && data[NAME].ContainsKey(key))
         {
-            return float.TryParse(data[NAME][key].Value, out value);
+            return float.TryParse(data[NAME][key].Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
         }
         else
         {

@@ -907,9 +907,8 @@ public class SaveData
             if (lines[i].Length == 0)
                 continue;
                 var values = lines[i].Split(',');
-                // float.Parse and the ToString in EncodeFlag use the current culture, so a decimal
-                // comma such as "0,5" splits into extra parts and restores only the integer part.
-                flagList[int.Parse(values[0])] = float.Parse(values[1]);
+                // Written and read with the invariant culture, so a decimal comma never splits the line.
+                flagList[int.Parse(values[0])] = float.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture);
         }
     }
     //フラグ情報を保存用の文字列に変換
@@ -918,7 +917,7 @@ public class SaveData
         StringBuilder sb = new StringBuilder();
         foreach (var item in flagList)
         {
-            sb.AppendLine(item.Key+","+item.Value);
+            sb.AppendLine(item.Key+","+item.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
         return sb.ToString();
     }

@@ -227,4 +227,29 @@ public class SaveLoadTests : GameTest
 		Assert.False(SaveData.Common.SlotMeta[3].IsActive);
 		Assert.Equal(-1, SaveData.FindLatestSlot());
 	}
+
+	[Fact]
+	public void UnderADecimalCommaLocaleDefinitionDecimalsAndVoiceVolumesReadBackTheSame()
+	{
+		Start("TitleSubScene");
+		string def = "def/decimals" + System.Guid.NewGuid().ToString("N"), file = Path.Combine("Assets", "Resources", def + ".txt");
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		try {
+			File.WriteAllText(file, "@@TEST\nvalue=1.5\n");
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			Assert.Equal(",", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+
+			Assert.True(new DefFile(def).readFloat("TEST", "value", out float value));
+			Assert.Equal(1.5f, value);
+
+			SaveData.Common.VoiceVolumeCharacter[1] = 0.75f;
+			SaveData.SaveCommon();
+			SaveData.Common.VoiceVolumeCharacter[1] = 0.5f;
+			SaveData.LoadCommon();
+			Assert.Equal(0.75f, SaveData.Common.VoiceVolumeCharacter[1]);
+		} finally {
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+			File.Delete(file);
+		}
+	}
 }
