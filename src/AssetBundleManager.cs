@@ -419,7 +419,7 @@ public class AssetBundleManager
         if (bundle.StartsWith("sound/"))
         {
             bundle = bundle.Replace("/", "_");
-            bundle = bundle.Replace("sound_","sound/");
+            bundle = "sound/" + bundle.Substring("sound_".Length);
         }
 
         if (bundle.Contains("$"))

@@ -207,6 +207,7 @@ public class EffectManager : MonoBehaviour
         var tex = Game.LoadImage(image,true);
         // Builds a new sprite from the whole loaded texture with a centred pivot on every call.
         var sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+        Destroy(Overlay.sprite);
         Overlay.sprite = sprite;
     }
 

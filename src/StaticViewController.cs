@@ -78,7 +78,7 @@ public class StaticViewController : MonoBehaviour
         }
         if (Loading != null)
         {
-            Destroy(Loading);
+            Destroy(Loading.gameObject);
             Loading = null;
         }
 
@@ -87,6 +87,13 @@ public class StaticViewController : MonoBehaviour
         if (FadeSprite != null)
         {
             Destroy(FadeSprite);
+        }
+
+        var HideBox = GameObject.Find("HideBox");
+
+        if (HideBox != null)
+        {
+            Destroy(HideBox);
         }
 
         //登録
