@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// エンディングシーン
@@ -215,9 +216,9 @@ public class EndingScene : SceneBase
                 // leave posX and endTime at 0.
                 if (script.args.Length >= 3)
                 {
-                    float.TryParse(script.args[0], out posX);
+                    float.TryParse(script.args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out posX);
                     fileName = script.args[1];
-                    float.TryParse(script.args[2], out endTime);
+                    float.TryParse(script.args[2], NumberStyles.Float, CultureInfo.InvariantCulture, out endTime);
                     // The scroll clock starts at the cue's scripted time, not the frame it fired
                     // on, so a late frame does not shift the roll.
                     startTime = script.time;
@@ -252,7 +253,7 @@ public class EndingScene : SceneBase
                     image = script.args[1];
                     if (script.args.Length > 2)
                     {
-                        float.TryParse(script.args[2], out fade);
+                        float.TryParse(script.args[2], NumberStyles.Float, CultureInfo.InvariantCulture, out fade);
                     }
                     ImageOn(slot, 0, 0, image, fade);
                 }
@@ -267,12 +268,12 @@ public class EndingScene : SceneBase
                 if (script.args.Length > 3)
                 {
                     int.TryParse(script.args[0], out slot2);
-                    float.TryParse(script.args[1], out x2);
-                    float.TryParse(script.args[2], out y2);
+                    float.TryParse(script.args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x2);
+                    float.TryParse(script.args[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y2);
                     image2 = script.args[3];
                     if (script.args.Length > 4)
                     {
-                        float.TryParse(script.args[4], out fade2);
+                        float.TryParse(script.args[4], NumberStyles.Float, CultureInfo.InvariantCulture, out fade2);
                     }
                     ImageOn(slot2, x2, y2, image2, fade2);
                 }
@@ -286,7 +287,7 @@ public class EndingScene : SceneBase
                     int.TryParse(script.args[0], out slot3);
                     if (script.args.Length > 1)
                     {
-                        float.TryParse(script.args[1], out fade3);
+                        float.TryParse(script.args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out fade3);
                     }
                     ImageOff(slot3, fade3);
                 }
@@ -704,7 +705,7 @@ public class EndingScene : SceneBase
             // The first space, tab or comma splits the time from the command, e.g. "12.5
             // #ImageOn(1,bg,2)".
             int sep = script.IndexOfAny(new char[] { ' ', '\t', ',' });  // 区切り文字は複数方対応
-            if (sep > 0 && float.TryParse(script.Substring(0, sep), out time))
+            if (sep > 0 && float.TryParse(script.Substring(0, sep), NumberStyles.Float, CultureInfo.InvariantCulture, out time))
             {
                 script = script.Substring(sep + 1);
                 if (script.StartsWith("#"))

@@ -234,6 +234,22 @@ public class ExtrasTests : GameTest
 	}
 
 	[Fact]
+	public void AnEndingScriptKeepsItsTimesUnderADecimalCommaLocale()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		try {
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			Start("TitleSubScene", 30);
+			EndingScene.OpenEndingScene("script/ending01");
+			Settle();
+			// the roll's cue at 0.5 s, not 5 s
+			WaitFor(() => Host.Tree().Contains("EndingScene/scroll/Text(Clone)"), 60);
+		} finally {
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
 	public void R1SkipsTheEndingAsItsSkipTypeSays()
 	{
 		Start("TitleSubScene", 30);
