@@ -152,7 +152,7 @@ namespace UnityEngine
         {
             foreach (var c in root.GetComponentsInChildren<Component>(true))
                 for (var t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
-                    foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         if (!typeof(Component).IsAssignableFrom(f.FieldType) || f.GetValue(c) != null) continue;
                         if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
