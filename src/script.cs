@@ -26,29 +26,29 @@ public class Script
 
         for (int i = 0; i < lines.Count; i++)
         {
-            string text = lines[i];
-            Data.Add(text);
-            int num;
-            if (text.StartsWith("#X("))
+            string line = lines[i];
+            Data.Add(line);
+            int closeParen;
+            if (line.StartsWith("#X("))
             {
-                int num2 = text.IndexOf("(");
-                num = text.IndexOf(")");
+                int openParen = line.IndexOf("(");
+                closeParen = line.IndexOf(")");
                 // For "#X(intro)" the opening paren is at 2 and the closing at 8, giving "intro".
                 // A line with no ")" makes the length negative and Substring throws.
-                string key = text.Substring(num2 + 1, num - num2 - 1);
+                string key = line.Substring(openParen + 1, closeParen - openParen - 1);
                 LabelList[key] = i;
             }
-            else if (text.StartsWith("#L("))
+            else if (line.StartsWith("#L("))
             {
-                int num3 = text.IndexOf("(");
-                num = text.IndexOf(")");
+                int openParen = line.IndexOf("(");
+                closeParen = line.IndexOf(")");
                 // "#L(" labels jump like "#X(" ones and are also listed once in NotHiddenLabel, in
                 // first-seen order.
-                string text2 = text.Substring(num3 + 1, num - num3 - 1);
-                LabelList[text2] = i;
-                if (!NotHiddenLabel.Contains(text2))
+                string label = line.Substring(openParen + 1, closeParen - openParen - 1);
+                LabelList[label] = i;
+                if (!NotHiddenLabel.Contains(label))
                 {
-                    NotHiddenLabel.Add(text2);
+                    NotHiddenLabel.Add(label);
                 }
             }
         }
@@ -59,7 +59,7 @@ public class Script
         TextAsset textAsset = Resources.Load(script, typeof(TextAsset)) as TextAsset;
         // A missing or empty resource returns early, leaving the previous Data, labels and
         // FileName untouched.
-        if (!(textAsset != null) || textAsset.text.Length <= 0)
+        if (textAsset == null || textAsset.text.Length <= 0)
         {
             return;
         }
@@ -74,7 +74,7 @@ public class Script
     public static string[] LoadTextAndSplit(string script)
     {
         TextAsset textAsset = Resources.Load(script, typeof(TextAsset)) as TextAsset;
-        if (!(textAsset != null) || textAsset.text.Length <= 0)
+        if (textAsset == null || textAsset.text.Length <= 0)
         {
             return new string[0];
         }
@@ -82,11 +82,11 @@ public class Script
     }
     public static string[] SplitCSV(string line)
     {
-        string[] array = line.Split(',');
-        for (int i = 0; i < array.Length; i++)
+        string[] fields = line.Split(',');
+        for (int i = 0; i < fields.Length; i++)
         {
-            array[i] = array[i].Replace("@comma", ",");
+            fields[i] = fields[i].Replace("@comma", ",");
         }
-        return array;
+        return fields;
     }
 }
