@@ -49,13 +49,13 @@ public class StaticViewController : MonoBehaviour
 
     IEnumerator LoadThumb()
     {
-        for (int slot = 0; slot < 64; ++slot)
+        for (int slot = 0; slot < SaveData.SAVE_SIZE; ++slot)
         {
             // 他のスクリプトの処理を優先。
             yield return null;
             // Integer gate: a slot loads only below step*64/max. With max 2, step 1 releases slots
             // 0 to 31 and step 2 all 64; step 0 or allowLoadThumb false holds the loop.
-            while(!allowLoadThumb || slot >= allowLoadThumb_Step*64/allowLoadThumb_Step_Max){
+            while(!allowLoadThumb || slot >= allowLoadThumb_Step*SaveData.SAVE_SIZE/allowLoadThumb_Step_Max){
                 yield return null;
             }
             SaveData.GetThumbSprite(slot);
@@ -124,27 +124,27 @@ public class StaticViewController : MonoBehaviour
 
         // Applied on every call, also when the icon already existed, so it follows the current
         // LOADING_ICON values.
-        Loading.setPos((float)GameInitialize.DEFINITION.LOADING_ICON.posX, (float)GameInitialize.DEFINITION.LOADING_ICON.posY, 1f);
+        Loading.setPos(GameInitialize.DEFINITION.LOADING_ICON.posX, GameInitialize.DEFINITION.LOADING_ICON.posY, 1f);
 
         // フェード画面用の黒い画像を作る
         var FadeSprite = GameObject.Find("FadeSprite");
 
         if (FadeSprite == null)
         {
-            var obj1 = Game.NewSprite(0, 0, "white", 0, false);
-            obj1.transform.localScale = new Vector3(8000f, 4500f, 1);
-            obj1.transform.position = new Vector3(0, 0, -1000);
-            obj1.transform.parent = null;
-            obj1.name = "FadeSprite";
-            obj1.GetComponent<SpriteRenderer>().sortingOrder = 100;
-            obj1.GetComponent<SpriteRenderer>().color = Color.black;
+            var fade = Game.NewSprite(0, 0, "white", 0, false);
+            fade.transform.localScale = new Vector3(8000f, 4500f, 1);
+            fade.transform.position = new Vector3(0, 0, -1000);
+            fade.transform.parent = null;
+            fade.name = "FadeSprite";
+            fade.GetComponent<SpriteRenderer>().sortingOrder = 100;
+            fade.GetComponent<SpriteRenderer>().color = Color.black;
             // A zero-time fade to alpha 0 leaves the black layer fully transparent until a later
             // fade raises it.
-            iTween.FadeTo(obj1.gameObject, iTween.Hash(
+            iTween.FadeTo(fade.gameObject, iTween.Hash(
                 "alpha", 0f,
                 "time", 0
             ));
-            DontDestroyOnLoad(obj1.gameObject);
+            DontDestroyOnLoad(fade.gameObject);
         }
 
         // 裏画面を隠すためのね
