@@ -119,9 +119,9 @@ public class SaveData
 			// The dictionary is rebuilt with 0.5 for every voice number in
 			// GameInitialize.AllCharaVoiceNum. Duplicate numbers keep their first entry.
 			VoiceVolumeCharacter = new Dictionary<int, float>();
-			foreach (var num in GameInitialize.AllCharaVoiceNum)
+			foreach (var charaVoiceNums in GameInitialize.AllCharaVoiceNum)
 			{
-				foreach (var voicenum in num)
+				foreach (var voicenum in charaVoiceNums)
 				{
 					if(!VoiceVolumeCharacter.ContainsKey(voicenum))
 					{
@@ -268,12 +268,12 @@ public class SaveData
 				LoadThumb (slot);
 			}
 			if (slotThumbDatas [slot].ThumbString.Length > 0) {
-				byte[] array = Convert.FromBase64String(slotThumbDatas [slot].ThumbString);
+				byte[] jpgBytes = Convert.FromBase64String(slotThumbDatas [slot].ThumbString);
 				// LoadImage resizes the texture to the decoded JPG, so the stored width and height
 				// only set the initial size.
-				Texture2D texture2D = new Texture2D (slotThumbDatas [slot].width, slotThumbDatas [slot].height);
-				texture2D.LoadImage (array);
-				Sprite mySprite = Sprite.Create (texture2D, new Rect (0, 0, texture2D.width, texture2D.height), new Vector2 (0.5f, 0.5f));
+				Texture2D texture = new Texture2D (slotThumbDatas [slot].width, slotThumbDatas [slot].height);
+				texture.LoadImage (jpgBytes);
+				Sprite mySprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
 				slotThumb [slot] = mySprite;
 			} else {
 				// With no thumbnail data, a blank 48x27 texture is cached so callers always
@@ -540,10 +540,10 @@ public class SaveData
 	{
 		
             //セーブした日時を保存
-            DateTime saveTimeUtc = SaveData.GetDateTimeNow().ToLocalTime();
+            DateTime saveTime = SaveData.GetDateTimeNow().ToLocalTime();
         
-        SaveData.Slot.DateLong = saveTimeUtc.Ticks; 
-        SaveData.Slot.DateString = saveTimeUtc.ToString("yyyy/MM/dd HH:mm");
+        SaveData.Slot.DateLong = saveTime.Ticks; 
+        SaveData.Slot.DateString = saveTime.ToString("yyyy/MM/dd HH:mm");
 
         //セーブデータ内での文字列エンコードが必要なデータの対応
         SaveData.Slot.ImgItemString = EncodeArray (SaveData.Slot.ImgItem);
@@ -747,13 +747,13 @@ public class SaveData
         return sb.ToString();
     }
     //ラベルの文字列から再代入
-    static void DecodeLabel(string sb)
+    static void DecodeLabel(string encoded)
     {
         ReadLabel.Clear();
         // Lines are split on Environment.NewLine, the same separator AppendLine writes. Files
         // carried between platforms with different newlines would be read as one line. A label
         // containing ':' or a value that is not an int makes int.Parse throw.
-        var lines = sb.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+        var lines = encoded.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
         foreach (var line in lines)
         {
 			if(line.Length > 0){
@@ -779,13 +779,13 @@ public class SaveData
         return sb.ToString();
     }
     //チャプター情報の文字列から再代入
-    static void DecodeChapter(string sb)
+    static void DecodeChapter(string encoded)
     {
         ReadChapter.Clear();
         // The format is a chapter-name line with no ':', followed by "number:bool" lines belonging
         // to it. A "number:bool" line before any chapter line makes value null and throws. A line
         // with three or more parts is ignored.
-        var lines = sb.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+        var lines = encoded.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
         Dictionary<int, bool> value = null;
         for (int i = 0; i < lines.Length; i++) {
             var line = lines[i];
@@ -803,14 +803,14 @@ public class SaveData
 
 
     //アイテム情報を保存用の文字列から復元する
-    static string[][] DecodeArray(string sb)
+    static string[][] DecodeArray(string encoded)
     {
         List<string[]> list = new List<string[]>();
         // An empty string gives an empty array, not ADV_SLOT_SIZE rows, so later indexing of
         // ImgItem would fail. The trailing newline written by EncodeArray adds one extra
         // single-element row.
-        if (sb.Length > 0) {
-            var lines = sb.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+        if (encoded.Length > 0) {
+            var lines = encoded.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
             foreach (var line in lines)
             {
                 list.Add(line.Split(':'));
@@ -847,10 +847,10 @@ public class SaveData
         return sb.ToString();
     }
     //保存用の文字列からフラグ情報を復元
-    static void DecodeFlag(string sb, Dictionary<int, int> flagList)
+    static void DecodeFlag(string encoded, Dictionary<int, int> flagList)
     {
         //フラグの登録情報を配列に戻す
-        var lines = sb.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+        var lines = encoded.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
         flagList.Clear();
         for(int i=0;i<lines.Length;i++)
         {
@@ -873,10 +873,10 @@ public class SaveData
     }
 
     //保存用の文字列からフラグ情報を復元
-    static void DecodeFlag(string sb, Dictionary<int, bool> flagList)
+    static void DecodeFlag(string encoded, Dictionary<int, bool> flagList)
     {
         //フラグの登録情報を配列に戻す
-        var lines = sb.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+        var lines = encoded.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
         flagList.Clear();
         for(int i=0;i<lines.Length;i++)
         {
@@ -897,10 +897,10 @@ public class SaveData
         return sb.ToString();
     }
     //保存用の文字列からフラグ情報を復元
-    static void DecodeFlag(string sb, Dictionary<int, float> flagList)
+    static void DecodeFlag(string encoded, Dictionary<int, float> flagList)
     {
         //フラグの登録情報を配列に戻す
-        var lines = sb.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+        var lines = encoded.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
         flagList.Clear();
         for(int i=0;i<lines.Length;i++)
         {
@@ -934,10 +934,10 @@ public class SaveData
         return sb.ToString();
     }
     //保存用の文字列から変数情報を復元
-    static void DecodeVariable(string sb, Dictionary<string, string> variableList)
+    static void DecodeVariable(string encoded, Dictionary<string, string> variableList)
     {
         //フラグの登録情報を配列に戻す
-        var lines = sb.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+        var lines = encoded.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
         variableList.Clear();
         for (int i = 0; i < lines.Length; i++)
         {
@@ -960,10 +960,10 @@ public class SaveData
         return sb.ToString();
     }
     //保存用の文字列から変数情報を復元
-    static void DecodeVariable(string sb, Dictionary<string, int> variableList)
+    static void DecodeVariable(string encoded, Dictionary<string, int> variableList)
     {
         //フラグの登録情報を配列に戻す
-        var lines = sb.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+        var lines = encoded.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
         variableList.Clear();
         for (int i = 0; i < lines.Length; i++)
         {
