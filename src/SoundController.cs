@@ -311,41 +311,41 @@ public class SoundController : MonoBehaviour {
 	{
 		if(name == "BGM")
 		{
-			var sound = GameObject.Find("SoundController/BGMSource").GetComponent<AudioSource>();
+			var source = GameObject.Find("SoundController/BGMSource").GetComponent<AudioSource>();
 			// A negative group restores the source's default mixer group from Awake.
 			if(effectGroup < 0)
-				sound.outputAudioMixerGroup = MixerGroup[0];
+				source.outputAudioMixerGroup = MixerGroup[0];
 			else
-				sound.outputAudioMixerGroup = MixerGroup[effectGroup];
+				source.outputAudioMixerGroup = MixerGroup[effectGroup];
 		}
 		else if(name == "SE")
 		{
-			var sound = GameObject.Find("SoundController/SESource").GetComponent<AudioSource>();
+			var source = GameObject.Find("SoundController/SESource").GetComponent<AudioSource>();
 			if(effectGroup < 0)
-				sound.outputAudioMixerGroup = MixerGroup[1];
+				source.outputAudioMixerGroup = MixerGroup[1];
 			else
-				sound.outputAudioMixerGroup = MixerGroup[effectGroup];
+				source.outputAudioMixerGroup = MixerGroup[effectGroup];
 		}
 		else if(name == "ME")
 		{
-			var sound = GameObject.Find("SoundController/MESource").GetComponent<AudioSource>();
+			var source = GameObject.Find("SoundController/MESource").GetComponent<AudioSource>();
 			if(effectGroup < 0)
-				sound.outputAudioMixerGroup = MixerGroup[1];
+				source.outputAudioMixerGroup = MixerGroup[1];
 			else
-				sound.outputAudioMixerGroup = MixerGroup[effectGroup];
+				source.outputAudioMixerGroup = MixerGroup[effectGroup];
 		}
 		else if(name == "Voice")
 		{
-			var sound = GameObject.Find("SoundController/VoiceSource1").GetComponent<AudioSource>();
+			var source = GameObject.Find("SoundController/VoiceSource1").GetComponent<AudioSource>();
 			if(effectGroup < 0)
-				sound.outputAudioMixerGroup = MixerGroup[2];
+				source.outputAudioMixerGroup = MixerGroup[2];
 			else
-				sound.outputAudioMixerGroup = MixerGroup[effectGroup];
-			var sound2 = GameObject.Find("SoundController/VoiceSource2").GetComponent<AudioSource>();
+				source.outputAudioMixerGroup = MixerGroup[effectGroup];
+			var source2 = GameObject.Find("SoundController/VoiceSource2").GetComponent<AudioSource>();
 			if(effectGroup < 0)
-				sound2.outputAudioMixerGroup = MixerGroup[2];
+				source2.outputAudioMixerGroup = MixerGroup[2];
 			else
-				sound2.outputAudioMixerGroup = MixerGroup[effectGroup];
+				source2.outputAudioMixerGroup = MixerGroup[effectGroup];
 		}
 	}
 
@@ -496,11 +496,11 @@ public class SoundController : MonoBehaviour {
 	/// <summary>
 	/// SEを再生する
 	/// </summary>
-	/// <param name="num">SE番号</param>
+	/// <param name="seNum">SE番号</param>
 	/// <param name="oneshot">ボリューム変更変更も、SE切り替えも無視する場合にはtrue</param>
-	public static void PlaySE(int num, bool oneshot = false)//SE
+	public static void PlaySE(int seNum, bool oneshot = false)//SE
 	{
-		if(num < 0) {
+		if(seNum < 0) {
 			return;
 		}
 		if(!Find()) return;
@@ -509,15 +509,15 @@ public class SoundController : MonoBehaviour {
 		{
 			AudioClip se = null;
 
-			if(!SEPath.ContainsKey(num.ToString())) return;
+			if(!SEPath.ContainsKey(seNum.ToString())) return;
 
 			if(GameInitialize.UseSoundAssetBundle)
 			{
 				AssetBundle bdl = Game.OpenBundle("sound.unity3d");
-				se = bdl.LoadAsset<AudioClip>(SEPath[num.ToString()].Split('/')[1]);
+				se = bdl.LoadAsset<AudioClip>(SEPath[seNum.ToString()].Split('/')[1]);
 			}
 			else
-				se = AssetBundleManager.LoadClip(SEPath[num.ToString()], false);
+				se = AssetBundleManager.LoadClip(SEPath[seNum.ToString()], false);
 
 			if(se == null)
 				return;
@@ -540,10 +540,10 @@ public class SoundController : MonoBehaviour {
 	/// <summary>
 	/// SEを1発だけ再生
 	/// </summary>
-	/// <param name="num">Number.</param>
-	public static void PlaySE_OneShot(int num)
+	/// <param name="seNum">Number.</param>
+	public static void PlaySE_OneShot(int seNum)
 	{
-		PlaySE(num, true);
+		PlaySE(seNum, true);
 	}
 
 	///////////////////////////////////
@@ -677,8 +677,6 @@ public class SoundController : MonoBehaviour {
 
 	public static void PlayVoice(string fileName1, string chara1, string fileName2, string chara2, System.Action callback = null)
 	{
-		var Data = SaveData.Common;
-
 		charaNum1 = -1;
 		charaNum2 = -1;
 		if(GameInitialize.AllCharaVoiceNum.Length > 0)
@@ -698,7 +696,7 @@ public class SoundController : MonoBehaviour {
 
 		if(sound.VoicePlayer1 != null)
 		{
-			AudioClip aduClip1 = null, aduClip2 = null;
+			AudioClip voiceClip1 = null, voiceClip2 = null;
 
 			if(GameInitialize.UseSoundAssetBundle)
 			{
@@ -708,24 +706,24 @@ public class SoundController : MonoBehaviour {
 				{
 					var nameHeader1 = fileName1.Substring(0, 2);
 					var bdl1 = Game.OpenBundle("voice" + nameHeader1 + ".unity3d");
-					aduClip1 = bdl1.LoadAsset(fileName1) as AudioClip;
+					voiceClip1 = bdl1.LoadAsset(fileName1) as AudioClip;
 				}
 
 				if(fileName2 != null && fileName2.Length >= 2)
 				{
 					var nameHeader2 = fileName2.Substring(0, 2);
 					var bdl2 = Game.OpenBundle("voice" + nameHeader2 + ".unity3d");
-					aduClip2 = bdl2.LoadAsset(fileName2) as AudioClip;
+					voiceClip2 = bdl2.LoadAsset(fileName2) as AudioClip;
 				}
 			}
 			else
 			{
-				aduClip1 = AssetBundleManager.LoadClip("voice/" + fileName1, false);
-				aduClip2 = AssetBundleManager.LoadClip("voice/" + fileName2, false);
+				voiceClip1 = AssetBundleManager.LoadClip("voice/" + fileName1, false);
+				voiceClip2 = AssetBundleManager.LoadClip("voice/" + fileName2, false);
 			}
 
 			// When neither clip loads, the callback fires at once so auto-advance does not stall.
-			if(aduClip1 == null && aduClip2 == null)
+			if(voiceClip1 == null && voiceClip2 == null)
 			{
 				if(callback != null)
 					callback();
@@ -738,15 +736,15 @@ public class SoundController : MonoBehaviour {
 			// the new pair.
 			StopVoice();
 			var duration = 0f;
-			if(aduClip1 != null)
+			if(voiceClip1 != null)
 			{
-				duration = Mathf.Max(duration, aduClip1.length);
-				sound.nextVoice1 = aduClip1;
+				duration = Mathf.Max(duration, voiceClip1.length);
+				sound.nextVoice1 = voiceClip1;
 			}
-			if(aduClip2 != null)
+			if(voiceClip2 != null)
 			{
-				duration = Mathf.Max(duration, aduClip2.length);
-				sound.nextVoice2 = aduClip2;
+				duration = Mathf.Max(duration, voiceClip2.length);
+				sound.nextVoice2 = voiceClip2;
 			}
 			if(callback != null)
 			{
@@ -755,7 +753,7 @@ public class SoundController : MonoBehaviour {
 				StopVoiceAutoCoroutine();
 				// Auto-advance waits for the longer clip plus 0.4 s per AutoSpeed unit. For a 3 s
 				// clip at AutoSpeed 2, that is 3.8 s.
-				VoiceAutoCoroutine = Game.Delay(duration + 0.1f * Data.AutoSpeed * 4, callback);//オート用待機時間
+				VoiceAutoCoroutine = Game.Delay(duration + 0.1f * SaveData.Common.AutoSpeed * 4, callback);//オート用待機時間
 				Game.Mono.StartCoroutine(VoiceAutoCoroutine);
 			}
 		}
