@@ -393,10 +393,10 @@ public class AssetBundleManager
         AssetBundle bundle = LoadAssetBundle(bundleName, type);
         if (bundle != null)
         {
-            UnityEngine.Video.VideoClip sp = bundle.LoadAsset<UnityEngine.Video.VideoClip>(movieName);
-            if (sp != null)
+            UnityEngine.Video.VideoClip clip = bundle.LoadAsset<UnityEngine.Video.VideoClip>(movieName);
+            if (clip != null)
             {
-                return sp;
+                return clip;
             }
         }
         return null;
