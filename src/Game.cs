@@ -522,11 +522,11 @@ public sealed class Game : MonoBehaviour
 	}
 
 	public static Button BackButton(float x, float y, int priority = 0){
-		Button a = NewButton( x, y, "diabt_off", true, priority);
-		a.SetPressedImage ("diabt_on", true);
-		KeyAssignScript b = keyAssignSprite(a.gameObject,"b01_off","b01_off_sub", KeyAssignType.Left, priority+1);
-        a.SE_Clicked = GameInitialize.DEFINITION.SE.cancel_default;
-        return a;
+		Button button = NewButton( x, y, "diabt_off", true, priority);
+		button.SetPressedImage ("diabt_on", true);
+		keyAssignSprite(button.gameObject,"b01_off","b01_off_sub", KeyAssignType.Left, priority+1);
+        button.SE_Clicked = GameInitialize.DEFINITION.SE.cancel_default;
+        return button;
 	}
 
 	public static KeyAssignScript keyAssignSprite(GameObject targetObject,string image, string image_key, KeyAssignType assignType = KeyAssignType.Left, int priority = 0){
@@ -773,13 +773,13 @@ public sealed class Game : MonoBehaviour
 		// The "empty" texture is stretched to w by h only long enough to size the collider, then
 		// the scale is reset. The object is moved by half the size first so that x and y remain
 		// the top-left corner.
-		Button c = NewButton(x, y, "empty", false, priority);
-        c.gameObject.transform.Translate(w/2, -h/2, 0);
-		c.transform.localScale = new Vector3(w*UNITY_SCALE, h*UNITY_SCALE, 1);
-		c.GetComponent<BoxCollider2D>().size = c.gameObject.GetComponent<Renderer>().bounds.size;
-		c.transform.localScale = new Vector3(1, 1, 1);
-        c.name = "Button" + priority.ToString();
-        return c;
+		Button button = NewButton(x, y, "empty", false, priority);
+        button.gameObject.transform.Translate(w/2, -h/2, 0);
+		button.transform.localScale = new Vector3(w*UNITY_SCALE, h*UNITY_SCALE, 1);
+		button.GetComponent<BoxCollider2D>().size = button.gameObject.GetComponent<Renderer>().bounds.size;
+		button.transform.localScale = new Vector3(1, 1, 1);
+        button.name = "Button" + priority.ToString();
+        return button;
 	}
 
 	public static MyAnimationObject NewAnimationObject(float x, float y, float priority) {
@@ -846,9 +846,9 @@ public sealed class Game : MonoBehaviour
 		// The threshold must stay the same as in GetMeshSize: small prefabs are used only for
 		// fonts under 20 on screens 1024 wide or less.
 		if (fontsize >= 20 || Screen.width > 1024) {
-			g = (GameObject)Instantiate(fontResource.TextPrefab, new Vector3(0, 0), Quaternion.identity);
+			g = Instantiate(fontResource.TextPrefab, new Vector3(0, 0), Quaternion.identity);
 		} else {
-			g = (GameObject)Instantiate(fontResource.SmallTextPrefab, new Vector3(0, 0), Quaternion.identity);
+			g = Instantiate(fontResource.SmallTextPrefab, new Vector3(0, 0), Quaternion.identity);
 		}
 		TextMesh tm = g.GetComponent<TextMesh>();
 		tm.text = str;
@@ -867,14 +867,14 @@ public sealed class Game : MonoBehaviour
 		tm.GetComponent<Renderer>().sortingOrder = Game.Layer;
 		if (color != Color.black) {
 			TextBase textBase = g.GetComponent<TextBase>();
-			TextMesh bk = (TextMesh)Instantiate(tm);
-			TextMesh bk2 = (TextMesh)Instantiate(tm);
-			TextMesh bk3 = (TextMesh)Instantiate(tm);
-			TextMesh bk4 = (TextMesh)Instantiate(tm);
-			TextMesh bk5 = (TextMesh)Instantiate(tm);
-			TextMesh bk6 = (TextMesh)Instantiate(tm);
-			TextMesh bk7 = (TextMesh)Instantiate(tm);
-			TextMesh bk8 = (TextMesh)Instantiate(tm);
+			TextMesh bk = Instantiate(tm);
+			TextMesh bk2 = Instantiate(tm);
+			TextMesh bk3 = Instantiate(tm);
+			TextMesh bk4 = Instantiate(tm);
+			TextMesh bk5 = Instantiate(tm);
+			TextMesh bk6 = Instantiate(tm);
+			TextMesh bk7 = Instantiate(tm);
+			TextMesh bk8 = Instantiate(tm);
 			float offset = 0.010f;
 
 			bk.transform.parent = tm.transform;
@@ -949,9 +949,9 @@ public sealed class Game : MonoBehaviour
 		}
 		GameObject g;
 		if (fontsize >= 20 || Screen.width > 1024) {
-			g = (GameObject)Instantiate(fontResource.TextPrefab, new Vector3(0, 0), Quaternion.identity);
+			g = Instantiate(fontResource.TextPrefab, new Vector3(0, 0), Quaternion.identity);
 		} else {
-			g = (GameObject)Instantiate(fontResource.SmallTextPrefab, new Vector3(0, 0), Quaternion.identity);
+			g = Instantiate(fontResource.SmallTextPrefab, new Vector3(0, 0), Quaternion.identity);
 		}
 		TextMesh tm = g.GetComponent<TextMesh>();
 		tm.text = str;
@@ -970,7 +970,7 @@ public sealed class Game : MonoBehaviour
 
 		tm.GetComponent<Renderer>().sortingOrder = Game.Layer;
 		if (color != Color.black) {
-			TextMesh bk = (TextMesh)Instantiate(tm);
+			TextMesh bk = Instantiate(tm);
 			bk.transform.parent = tm.transform;
 			bk.color = Color.black;
 			bk.transform.Translate(0.010f, -0.010f, 5.0f);
@@ -1013,7 +1013,7 @@ public sealed class Game : MonoBehaviour
 		int priority,
 		Transform parent
 	) {
-		TextMesh textMesh = (TextMesh)Instantiate(fontResource.TextMeshPrefab, new Vector3(0, 0, -priority), Quaternion.identity);
+		TextMesh textMesh = Instantiate(fontResource.TextMeshPrefab, new Vector3(0, 0, -priority), Quaternion.identity);
 		textMesh.transform.SetParent(parent);
 		textMesh.transform.localPosition = new Vector3(localPosX, localPosY, textMesh.transform.localPosition.z);
 		textMesh.anchor = anchor;
@@ -1038,7 +1038,7 @@ public sealed class Game : MonoBehaviour
 		}
 
 		if (!string.IsNullOrEmpty(prefabName)) {
-			ret = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/" + prefabName), new Vector3(0, 0, -priority), Quaternion.identity);
+			ret = Instantiate(Resources.Load<GameObject>("Prefab/" + prefabName), new Vector3(0, 0, -priority), Quaternion.identity);
 			ret.transform.parent = FindRootObject(SceneManager.GetActiveScene()).transform;
 			ret.transform.localScale = Vector3.one;
 		}
@@ -1086,9 +1086,9 @@ public sealed class Game : MonoBehaviour
 		// finishes its animation.
 		DontDestroyOnLoad(g);
 
-		GameObject gg = NewText(0, -72, 1, str, 32, new Rect(0, 0, 1280, 72), Color.white, Game.TextAlign.Center);
-		gg.gameObject.transform.parent = g.transform;
-		gg.GetComponent<Renderer>().sortingOrder = Game.LayerUI;
+		GameObject text = NewText(0, -72, 1, str, 32, new Rect(0, 0, 1280, 72), Color.white, Game.TextAlign.Center);
+		text.gameObject.transform.parent = g.transform;
+		text.GetComponent<Renderer>().sortingOrder = Game.LayerUI;
 
 		iTween.MoveTo(g, new Vector3(0, -72, 0), 0.3f);
 		// Timing: 0.3 s to slide in, 2 s on screen, 0.3 s to slide out, then destroy.
@@ -1255,7 +1255,7 @@ public sealed class Game : MonoBehaviour
 		ReturnScene(name, 0.5f, false);
 	}
 	public static void ReturnScene(string name, bool immediate) {
-		ReturnScene(name, 0.5f, immediate);;
+		ReturnScene(name, 0.5f, immediate);
 	}
 	public static void ReturnScene(string name, float fadeTime) {
 		ReturnScene(name, fadeTime, false);
@@ -1429,11 +1429,11 @@ public sealed class Game : MonoBehaviour
 	public static float ConvertScriptTime(int scriptTime) {
 		switch (GameInitialize.DEFINITION.SCRIPT_SETTING.TimeSpecification) {
 			case "ds":
-				return 0.1f * (float)scriptTime;
+				return 0.1f * scriptTime;
 			case "ms":
-				return 0.001f * (float)scriptTime;
+				return 0.001f * scriptTime;
 		}
-		return 0.1f * (float)scriptTime;
+		return 0.1f * scriptTime;
 	}
 
 
