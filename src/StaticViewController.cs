@@ -53,7 +53,7 @@ public class StaticViewController : MonoBehaviour
         {
             // 他のスクリプトの処理を優先。
             yield return null;
-            // Integer gate: a slot loads only below step*64/max. With max 2, step 1 releases slots
+            // Integer gate: a slot loads only below step*SAVE_SIZE/max. With max 2, step 1 releases slots
             // 0 to 31 and step 2 all 64; step 0 or allowLoadThumb false holds the loop.
             while(!allowLoadThumb || slot >= allowLoadThumb_Step*SaveData.SAVE_SIZE/allowLoadThumb_Step_Max){
                 yield return null;
