@@ -48,17 +48,17 @@ public class Scroll : MonoBehaviour
     {
         // Ratio of screen width to a 1280-wide reference; drag deltas are divided by it so a drag
         // covers the same scroll distance at any resolution.
-        float num = (float)Screen.width / 1280f;
+        float screenRatio = Screen.width / 1280f;
         ScrollObject = new GameObject();
         ScrollObject.name = "Scroll";
-        key = base.gameObject.AddComponent<KeyInput>();
+        key = gameObject.AddComponent<KeyInput>();
         key.OnScroll = delegate(Vector2 cur, Vector2 delta)
         {
-            DoScroll(new Vector3((0f - delta.x) / num, (0f - delta.y) / num));
+            DoScroll(new Vector3((0f - delta.x) / screenRatio, (0f - delta.y) / screenRatio));
         };
         key.DisableInputFunction();
         key.ScrollInput = true;
-        ScrollObject.transform.parent = base.gameObject.transform;
+        ScrollObject.transform.parent = gameObject.transform;
         // Clamped offsets are applied relative to this local position captured at creation.
         basePos = ScrollObject.transform.localPosition;
     }
@@ -87,25 +87,25 @@ public class Scroll : MonoBehaviour
             Vector3 deltaPosition = touch.deltaPosition;
             // Converts the touch delta to 1280-wide reference units, the same scale as the
             // velocity it feeds.
-            deltaPosition *= 1280f / (float)Screen.width;
+            deltaPosition *= 1280f / Screen.width;
             last5[frameCount % 5] = deltaPosition;
             frameCount++;
-            Vector2 vector = Vector2.zero;
+            Vector2 blended = Vector2.zero;
             if (last5.Length == 5)
             {
-                vector = last5[0];
+                blended = last5[0];
                 for (int i = 0; i < 5; i++)
                 {
                     // Running half-and-half blend over the ring buffer; later slots weigh more,
                     // but slot order does not track the most recent frame once frameCount wraps.
-                    vector = Vector2.LerpUnclamped(vector, last5[i], 0.5f);
+                    blended = Vector2.LerpUnclamped(blended, last5[i], 0.5f);
                 }
             }
             // A release starts inertia only when the blended delta exceeds 3 reference units
             // scaled by the screen ratio; slower releases keep the current velocity.
-            if (touch.phase == TouchPhase.Ended && vector.magnitude > 3f * (1280f / (float)Screen.width))
+            if (touch.phase == TouchPhase.Ended && blended.magnitude > 3f * (1280f / Screen.width))
             {
-                velocity = vector;
+                velocity = blended;
             }
             else if (touch.phase == TouchPhase.Moved && velocity != Vector2.zero)
             {
@@ -127,10 +127,10 @@ public class Scroll : MonoBehaviour
     public void Add(GameObject obj)
     {
         obj.transform.parent = ScrollObject.transform;
-        SpriteBase component;
-        if ((bool)(component = obj.GetComponent<SpriteBase>()))
+        SpriteBase sprite = obj.GetComponent<SpriteBase>();
+        if (sprite)
         {
-            component.InitialPos = obj.Pos2(component.transform.position);
+            sprite.InitialPos = obj.Pos2(sprite.transform.position);
         }
     }
 
@@ -182,9 +182,9 @@ public class Scroll : MonoBehaviour
     {
         // Puts the sprite's centre at the viewport centre; X is negated because the content moves
         // left to reveal items further right.
-        Vector2 vector = obj.InitialPos + new Vector2(obj.Width(), obj.Height()) / 2f - scrollInRect.center;
-        scrollY = vector.y;
-        scrollX = 0f - vector.x;
+        Vector2 offset = obj.InitialPos + new Vector2(obj.Width(), obj.Height()) / 2f - scrollInRect.center;
+        scrollY = offset.y;
+        scrollX = 0f - offset.x;
         DoScroll(Vector3.zero);
         velocity = Vector2.zero;
     }
@@ -208,39 +208,38 @@ public class Scroll : MonoBehaviour
     public void SetAutoBounds(Rect inRect = default(Rect), Rect margin = default(Rect))
     {
         scrollInRect = inRect;
-        float num = float.MaxValue;
-        float num2 = float.MinValue;
-        float num3 = float.MaxValue;
-        float num4 = float.MinValue;
-        Renderer[] componentsInChildren = ScrollObject.GetComponentsInChildren<Renderer>(true);
-        foreach (Renderer renderer in componentsInChildren)
+        float minY = float.MaxValue;
+        float maxY = float.MinValue;
+        float minX = float.MaxValue;
+        float maxX = float.MinValue;
+        foreach (Renderer renderer in ScrollObject.GetComponentsInChildren<Renderer>(true))
         {
-            if ((bool)renderer)
+            if (renderer)
             {
-                if (num3 > renderer.bounds.min.x)
+                if (minX > renderer.bounds.min.x)
                 {
-                    num3 = renderer.bounds.min.x;
+                    minX = renderer.bounds.min.x;
                 }
-                if (num4 < renderer.bounds.max.x)
+                if (maxX < renderer.bounds.max.x)
                 {
-                    num4 = renderer.bounds.max.x;
+                    maxX = renderer.bounds.max.x;
                 }
-                if (num > renderer.bounds.min.y)
+                if (minY > renderer.bounds.min.y)
                 {
-                    num = renderer.bounds.min.y;
+                    minY = renderer.bounds.min.y;
                 }
-                if (num2 < renderer.bounds.max.y)
+                if (maxY < renderer.bounds.max.y)
                 {
-                    num2 = renderer.bounds.max.y;
+                    maxY = renderer.bounds.max.y;
                 }
             }
         }
-        Debug.Log("Bounds" + num3 + "," + num4 + "," + num + "," + num2);
+        Debug.Log("Bounds" + minX + "," + maxX + "," + minY + "," + maxY);
         yMin = 0f - margin.y;
-        yMax = Mathf.Max(num2 - num - inRect.height, 0f) + margin.height;
+        yMax = Mathf.Max(maxY - minY - inRect.height, 0f) + margin.height;
         // Horizontal range runs negative: xMin counts the overflow width and xMax sits at the
         // start edge plus its margin.
-        xMin = Mathf.Max(num4 - num3 - inRect.width, 0f) - margin.x;
+        xMin = Mathf.Max(maxX - minX - inRect.width, 0f) - margin.x;
         xMax = 0f + margin.width;
         scrollX = 0f;
         scrollY = 0f;
@@ -255,10 +254,9 @@ public class Scroll : MonoBehaviour
     {
         if (keepObject)
         {
-            GameObject[] components = GameExtention.GetChildren(ScrollObject.transform);
-            foreach (GameObject gameObject in components)
+            foreach (GameObject child in GameExtention.GetChildren(ScrollObject.transform))
             {
-                gameObject.transform.parent = ScrollObject.transform.parent;
+                child.transform.parent = ScrollObject.transform.parent;
             }
         }
         UnityEngine.Object.Destroy(ScrollObject);

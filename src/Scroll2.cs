@@ -48,10 +48,10 @@ public class Scroll2 : MonoBehaviour
         ScrollObject.name = "Scroll";
         // An existing KeyInput is reused without attaching the scroll delegate or enabling
         // ScrollInput, so it must already be configured.
-        key = base.gameObject.GetComponent<KeyInput>();
+        key = gameObject.GetComponent<KeyInput>();
         if (key == null)
         {
-            key = base.gameObject.AddComponent<KeyInput>();
+            key = gameObject.AddComponent<KeyInput>();
             key.OnScroll = delegate(Vector2 cur, Vector2 delta)
             {
                 // Unlike Scroll, drag deltas are not divided by a screen-width ratio here.
@@ -66,7 +66,7 @@ public class Scroll2 : MonoBehaviour
     {
         // Parenting happens in Start rather than Awake, so the container is unparented until the
         // first frame begins.
-        ScrollObject.transform.parent = base.gameObject.transform;
+        ScrollObject.transform.parent = gameObject.transform;
     }
 
     private void Update()
@@ -91,23 +91,23 @@ public class Scroll2 : MonoBehaviour
         {
             Touch touch = Input.touches[0];
             Vector3 deltaPosition = touch.deltaPosition;
-            deltaPosition *= 1280f / (float)Screen.width;
+            deltaPosition *= 1280f / Screen.width;
             last5[frameCount % 5] = deltaPosition;
             frameCount++;
-            Vector2 vector = Vector2.zero;
+            Vector2 blended = Vector2.zero;
             if (last5.Length == 5)
             {
-                vector = last5[0];
+                blended = last5[0];
                 for (int i = 0; i < 5; i++)
                 {
-                    vector = Vector2.LerpUnclamped(vector, last5[i], 0.5f);
+                    blended = Vector2.LerpUnclamped(blended, last5[i], 0.5f);
                 }
             }
             // A release starts inertia only when the blended delta exceeds 3 reference units
             // scaled by the screen ratio.
-            if (touch.phase == TouchPhase.Ended && vector.magnitude > 3f * (1280f / (float)Screen.width))
+            if (touch.phase == TouchPhase.Ended && blended.magnitude > 3f * (1280f / Screen.width))
             {
-                velocity = vector;
+                velocity = blended;
             }
             else if (touch.phase == TouchPhase.Moved && velocity != Vector2.zero)
             {
@@ -123,10 +123,10 @@ public class Scroll2 : MonoBehaviour
     public void Add(GameObject obj)
     {
         obj.transform.parent = ScrollObject.transform;
-        SpriteBase component;
-        if ((bool)(component = obj.GetComponent<SpriteBase>()))
+        SpriteBase sprite = obj.GetComponent<SpriteBase>();
+        if (sprite)
         {
-            component.InitialPos = obj.Pos2(component.transform.position);
+            sprite.InitialPos = obj.Pos2(sprite.transform.position);
         }
     }
 
@@ -209,36 +209,35 @@ public class Scroll2 : MonoBehaviour
     public void SetAutoBounds(Rect inRect = default(Rect), Rect margin = default(Rect))
     {
         scrollInRect = inRect;
-        float num = float.MaxValue;
-        float num2 = float.MinValue;
-        float num3 = float.MaxValue;
-        float num4 = float.MinValue;
-        Renderer[] componentsInChildren = ScrollObject.GetComponentsInChildren<Renderer>(true);
-        foreach (Renderer renderer in componentsInChildren)
+        float minY = float.MaxValue;
+        float maxY = float.MinValue;
+        float minX = float.MaxValue;
+        float maxX = float.MinValue;
+        foreach (Renderer renderer in ScrollObject.GetComponentsInChildren<Renderer>(true))
         {
-            if ((bool)renderer)
+            if (renderer)
             {
-                if (num3 > renderer.bounds.min.x)
+                if (minX > renderer.bounds.min.x)
                 {
-                    num3 = renderer.bounds.min.x;
+                    minX = renderer.bounds.min.x;
                 }
-                if (num4 < renderer.bounds.max.x)
+                if (maxX < renderer.bounds.max.x)
                 {
-                    num4 = renderer.bounds.max.x;
+                    maxX = renderer.bounds.max.x;
                 }
-                if (num > renderer.bounds.min.y)
+                if (minY > renderer.bounds.min.y)
                 {
-                    num = renderer.bounds.min.y;
+                    minY = renderer.bounds.min.y;
                 }
-                if (num2 < renderer.bounds.max.y)
+                if (maxY < renderer.bounds.max.y)
                 {
-                    num2 = renderer.bounds.max.y;
+                    maxY = renderer.bounds.max.y;
                 }
             }
         }
         yMin = 0f - margin.y;
-        yMax = Mathf.Max(num2 - num - inRect.height, 0f) + margin.height;
-        xMin = 0f - Mathf.Max(num4 - num3 - inRect.width, 0f) - margin.x;
+        yMax = Mathf.Max(maxY - minY - inRect.height, 0f) + margin.height;
+        xMin = 0f - Mathf.Max(maxX - minX - inRect.width, 0f) - margin.x;
         xMax = 0f + margin.width;
         scrollX = 0f;
         scrollY = 0f;
@@ -249,10 +248,9 @@ public class Scroll2 : MonoBehaviour
     {
         if (keepObject)
         {
-            GameObject[] components = GameExtention.GetChildren(ScrollObject.transform);
-            foreach (GameObject gameObject in components)
+            foreach (GameObject child in GameExtention.GetChildren(ScrollObject.transform))
             {
-                gameObject.transform.parent = ScrollObject.transform.parent;
+                child.transform.parent = ScrollObject.transform.parent;
             }
         }
         UnityEngine.Object.Destroy(ScrollObject);
