@@ -151,8 +151,8 @@ public class ADV_BGControll : MonoBehaviour
             rate = (720) / bgBack.Size.y;
 
             Vector3 s = bgBack.transform.localScale;
-            s.x = rate * 100;
-            s.y = rate * 100;
+            s.x = rate * Game.UNITY_SCALE;
+            s.y = rate * Game.UNITY_SCALE;
             bgBack.transform.localScale = s;
         }
 

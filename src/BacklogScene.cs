@@ -182,14 +182,14 @@ public class BacklogScene : SceneBase
                 // and stepped one notch down. With 5 buttons at 0.5: round(4 * 0.5) + 1 = 3,
                 // giving 3 / 4 = 0.75.
                 float percentage = (scroll.ScrollObject.transform.position.y - scroll.yMin) / (scroll.yMax - scroll.yMin);
-                float pos = (float)(Mathf.RoundToInt((scrollButtons.Length - 1) * percentage) + 1) / (float)(scrollButtons.Length - 1);
+                float pos = (float)(Mathf.RoundToInt((scrollButtons.Length - 1) * percentage) + 1) / (scrollButtons.Length - 1);
 
                 scrollTo(pos);
             }
             else if (d == KeyInput.Direction.Left)
             {
                 float percentage = (scroll.ScrollObject.transform.position.y - scroll.yMin) / (scroll.yMax - scroll.yMin);
-                float pos = (float)(Mathf.RoundToInt((scrollButtons.Length - 1) * percentage) - 1) / (float)(scrollButtons.Length - 1);
+                float pos = (float)(Mathf.RoundToInt((scrollButtons.Length - 1) * percentage) - 1) / (scrollButtons.Length - 1);
 
                 scrollTo(pos);
             }

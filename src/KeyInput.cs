@@ -93,7 +93,7 @@ public class KeyInput : MonoBehaviour
 		Cursor.transform.parent = gameObject.transform;
 		// Z is set to the negative priority, so a larger priority puts the cursor closer to the
 		// camera.
-		Cursor.SetZ(-(float)priority);
+		Cursor.SetZ(-priority);
 		
 		TL = Game.NewSprite(2000, 1000, "keycursor_1", priority, false, false, true);
 		TL.transform.parent = Cursor.transform;

@@ -70,8 +70,8 @@ public class MessageObject : MonoBehaviour {
         Vector3 setPos = messageBox.transform.localPosition;
         // size * 50 is half the size in pixels at 100 pixels per unit; Deconversion brings it back
         // to engine pixels.
-        setPos.x = ((float)x) - MyResolutionSystem.EngineResolutionX / 2f + MyResolutionSystem.Deconversion(messageBox.GetComponent<SpriteRenderer>().size.x * 50);
-        setPos.y = -((float)y) + MyResolutionSystem.EngineResolutionY / 2f - MyResolutionSystem.Deconversion(messageBox.GetComponent<SpriteRenderer>().size.y * 50);
+        setPos.x = x - MyResolutionSystem.EngineResolutionX / 2f + MyResolutionSystem.Deconversion(messageBox.GetComponent<SpriteRenderer>().size.x * 50);
+        setPos.y = -y + MyResolutionSystem.EngineResolutionY / 2f - MyResolutionSystem.Deconversion(messageBox.GetComponent<SpriteRenderer>().size.y * 50);
         messageBox.transform.localPosition = setPos;
     }
     /// <summary>
@@ -114,8 +114,8 @@ public class MessageObject : MonoBehaviour {
     /// </summary>
     public void SetNameBackPosition(int x, int y) {
         Vector3 setPos = nameBack.transform.localPosition;
-        setPos.x = ((float)x) - MyResolutionSystem.EngineResolutionX / 2f + MyResolutionSystem.Deconversion(nameBack.GetComponent<SpriteRenderer>().size.x * 50);
-        setPos.y = -((float)y) + MyResolutionSystem.EngineResolutionY / 2f - MyResolutionSystem.Deconversion(nameBack.GetComponent<SpriteRenderer>().size.y * 50);
+        setPos.x = x - MyResolutionSystem.EngineResolutionX / 2f + MyResolutionSystem.Deconversion(nameBack.GetComponent<SpriteRenderer>().size.x * 50);
+        setPos.y = -y + MyResolutionSystem.EngineResolutionY / 2f - MyResolutionSystem.Deconversion(nameBack.GetComponent<SpriteRenderer>().size.y * 50);
         nameBack.transform.localPosition = setPos;
     }
     /// <summary>

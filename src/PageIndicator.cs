@@ -69,9 +69,8 @@ public class PageIndicator : SpriteBase {
                 key.OnFlick(KeyInput.Direction.Left, 1);
             };
         }
-        // The casts do nothing; a null l1 or r1 is passed through as it is.
-        key.ShortcutL1 = (Button)l1;
-        key.ShortcutR1 = (Button)r1;
+        key.ShortcutL1 = l1;
+        key.ShortcutR1 = r1;
         // This replaces any OnFlick handler the key had before. A right flick goes back a page and
         // a left flick goes forward, both wrapping at the ends, and nothing changes while active
         // is false.

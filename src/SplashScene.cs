@@ -103,8 +103,8 @@ public class SplashScene : SceneBase {
             scale = frame / logo.Size.x;
 
             var scl = logo.transform.localScale;
-            scl.x = scale * 100f;
-            scl.y = scale * 100f;
+            scl.x = scale * Game.UNITY_SCALE;
+            scl.y = scale * Game.UNITY_SCALE;
             logo.transform.localScale = scl;
         }
 

@@ -52,7 +52,7 @@ public class TitleSubScene : SceneBase
             GameObject obj = GameObject.Find("TitleSubScene");
             if (obj != null)
             {
-                TitleSubScene tss = (TitleSubScene)obj.GetComponent<TitleSubScene>();
+                TitleSubScene tss = obj.GetComponent<TitleSubScene>();
                 // An empty or unknown focus name is ignored by setFocus, so the default argument
                 // leaves focus to SceneActivate.
                 tss.setFocus(focus);

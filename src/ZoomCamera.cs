@@ -54,7 +54,7 @@ public class ZoomCamera : MonoBehaviour
         if (targetTime == 0)
         {
             //対象スケール/100で実際のスケールが求まる
-            float sc = (float)this.ToScale / 100f;
+            float sc = this.ToScale / 100f;
             float angle = this.ToAngle;
             float posx = -this.ToZoomX;
             // The camera moves opposite to the zoom point, so that point ends up centred.
@@ -77,7 +77,7 @@ public class ZoomCamera : MonoBehaviour
             if (this.time >= this.CompleteTime)
             {
                 //対象スケール/100で実際のスケールが求まる
-                float sc = (float)this.ToScale / 100f;
+                float sc = this.ToScale / 100f;
                 float angle = this.ToAngle;
                 float posx = -this.ToZoomX;
                 float posy = -this.ToZoomY;
@@ -92,12 +92,12 @@ public class ZoomCamera : MonoBehaviour
                 // (75 + 50) / 100 = 1.25.
                 float rate = this.time / this.CompleteTime;
 
-                float sc = ((((float)this.FromScale * (1 - rate)) + ((float)this.ToScale * rate)) / 100f);
+                float sc = (((this.FromScale * (1 - rate)) + (this.ToScale * rate)) / 100f);
                 // The angle is interpolated linearly in degrees, so going from 350 to 10 turns 340
                 // degrees instead of 20.
-                float angle = (float)this.FromAngle * (1 - rate) + (float)this.ToAngle * rate;
-                float posx = -(((float)this.FromZoomX * (1 - rate)) + ((float)this.ToZoomX * rate));
-                float posy = -(((float)this.FromZoomY * (1 - rate)) + ((float)this.ToZoomY * rate));
+                float angle = this.FromAngle * (1 - rate) + this.ToAngle * rate;
+                float posx = -((this.FromZoomX * (1 - rate)) + (this.ToZoomX * rate));
+                float posy = -((this.FromZoomY * (1 - rate)) + (this.ToZoomY * rate));
 
                 transform.localPosition = new Vector3(posx, posy, transform.localPosition.z);
                 transform.localScale = new Vector3(sc, sc, transform.localScale.z);
