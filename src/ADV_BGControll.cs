@@ -141,7 +141,7 @@ public class ADV_BGControll : MonoBehaviour
         }
 
         //背景を表示
-        bgBack = Game.NewSprite(x, y, pass, 10, centerPos);
+        bgBack = Game.NewSprite(x, y, pass, PriorityManager.PRIORITY_BG, centerPos);
 
         if (!plane)
         {

@@ -50,7 +50,7 @@ public class Dialog : SpriteBase
 		dia.name = "Dialog";
 		// A full-screen button behind the box catches touches, so elements underneath cannot be
 		// pressed while the dialog is open.
-		dia.Black = Game.NewButton(0, 0, "black", false, 1000).gameObject;
+		dia.Black = Game.NewButton(0, 0, "black", false, PriorityManager.PRIORITY_DIALOG).gameObject;
 		dia.Black.GetComponent<Button>().Scale(new Vector3(80,45));
 		dia.Black.SetAlpha(0.2f);
 		dia.Black.transform.parent = dia.transform;

@@ -25,7 +25,7 @@ public class EffectManager : MonoBehaviour
     {
         if (Blur == null)
         {
-            var spr = Game.NewSpriteSlice(0, 0, "white", 200, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY));
+            var spr = Game.NewSpriteSlice(0, 0, "white", PriorityManager.PRIORITY_EFFECT, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY));
             Blur = spr.GetComponent<SpriteRenderer>();
             Blur.transform.SetParent(transform);
             Blur.material = Resources.Load<Material>("Material/Blur");
@@ -35,7 +35,7 @@ public class EffectManager : MonoBehaviour
 
         if (GrayScale == null)
         {
-            var spr = Game.NewSpriteSlice(0, 0, "white", 200, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY));
+            var spr = Game.NewSpriteSlice(0, 0, "white", PriorityManager.PRIORITY_EFFECT, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY));
             GrayScale = spr.GetComponent<SpriteRenderer>();
             GrayScale.transform.SetParent(transform);
             GrayScale.material = Resources.Load<Material>("Material/GrayScale");
@@ -45,7 +45,7 @@ public class EffectManager : MonoBehaviour
 
         if (NegaPosi == null)
         {
-            var spr = Game.NewSpriteSlice(0, 0, "white", 200, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY));
+            var spr = Game.NewSpriteSlice(0, 0, "white", PriorityManager.PRIORITY_EFFECT, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY));
             NegaPosi = spr.GetComponent<SpriteRenderer>();
             NegaPosi.transform.SetParent(transform);
             NegaPosi.material = Resources.Load<Material>("Material/NegaPosi");
@@ -55,7 +55,7 @@ public class EffectManager : MonoBehaviour
 
         if (Mosaic == null)
         {
-            var spr = Game.NewSpriteSlice(0, 0, "white", 200, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY));
+            var spr = Game.NewSpriteSlice(0, 0, "white", PriorityManager.PRIORITY_EFFECT, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY));
             Mosaic = spr.GetComponent<SpriteRenderer>();
             Mosaic.transform.SetParent(transform);
             Mosaic.material = Resources.Load<Material>("Material/Mosaic");
@@ -65,7 +65,7 @@ public class EffectManager : MonoBehaviour
 
         if (Overlay == null)
         {
-            var spr = Game.NewSpriteSlice(0, 0, "white", 200, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY));
+            var spr = Game.NewSpriteSlice(0, 0, "white", PriorityManager.PRIORITY_EFFECT, new Vector2(MyResolutionSystem.EngineResolutionX, MyResolutionSystem.EngineResolutionY));
             Overlay = spr.GetComponent<SpriteRenderer>();
             Overlay.transform.SetParent(transform);
             Overlay.material = Resources.Load<Material>("Material/Overlay");

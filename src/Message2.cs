@@ -48,7 +48,7 @@ public class Message2 : MessageBase
 
 		// The end icon cycles through eight frames and stays hidden until SetMessageToast(true) is
 		// called.
-		messageToast = Game.NewSprite(ToastDefaultPosX,ToastDefaultPosY,"a01_1",550,false,false,true);
+		messageToast = Game.NewSprite(ToastDefaultPosX,ToastDefaultPosY,"a01_1",PriorityManager.PRIORITY_TOAST_MESSAGE_END,false,false,true);
 		messageToast.transform.SetParent(this.transform);
 		messageToast.SetAnimation(3,new string[]{"a01_1","a01_2","a01_3","a01_4","a01_5","a01_6","a01_7","a01_8"});
 		SetMessageToast(false);

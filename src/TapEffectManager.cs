@@ -29,7 +29,7 @@ public class TapEffectManager : MonoBehaviour
         {
             TapEffectPrefab = Resources.Load<TapEffect>("Prefab/TapEffect");
         }
-        Vector3 pos = new Vector3(x,y,-800);  
+        Vector3 pos = new Vector3(x,y,-PriorityManager.PRIORITY_EFFECT_TAP);  
         Instantiate(TapEffectPrefab, pos, Quaternion.identity);  
     }
 }
