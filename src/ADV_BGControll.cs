@@ -133,15 +133,15 @@ public class ADV_BGControll : MonoBehaviour
             bgBack = null;
         }
 
-        string pass = "";
+        string path = "";
 
         if (ViewController.BG_PATH.ContainsKey(n))
         {
-            pass = ViewController.BG_PATH[n];
+            path = ViewController.BG_PATH[n];
         }
 
         //背景を表示
-        bgBack = Game.NewSprite(x, y, pass, PriorityManager.PRIORITY_BG, centerPos);
+        bgBack = Game.NewSprite(x, y, path, PriorityManager.PRIORITY_BG, centerPos);
 
         if (!plane)
         {

@@ -95,40 +95,40 @@ public class BacklogScene : SceneBase
 
             if (!string.IsNullOrEmpty(message))
             {
-                int btmPosY = posY;
+                int lineTop = posY;
 
                 // ログ格納用のクラス
                 Log rec = new Log();
                 LogList.Add(rec);
                 
-                GameObject myu = Game.NewText(300, posY, 31 + 200, message, 18, new Rect(0, 0, 0, 0), line.color);
+                GameObject textObject = Game.NewText(300, posY, 31 + 200, message, 18, new Rect(0, 0, 0, 0), line.color);
                 // The rendered text height sets the height of the clickable area, so multi-line
                 // messages get a taller hit box.
-                float hght = myu.GetComponent<MeshRenderer>().bounds.size.y;
+                float textHeight = textObject.GetComponent<MeshRenderer>().bounds.size.y;
 
-                Button area = Game.NewButtonSlice(230, posY, "white", false, 230, new Vector2(820, hght));
+                Button area = Game.NewButtonSlice(230, posY, "white", false, 230, new Vector2(820, textHeight));
                 area.name = "log_object";
                 //default非アクティブにしておくことでタッチへの反応がよくない問題をきっかけで修正
                 area.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
-                myu.transform.SetParent(area.transform);
+                textObject.transform.SetParent(area.transform);
                 rec.MessageAreaButton = area;
 
                 //初期状態からのスクロールで埋まるのを避けるための暫定対処
                 area.GetComponent<Collider2D>().enabled = false;
 
-                rec.TextSprite = myu;
+                rec.TextSprite = textObject;
 
                 scroll.Add(area);
-                int thisHght = (int)myu.Height();
-                yMax += thisHght;
-                posY += thisHght;
+                int lineHeight = (int)textObject.Height();
+                yMax += lineHeight;
+                posY += lineHeight;
                 if ("" != line.voice && null != line.voice)
                 {
                     // Vertical centre of the line minus space. For a line from 80 to 130 the
                     // button sits at (130 + 80) / 2 - 30 = 75; its local y is then reset to 0
                     // below.
-                    var btm = Game.NewButton(230, ((posY + btmPosY) / 2) - space, "log_vo_off", false, 231);
-                    btm.OnClicked = () =>
+                    var voiceButton = Game.NewButton(230, ((posY + lineTop) / 2) - space, "log_vo_off", false, 231);
+                    voiceButton.OnClicked = () =>
                     {
                         // A voice entry with four or more '|' fields uses the four-argument
                         // PlayVoice; otherwise only the first two fields are passed.
@@ -142,16 +142,16 @@ public class BacklogScene : SceneBase
                         }
                         SoundController.PlayVoice(strs[0], strs[1], null);
                     };
-                    btm.SetPressedImage("log_vo_on");
-                    btm.transform.SetParent(area.transform);
-                    btm.transform.localPosition = new Vector3(btm.transform.localPosition.x, 0, btm.transform.localPosition.z);
+                    voiceButton.SetPressedImage("log_vo_on");
+                    voiceButton.transform.SetParent(area.transform);
+                    voiceButton.transform.localPosition = new Vector3(voiceButton.transform.localPosition.x, 0, voiceButton.transform.localPosition.z);
 
                     // Clicking anywhere on the line replays the voice, not only the button.
-                    area.OnClicked = btm.OnClicked;
+                    area.OnClicked = voiceButton.OnClicked;
                 }
 
                 // The line's midpoint, which every jump uses as the target to centre in the view.
-                rec.PosY = (posY + btmPosY) / 2;
+                rec.PosY = (posY + lineTop) / 2;
 
                 posY += space;
                 yMax += space; //行間

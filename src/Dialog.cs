@@ -92,10 +92,10 @@ public class Dialog : SpriteBase
 		box_image.transform.localPosition = box_pos;
 
 		// With two buttons, Yes sits at x=+130 and No at x=-130. A single button is centred.
-		float tmp_x_pos = (type == DialogType.TwoButtons ? 130 : 0 );
+		float button_x_pos = (type == DialogType.TwoButtons ? 130 : 0 );
 		// The buttons sit 10 units above the box's bottom edge. For example, a 340-high box puts
 		// them at y=-160.
-		float tmp_y_pos = -box_size.y/2 + 10;
+		float button_y_pos = -box_size.y/2 + 10;
 
 		bool buttonEnable = false;
 
@@ -105,7 +105,7 @@ public class Dialog : SpriteBase
 			yes_button.SetPressedImage("diabt_on");
 			dia.YesButton = yes_button;
 			yes_button.transform.parent = message_pivot.transform;
-			yes_button.transform.localPosition = new Vector3(tmp_x_pos, tmp_y_pos, yes_button.transform.localPosition.z);
+			yes_button.transform.localPosition = new Vector3(button_x_pos, button_y_pos, yes_button.transform.localPosition.z);
 			yes_button.OnClicked = delegate() {  
 				// Clicks that arrive before the delayed enable below are dropped, so the fade-in
 				// cannot be skipped by a stray tap.
@@ -141,7 +141,7 @@ public class Dialog : SpriteBase
 			no_button.SetPressedImage("diabt_on");
 			dia.NoButton = no_button;
 			no_button.transform.parent = message_pivot.transform;
-			no_button.transform.localPosition = new Vector3(-tmp_x_pos, tmp_y_pos, no_button.transform.localPosition.z);
+			no_button.transform.localPosition = new Vector3(-button_x_pos, button_y_pos, no_button.transform.localPosition.z);
 			no_button.OnClicked = delegate() {  
 				if(buttonEnable)
 				{

@@ -522,10 +522,10 @@ public class KeyInput : MonoBehaviour
 				else
 				{
 					//ボタン入力受付の準備
-					Func<KeyInput.KeyPhase, bool> l = keys[n];
+					Func<KeyInput.KeyPhase, bool> keyCheck = keys[n];
 
 					//離したとき
-					if( l( KeyPhase.Release ))
+					if( keyCheck( KeyPhase.Release ))
 					{
 						if( b != null )
 						{
@@ -543,14 +543,14 @@ public class KeyInput : MonoBehaviour
 						}
 					}
 					//押しているとき
-					else if( l( KeyPhase.Press ) )
+					else if( keyCheck( KeyPhase.Press ) )
 					{
 						//押し込んだ画像に変化
 						if( b.PressedImage != null ) b.GetComponent<SpriteRenderer>().sprite = b.PressedImage;
 						//押し込みイベント
 						if( goCursorNext == false && b.OnPressed  != null ) b.OnPressed();
 					}
-					else if( l( KeyPhase.Default ))
+					else if( keyCheck( KeyPhase.Default ))
 					{
 						//押し込んだ画像に変化
 						if( b.PressedImage != null ) b.GetComponent<SpriteRenderer>().sprite = b.PressedImage;
@@ -763,20 +763,20 @@ public class KeyInput : MonoBehaviour
 			if(Vector2.Distance(Input.touches[0].position, firstTouch.position) > 150 * (Screen.width / 1280f))
 			{
 				var diff = Input.touches[0].position - firstTouch.position;
-				// This value is in degrees, despite its name. Atan2 returns values in (-180, 180],
+				// This value is in degrees. Atan2 returns values in (-180, 180],
 				// and the four 90° sectors map it to a direction.
-				float radian = 180 / Mathf.PI * Mathf.Atan2(diff.y, diff.x);
+				float angle = 180 / Mathf.PI * Mathf.Atan2(diff.y, diff.x);
 				var dir = Direction.Neutral;
-				if(radian >  -45 && radian <= 45) {
+				if(angle >  -45 && angle <= 45) {
 					dir = Direction.Right;
 				}
-				if(radian >  45 && radian <= 135) {
+				if(angle >  45 && angle <= 135) {
 					dir = Direction.Up;
 				}
-				if((radian > 135 && radian <= 180) || (radian <= -135 && radian >= -180) ) {
+				if((angle > 135 && angle <= 180) || (angle <= -135 && angle >= -180) ) {
 					dir = Direction.Left;
 				}
-				if(radian > -135 && radian <= -45 ) {
+				if(angle > -135 && angle <= -45 ) {
 					dir = Direction.Down;
 				}
 				if(dir != Direction.Neutral && !flickInterval)
@@ -869,8 +869,7 @@ public class KeyInput : MonoBehaviour
 			if(hits != null && hits.Length > 0)
 			foreach(var h in hits) {
 				Button b = h.collider.gameObject.GetComponent<Button>();
-				Button bt = b;
-				if( bt != null && bt.isPress ) { if(bt.OnHold != null && ClickInput) { bt.OnHold(); }}
+				if( b != null && b.isPress ) { if(b.OnHold != null && ClickInput) { b.OnHold(); }}
 				if(b != null && b.Breakable == true) { break; }
 			}
 			if(OnScroll != null) {
@@ -1044,65 +1043,64 @@ public class KeyInput : MonoBehaviour
 			l.Down = null;
 		}
 		foreach(Button l in list) {
-			Button lr = null;
-			Button ll = null;
-			Button lu = null;
-			Button ld = null;
+			Button leftButton = null;
+			Button rightButton = null;
+			Button downButton = null;
+			Button upButton = null;
 			// Every pair is compared, including l with itself, so the cost is O(n²) in the list
 			// length. Self never qualifies because the strict < and > comparisons fail on equal
 			// coordinates.
 			foreach(Button e in list) {
 				// e lies to the right of l (larger X) within yMax vertically. It is collected in
-				// ll, and ll is later stored as l.Right, so the variable names are swapped
-				// relative to the link they fill.
+				// rightButton, which is later stored as l.Right.
 				if(l.X < e.X && Math.Abs(l.Y - e.Y) < yMax) {
-					if(ll == null) {
-						ll = e;
-					} else if( getMLength( l.gameObject, e.gameObject, xWeight, yWeight ) < getMLength( l.gameObject, ll.gameObject, xWeight, yWeight ) )
+					if(rightButton == null) {
+						rightButton = e;
+					} else if( getMLength( l.gameObject, e.gameObject, xWeight, yWeight ) < getMLength( l.gameObject, rightButton.gameObject, xWeight, yWeight ) )
 					{
-						ll = e;
+						rightButton = e;
 					}
 				}
 				if(l.X > e.X && Math.Abs(l.Y - e.Y) < yMax) {
-					if(lr == null) {
-						lr = e;
-					} else if( getMLength( l.gameObject, e.gameObject, xWeight, yWeight ) < getMLength( l.gameObject, lr.gameObject, xWeight, yWeight ) )
+					if(leftButton == null) {
+						leftButton = e;
+					} else if( getMLength( l.gameObject, e.gameObject, xWeight, yWeight ) < getMLength( l.gameObject, leftButton.gameObject, xWeight, yWeight ) )
 					{
-						lr = e;
+						leftButton = e;
 					}
 				}
-				// e has a smaller Y than l and is collected in lu, which is assigned to l.Down.
-				// The same name swap applies to ld and l.Up.
+				// e has a smaller Y than l and is collected in downButton, which is assigned to
+				// l.Down. The same applies to upButton and l.Up.
 				if(l.Y > e.Y && Math.Abs(l.X - e.X) < xMax) {
-					if(lu == null) {
-						lu = e;
-					} else if( getMLength( l.gameObject, e.gameObject, xWeight, yWeight ) < getMLength( l.gameObject, lu.gameObject, xWeight, yWeight ) )
+					if(downButton == null) {
+						downButton = e;
+					} else if( getMLength( l.gameObject, e.gameObject, xWeight, yWeight ) < getMLength( l.gameObject, downButton.gameObject, xWeight, yWeight ) )
 					{
-						lu = e;
+						downButton = e;
 					}
 				}
 				if(l.Y < e.Y && Math.Abs(l.X - e.X) < xMax) {
-					if(ld == null) {
-						ld = e;
-					} else if( getMLength( l.gameObject, e.gameObject, xWeight, yWeight ) < getMLength( l.gameObject, ld.gameObject, xWeight, yWeight ) )
+					if(upButton == null) {
+						upButton = e;
+					} else if( getMLength( l.gameObject, e.gameObject, xWeight, yWeight ) < getMLength( l.gameObject, upButton.gameObject, xWeight, yWeight ) )
 					{
-						ld = e;
+						upButton = e;
 					}
 				}
 			}
 			// Each link is set only when some button qualifies. A button at the edge of the layout
 			// keeps the null set by the clearing loop above.
-			if(ld != null)
-			l.Up = ld.gameObject;
+			if(upButton != null)
+			l.Up = upButton.gameObject;
 			
-			if(lu != null)
-			l.Down = lu.gameObject;
+			if(downButton != null)
+			l.Down = downButton.gameObject;
 			
-			if(lr != null)
-			l.Left = lr.gameObject;
+			if(leftButton != null)
+			l.Left = leftButton.gameObject;
 			
-			if(ll != null)
-			l.Right = ll.gameObject;
+			if(rightButton != null)
+			l.Right = rightButton.gameObject;
 		}
 	}
 	/// <summary>

@@ -15,16 +15,16 @@ public class PageIndicator : SpriteBase {
     public bool active = true;
     public System.Action<int> OnChangePage;
     public static PageIndicator NewPageIndicator(KeyInput key,int pageMax,int pri) {
-        GameObject gameObject2 = Game.NewGameObject();
-        PageIndicator pageIndicator = gameObject2.AddComponent<PageIndicator>();
+        GameObject indicatorObject = Game.NewGameObject();
+        PageIndicator pageIndicator = indicatorObject.AddComponent<PageIndicator>();
         pageIndicator.PageMax = pageMax;
 
         // Centres the dots on x 640. Example: 5 pages at 50 spacing start at 540 and end at 740.
-        float startX2 = 640 - ((pageMax-1) * IndicatorSpace / 2);
+        float startX = 640 - ((pageMax-1) * IndicatorSpace / 2);
         for (int i = 0; i < pageMax; i++) {
             var index = i;
             Button clickPageBtn = Game.NewButton_ByCenterXY(
-            startX2 + IndicatorSpace * i, 680,
+            startX + IndicatorSpace * i, 680,
             "p02", false,
             pri);
             clickPageBtn.OnClicked = () => {
@@ -35,15 +35,15 @@ public class PageIndicator : SpriteBase {
             clickPageBtn.transform.parent = pageIndicator.transform;
         }
         // Drawn one layer above the dots so the marker covers the current dot.
-        pageIndicator.tama = (Game.NewSprite_ByCenterXY(startX2, 680, "p01", pri + 1, false, false, true)).gameObject;
+        pageIndicator.tama = (Game.NewSprite_ByCenterXY(startX, 680, "p01", pri + 1, false, false, true)).gameObject;
         pageIndicator.tama.transform.parent = pageIndicator.transform;
 
-        pageIndicator.l1 = Game.NewButton_ByCenterXY(startX2 - IndicatorSpace - 20, 680, "bs01_l_off", true, pri);
+        pageIndicator.l1 = Game.NewButton_ByCenterXY(startX - IndicatorSpace - 20, 680, "bs01_l_off", true, pri);
         pageIndicator.l1.SetPressedImage("bs01_l_on");
         pageIndicator.l1.transform.parent = pageIndicator.transform;
         // The right arrow sits one spacing past the last dot plus 20, so it is not mirrored with
         // the left arrow.
-        pageIndicator.r1 = Game.NewButton_ByCenterXY(startX2 + IndicatorSpace * pageMax + 20, 680, "bs01_r_off", true, pri);
+        pageIndicator.r1 = Game.NewButton_ByCenterXY(startX + IndicatorSpace * pageMax + 20, 680, "bs01_r_off", true, pri);
         pageIndicator.r1.SetPressedImage("bs01_r_on");
         pageIndicator.r1.transform.parent = pageIndicator.transform;
 

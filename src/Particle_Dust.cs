@@ -13,8 +13,8 @@ public class Particle_Dust : MonoBehaviour {
         // needed.
         ParticleSystem.EmissionModule module = particle.emission;
         module.rateOverTime = new ParticleSystem.MinMaxCurve(rate);
-        ParticleSystem.MainModule module2 = particle.main;
-        module2.maxParticles = rate * 10;
+        ParticleSystem.MainModule mainModule = particle.main;
+        mainModule.maxParticles = rate * 10;
     }
     public void SetParticleSpeed(float min,float max) {
         ParticleSystem.MainModule module = particle.main;

@@ -26,10 +26,10 @@ public class SaveLavelManager {
             foreach (string lineBuffer in lines) {
                 string[] str = Script.SplitCSV(lineBuffer);
                 if (str.Length >= 2) {
-                    var make = str[0];
-                    var to = str[1];
-                    if (!string.IsNullOrEmpty(make) && !SwapLabel.ContainsKey(make)) {
-                        SwapLabel.Add(make,new SaveLavelData(make, to));
+                    var fromLabel = str[0];
+                    var toLabel = str[1];
+                    if (!string.IsNullOrEmpty(fromLabel) && !SwapLabel.ContainsKey(fromLabel)) {
+                        SwapLabel.Add(fromLabel,new SaveLavelData(fromLabel, toLabel));
                     }
                 }
             }

@@ -165,11 +165,11 @@ public class SplashScene : SceneBase {
     }
 
     /// <summary>
-    /// Waits for a click or submit. n clears itself on its first call, so repeated clicks run next
-    /// only once. The objects are destroyed after the 0.5 s fade.
+    /// Waits for a click or submit. goNext clears itself on its first call, so repeated clicks run
+    /// next only once. The objects are destroyed after the 0.5 s fade.
     /// </summary>
     IEnumerator LogoWithClick(string name, System.Action next = null) {
-        System.Action n = null;
+        System.Action goNext = null;
 
         yield return new WaitForEndOfFrame();
 
@@ -190,9 +190,9 @@ public class SplashScene : SceneBase {
             "loopType", "pingpong",
             "alpha", 0f));
 
-        n = () => {
+        goNext = () => {
             Debug.Log("Next");
-            n = null;
+            goNext = null;
             bg.gameObject.SetColor(Color.black);
 
             GameObject.Destroy(logo.gameObject, 0.5f);
@@ -204,7 +204,7 @@ public class SplashScene : SceneBase {
         };
 
         logo.OnClicked = () => {
-            n?.Invoke();
+            goNext?.Invoke();
         };
     }
 

@@ -103,13 +103,13 @@ public class TitleScene : SceneBase {
             var dustParticle = d.GetComponent<Particle_Dust>();
             if (dustParticle != null) {
                 dustParticle.Stop();
-                int num = GameInitialize.DEFINITION.TITLE.dust_num;
+                int dustNum = GameInitialize.DEFINITION.TITLE.dust_num;
                 // Dust speed and size are configured in hundredths, so 150 means 1.5.
                 float spdMin = GameInitialize.DEFINITION.TITLE.dust_speed_min / 100f;
                 float spdMax = GameInitialize.DEFINITION.TITLE.dust_speed_max / 100f;
                 float sizMin = (GameInitialize.DEFINITION.TITLE.dust_size_min / 100f);
                 float sizMax = (GameInitialize.DEFINITION.TITLE.dust_size_max / 100f);
-                dustParticle.SetParticleRate(num);
+                dustParticle.SetParticleRate(dustNum);
                 dustParticle.SetParticleSpeed(spdMin, spdMax);
                 dustParticle.SetParticleSize(sizMin, sizMax);
                 dustParticle.Play();

@@ -244,14 +244,14 @@ public class TitleSubScene : SceneBase
             int continueButtonSizeY = GameInitialize.DEFINITION.TITLE_MENU.continue_button_sizeY;
             if (!string.IsNullOrEmpty(continueButtonOffImage))
             {
-                Button buttonStart = Game.NewButtonSlice(
+                Button buttonContinue = Game.NewButtonSlice(
                     positionX, positionY, continueButtonOffImage, false, orderValue,
                     new Vector2(continueButtonSizeX, continueButtonSizeY));
 
                 // Clicking records this button in firstFocus, so SceneActivate focuses it again
                 // when the title is reopened. The same pattern is used by every button except
                 // START and EXIT.
-                buttonStart.OnClicked = new Action(() =>
+                buttonContinue.OnClicked = new Action(() =>
                 {
                     // The save/load scene is told it was opened from the title before the scene
                     // change.
@@ -262,13 +262,13 @@ public class TitleSubScene : SceneBase
 
                 if (!string.IsNullOrEmpty(continueButtonOnImage))
                 {
-                    buttonStart.SetPressedImage(continueButtonOnImage, false);
+                    buttonContinue.SetPressedImage(continueButtonOnImage, false);
 
                     SpriteBase continueButtonOn = Game.NewSpriteSlice(
                         positionX, positionY, continueButtonOnImage,
                         orderValue + 1,
                         new Vector2(continueButtonSizeX, continueButtonSizeY));
-                    buttonStart.SetSelectedObject(continueButtonOn.gameObject);
+                    buttonContinue.SetSelectedObject(continueButtonOn.gameObject);
                     //iTweenを使って、Imageオブジェクトのalpha値を
                     //0から255に1秒ごとに変化させる
                     iTween.ColorTo(continueButtonOn.gameObject, iTween.Hash(
@@ -279,11 +279,11 @@ public class TitleSubScene : SceneBase
                     );
                 }
 
-                buttonList.Add("CONTINUE", buttonStart);
+                buttonList.Add("CONTINUE", buttonContinue);
                 if (!string.IsNullOrEmpty(text))
                 {
                     SpriteBase continueText = Game.NewSprite(positionX, positionY, text, orderValue + 2);
-                    continueText.transform.SetParent(buttonStart.transform);
+                    continueText.transform.SetParent(buttonContinue.transform);
                     continueText.transform.localPosition = new Vector3(0, 0, continueText.transform.localPosition.z);
                 }
             }
@@ -393,18 +393,18 @@ public class TitleSubScene : SceneBase
         {
             int positionX = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_posX;
             int positionY = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_posY;
-            string optionButtonOffImage = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_off;
-            string optionButtonOnImage = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_on;
+            string endlistButtonOffImage = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_off;
+            string endlistButtonOnImage = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_on;
             string text = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_text;
-            int optionButtonSizeX = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_sizeX;
-            int optionButtonSizeY = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_sizeY;
-            if (!string.IsNullOrEmpty(optionButtonOffImage))
+            int endlistButtonSizeX = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_sizeX;
+            int endlistButtonSizeY = GameInitialize.DEFINITION.TITLE_MENU.endlist_button_sizeY;
+            if (!string.IsNullOrEmpty(endlistButtonOffImage))
             {
-                Button buttonOption = Game.NewButtonSlice(
-                    positionX, positionY, optionButtonOffImage, false, orderValue,
-                    new Vector2(optionButtonSizeX, optionButtonSizeY));
+                Button buttonEndlist = Game.NewButtonSlice(
+                    positionX, positionY, endlistButtonOffImage, false, orderValue,
+                    new Vector2(endlistButtonSizeX, endlistButtonSizeY));
 
-                buttonOption.OnClicked = new Action(() =>
+                buttonEndlist.OnClicked = new Action(() =>
                 {
                     // Resets the end list to its first entry each time it is opened from the
                     // title.
@@ -413,29 +413,29 @@ public class TitleSubScene : SceneBase
                     firstFocus = "ENDLIST";
                 });
 
-                if (!string.IsNullOrEmpty(optionButtonOnImage))
+                if (!string.IsNullOrEmpty(endlistButtonOnImage))
                 {
-                    buttonOption.SetPressedImage(optionButtonOnImage, false);
-                    SpriteBase optionButtonOn = Game.NewSpriteSlice(
-                        positionX, positionY, optionButtonOnImage,
+                    buttonEndlist.SetPressedImage(endlistButtonOnImage, false);
+                    SpriteBase endlistButtonOn = Game.NewSpriteSlice(
+                        positionX, positionY, endlistButtonOnImage,
                         orderValue + 1,
-                        new Vector2(optionButtonSizeX, optionButtonSizeY));
-                    buttonOption.SetSelectedObject(optionButtonOn.gameObject);
+                        new Vector2(endlistButtonSizeX, endlistButtonSizeY));
+                    buttonEndlist.SetSelectedObject(endlistButtonOn.gameObject);
                     //iTweenを使って、Imageオブジェクトのalpha値を
                     //0から255に1秒ごとに変化させる
-                    iTween.ColorTo(optionButtonOn.gameObject, iTween.Hash(
+                    iTween.ColorTo(endlistButtonOn.gameObject, iTween.Hash(
                         "a", 0f,
                         "time", 1f,
                         "loopType", "pingpong"
                         )
                     );
                 }
-                buttonList.Add("ENDLIST", buttonOption);
+                buttonList.Add("ENDLIST", buttonEndlist);
                 if (!string.IsNullOrEmpty(text))
                 {
-                    SpriteBase optionText = Game.NewSprite(positionX, positionY, text, orderValue + 2);
-                    optionText.transform.SetParent(buttonOption.transform);
-                    optionText.transform.localPosition = new Vector3(0, 0, optionText.transform.localPosition.z);
+                    SpriteBase endlistText = Game.NewSprite(positionX, positionY, text, orderValue + 2);
+                    endlistText.transform.SetParent(buttonEndlist.transform);
+                    endlistText.transform.localPosition = new Vector3(0, 0, endlistText.transform.localPosition.z);
                 }
             }
         }
@@ -445,16 +445,16 @@ public class TitleSubScene : SceneBase
         {
             int positionX = GameInitialize.DEFINITION.TITLE_MENU.extra_button_posX;
             int positionY = GameInitialize.DEFINITION.TITLE_MENU.extra_button_posY;
-            string OffImage = GameInitialize.DEFINITION.TITLE_MENU.extra_button_off;
-            string OnImage = GameInitialize.DEFINITION.TITLE_MENU.extra_button_on;
+            string extraButtonOffImage = GameInitialize.DEFINITION.TITLE_MENU.extra_button_off;
+            string extraButtonOnImage = GameInitialize.DEFINITION.TITLE_MENU.extra_button_on;
             string text = GameInitialize.DEFINITION.TITLE_MENU.extra_button_text;
-            int SizeX = GameInitialize.DEFINITION.TITLE_MENU.extra_button_sizeX;
-            int SizeY = GameInitialize.DEFINITION.TITLE_MENU.extra_button_sizeY;
-            if (!string.IsNullOrEmpty(OffImage))
+            int extraButtonSizeX = GameInitialize.DEFINITION.TITLE_MENU.extra_button_sizeX;
+            int extraButtonSizeY = GameInitialize.DEFINITION.TITLE_MENU.extra_button_sizeY;
+            if (!string.IsNullOrEmpty(extraButtonOffImage))
             {
                 Button buttonExtra = Game.NewButtonSlice(
-                    positionX, positionY, OffImage, false, orderValue,
-                    new Vector2(SizeX, SizeY));
+                    positionX, positionY, extraButtonOffImage, false, orderValue,
+                    new Vector2(extraButtonSizeX, extraButtonSizeY));
 
                 buttonExtra.OnClicked = new Action(() =>
                 {
@@ -466,17 +466,17 @@ public class TitleSubScene : SceneBase
                     firstFocus = "EXTRA";
                 });
 
-                if (!string.IsNullOrEmpty(OnImage))
+                if (!string.IsNullOrEmpty(extraButtonOnImage))
                 {
-                    buttonExtra.SetPressedImage(OnImage, false);
-                    SpriteBase optionButtonOn = Game.NewSpriteSlice(
-                        positionX, positionY, OnImage,
+                    buttonExtra.SetPressedImage(extraButtonOnImage, false);
+                    SpriteBase extraButtonOn = Game.NewSpriteSlice(
+                        positionX, positionY, extraButtonOnImage,
                         orderValue + 1,
-                        new Vector2(SizeX, SizeY));
-                    buttonExtra.SetSelectedObject(optionButtonOn.gameObject);
+                        new Vector2(extraButtonSizeX, extraButtonSizeY));
+                    buttonExtra.SetSelectedObject(extraButtonOn.gameObject);
                     //iTweenを使って、Imageオブジェクトのalpha値を
                     //0から255に1秒ごとに変化させる
-                    iTween.ColorTo(optionButtonOn.gameObject, iTween.Hash(
+                    iTween.ColorTo(extraButtonOn.gameObject, iTween.Hash(
                         "a", 0f,
                         "time", 1f,
                         "loopType", "pingpong"
@@ -486,9 +486,9 @@ public class TitleSubScene : SceneBase
                 buttonList.Add("EXTRA", buttonExtra);
                 if (!string.IsNullOrEmpty(text))
                 {
-                    SpriteBase optionText = Game.NewSprite(positionX, positionY, text, orderValue + 2);
-                    optionText.transform.SetParent(buttonExtra.transform);
-                    optionText.transform.localPosition = new Vector3(0, 0, optionText.transform.localPosition.z);
+                    SpriteBase extraText = Game.NewSprite(positionX, positionY, text, orderValue + 2);
+                    extraText.transform.SetParent(buttonExtra.transform);
+                    extraText.transform.localPosition = new Vector3(0, 0, extraText.transform.localPosition.z);
                 }
             }
         }
@@ -657,46 +657,46 @@ public class TitleSubScene : SceneBase
         {
             int positionX = GameInitialize.DEFINITION.TITLE_MENU.exit_button_posX;
             int positionY = GameInitialize.DEFINITION.TITLE_MENU.exit_button_posY;
-            string optionButtonOffImage = GameInitialize.DEFINITION.TITLE_MENU.exit_button_off;
-            string optionButtonOnImage = GameInitialize.DEFINITION.TITLE_MENU.exit_button_on;
+            string exitButtonOffImage = GameInitialize.DEFINITION.TITLE_MENU.exit_button_off;
+            string exitButtonOnImage = GameInitialize.DEFINITION.TITLE_MENU.exit_button_on;
             string text = GameInitialize.DEFINITION.TITLE_MENU.exit_button_text;
-            int optionButtonSizeX = GameInitialize.DEFINITION.TITLE_MENU.exit_button_sizeX;
-            int optionButtonSizeY = GameInitialize.DEFINITION.TITLE_MENU.exit_button_sizeY;
-            if (!string.IsNullOrEmpty(optionButtonOffImage))
+            int exitButtonSizeX = GameInitialize.DEFINITION.TITLE_MENU.exit_button_sizeX;
+            int exitButtonSizeY = GameInitialize.DEFINITION.TITLE_MENU.exit_button_sizeY;
+            if (!string.IsNullOrEmpty(exitButtonOffImage))
             {
-                Button buttonOption = Game.NewButtonSlice(
-                    positionX, positionY, optionButtonOffImage, false, orderValue,
-                    new Vector2(optionButtonSizeX, optionButtonSizeY));
+                Button buttonExit = Game.NewButtonSlice(
+                    positionX, positionY, exitButtonOffImage, false, orderValue,
+                    new Vector2(exitButtonSizeX, exitButtonSizeY));
 
                 // Exit asks for confirmation through End and never records firstFocus.
-                buttonOption.OnClicked = new Action(() =>
+                buttonExit.OnClicked = new Action(() =>
                 {
                     End();
                 });
 
-                if (!string.IsNullOrEmpty(optionButtonOnImage))
+                if (!string.IsNullOrEmpty(exitButtonOnImage))
                 {
-                    buttonOption.SetPressedImage(optionButtonOnImage, false);
-                    SpriteBase optionButtonOn = Game.NewSpriteSlice(
-                        positionX, positionY, optionButtonOnImage,
+                    buttonExit.SetPressedImage(exitButtonOnImage, false);
+                    SpriteBase exitButtonOn = Game.NewSpriteSlice(
+                        positionX, positionY, exitButtonOnImage,
                         orderValue + 1,
-                        new Vector2(optionButtonSizeX, optionButtonSizeY));
-                    buttonOption.SetSelectedObject(optionButtonOn.gameObject);
+                        new Vector2(exitButtonSizeX, exitButtonSizeY));
+                    buttonExit.SetSelectedObject(exitButtonOn.gameObject);
                     //iTweenを使って、Imageオブジェクトのalpha値を
                     //0から255に1秒ごとに変化させる
-                    iTween.ColorTo(optionButtonOn.gameObject, iTween.Hash(
+                    iTween.ColorTo(exitButtonOn.gameObject, iTween.Hash(
                         "a", 0f,
                         "time", 1f,
                         "loopType", "pingpong"
                         )
                     );
                 }
-                buttonList.Add("EXIT", buttonOption);
+                buttonList.Add("EXIT", buttonExit);
                 if (!string.IsNullOrEmpty(text))
                 {
-                    SpriteBase optionText = Game.NewSprite(positionX, positionY, text, orderValue + 2);
-                    optionText.transform.SetParent(buttonOption.transform);
-                    optionText.transform.localPosition = new Vector3(0, 0, optionText.transform.localPosition.z);
+                    SpriteBase exitText = Game.NewSprite(positionX, positionY, text, orderValue + 2);
+                    exitText.transform.SetParent(buttonExit.transform);
+                    exitText.transform.localPosition = new Vector3(0, 0, exitText.transform.localPosition.z);
                 }
             }
         }
@@ -769,14 +769,14 @@ public class TitleSubScene : SceneBase
     /// </summary>
     bool CheckIndexOpen()
     {
-        var v = Script.LoadTextAndSplit("def/indexdef");
-        foreach (var s in v)
+        var lines = Script.LoadTextAndSplit("def/indexdef");
+        foreach (var line in lines)
         {
-            var a = Script.SplitCSV(s);
-            int num = -1;
-            if (int.TryParse(a[0], out num))
+            var columns = Script.SplitCSV(line);
+            int flagNumber = -1;
+            if (int.TryParse(columns[0], out flagNumber))
             {
-                if (SaveData.GetFlag(FlagType.Global, num)) return true;
+                if (SaveData.GetFlag(FlagType.Global, flagNumber)) return true;
             }
         }
         return false;
