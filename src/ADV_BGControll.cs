@@ -145,10 +145,9 @@ public class ADV_BGControll : MonoBehaviour
 
         if (!plane)
         {
-            float rate = 1;
             // Scales the image so its height fills 720 units; e.g. a 1080-tall image gets rate
             // 0.667, stored times 100.
-            rate = (720) / bgBack.Size.y;
+            float rate = 720 / bgBack.Size.y;
 
             Vector3 s = bgBack.transform.localScale;
             s.x = rate * Game.UNITY_SCALE;

@@ -21,9 +21,8 @@ public class KeyAssignScript : MonoBehaviour {
 	/// layout.
 	/// </summary>
 	private void Update() {
-		GameObject thisGameObject = this.keyAssignParent;
 		// 表示状態が設定と食い違っていれば同期する。
-		if (thisGameObject != null && (thisGameObject.gameObject.activeSelf != SaveData.Common.KeyAssign || this.wasGamepad != this.IsGamepad)) {
+		if (this.keyAssignParent != null && (this.keyAssignParent.activeSelf != SaveData.Common.KeyAssign || this.wasGamepad != this.IsGamepad)) {
 			// The layout is recomputed only when the active state differs from the setting or the
 			// device changed, since the guide's width depends on it. That avoids repositioning on
 			// every frame.
@@ -38,19 +37,18 @@ public class KeyAssignScript : MonoBehaviour {
 	}
 
 	public void KeyAssignUpdate() {
-		GameObject _keyAssignParent = this.keyAssignParent;
-		if (_keyAssignParent != null) {
+		if (this.keyAssignParent != null) {
 			// キーアサイン画面のソフト的な設定と画面の状態の同期
-			_keyAssignParent.gameObject.SetActive(SaveData.Common.KeyAssign);
+			this.keyAssignParent.SetActive(SaveData.Common.KeyAssign);
 
 			if (this.assignType == KeyAssignType.Swap && this.targetSprite != null) {
 				// In Swap mode the target and the guide are never shown together. Hiding the
 				// target means the positioning switch below is skipped.
-				this.targetSprite.gameObject.SetActive(!_keyAssignParent.gameObject.activeSelf);
+				this.targetSprite.gameObject.SetActive(!this.keyAssignParent.activeSelf);
 			}
 
 			// アクティブの場合
-			if (_keyAssignParent.gameObject.activeSelf) {
+			if (this.keyAssignParent.activeSelf) {
 				// Falls back to the gamepad sprite when there is no keyboard sprite. If both are
 				// null, or the fallback is null, this line throws.
 				SpriteRenderer sprite = (this.IsGamepad || this.keyAssignSprite_Keyboard == null ? this.keyAssignSprite_GamePad : this.keyAssignSprite_Keyboard).GetComponent<SpriteRenderer>();
@@ -59,28 +57,28 @@ public class KeyAssignScript : MonoBehaviour {
 					switch (this.assignType) {
 					case KeyAssignType.Left:
 						// 画面左へ
-						_keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x - this.targetSprite.GetComponent<SpriteRenderer>().sprite.bounds.size.x / 2f, this.basePosition.y, _keyAssignParent.transform.localPosition.z) + this.shift;
+						this.keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x - this.targetSprite.GetComponent<SpriteRenderer>().sprite.bounds.size.x / 2f, this.basePosition.y, this.keyAssignParent.transform.localPosition.z) + this.shift;
 						this.targetSprite.transform.localPosition = new Vector3(this.basePosition.x + sprite.sprite.bounds.size.x / 2f, this.basePosition.y, this.targetSprite.transform.localPosition.z);
 						break;
 					case KeyAssignType.Right:
 						// 画面右へ
-						_keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x + this.targetSprite.GetComponent<SpriteRenderer>().sprite.bounds.size.x / 2f, this.basePosition.y, _keyAssignParent.transform.localPosition.z) + this.shift;
+						this.keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x + this.targetSprite.GetComponent<SpriteRenderer>().sprite.bounds.size.x / 2f, this.basePosition.y, this.keyAssignParent.transform.localPosition.z) + this.shift;
 						this.targetSprite.transform.localPosition = new Vector3(this.basePosition.x - sprite.sprite.bounds.size.x / 2f, this.basePosition.y, this.targetSprite.transform.localPosition.z);
 						break;
 					case KeyAssignType.Overlap:
 						// 重ねて表示
-						_keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x, this.basePosition.y, _keyAssignParent.transform.localPosition.z) + this.shift;
+						this.keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x, this.basePosition.y, this.keyAssignParent.transform.localPosition.z) + this.shift;
 						this.targetSprite.transform.localPosition = new Vector3(this.basePosition.x, this.basePosition.y, this.targetSprite.transform.localPosition.z);
 						break;
 					case KeyAssignType.Swap:
 						// 交代で表示
-						_keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x, this.basePosition.y, _keyAssignParent.transform.localPosition.z) + this.shift;
+						this.keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x, this.basePosition.y, this.keyAssignParent.transform.localPosition.z) + this.shift;
 						this.targetSprite.transform.localPosition = new Vector3(this.basePosition.x, this.basePosition.y, this.targetSprite.transform.localPosition.z);
 						break;
 					}
 				} else {
 					// With no visible target, the guide sits at the base position plus shift.
-					_keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x, this.basePosition.y, _keyAssignParent.transform.localPosition.z) + this.shift;
+					this.keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x, this.basePosition.y, this.keyAssignParent.transform.localPosition.z) + this.shift;
 				}
 
             }

@@ -61,8 +61,7 @@ public class MyAxisUpdate : MonoBehaviour {
 		var axisKeys = new List<string>(AxisValues.Keys);
 		foreach (string axisKey in axisKeys) {
 			AxisLastValues[axisKey] = AxisValues[axisKey];
-			float value = Input.GetAxis (axisKey);
-			AxisValues[axisKey] = value;
+			AxisValues[axisKey] = Input.GetAxis (axisKey);
 		}
 	}
 

@@ -65,10 +65,9 @@ public class SplashScene : SceneBase {
     }
 
     IEnumerator Logo(string[] logoList, string[] voiceList, bool resize = false, System.Action next = null) {
-        int i = Mathf.Max(logoList.Length, voiceList.Length);
         // The loop runs over logos only, so voices beyond the logo count are ignored. An empty
         // logo entry is skipped along with its voice.
-        for (i = 0; i < logoList.Length; i++) {
+        for (int i = 0; i < logoList.Length; i++) {
             string logo = logoList[i];
             string voice = null;
             if (i < voiceList.Length) {
@@ -97,10 +96,9 @@ public class SplashScene : SceneBase {
 
         if (resize) {
             float frame = 862.5f;
-            float scale = 1f;
             // The logo is scaled to fit a width of 862.5. For example, a width of 1725 gives scale
             // 0.5 and localScale 50.
-            scale = frame / logo.Size.x;
+            float scale = frame / logo.Size.x;
 
             var scl = logo.transform.localScale;
             scl.x = scale * Game.UNITY_SCALE;
@@ -112,8 +110,7 @@ public class SplashScene : SceneBase {
         logo.gameObject.SetAlpha(0f);
         iTween.FadeTo(logo.gameObject, 1f, 0.5f);
 
-        float wait = 0;
-        wait = 0.5f;
+        float wait = 0.5f;
         while (!logoSkip && wait > 0) {
             wait -= Time.deltaTime;
             yield return null;

@@ -172,7 +172,7 @@ public class TitleScene : SceneBase {
         }
 
         if (!string.IsNullOrEmpty(license)) {
-            var ll = Game.NewSprite(license_posX, license_posY, license, order, false);
+            Game.NewSprite(license_posX, license_posY, license, order, false);
         }
     }
 
