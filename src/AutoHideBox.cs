@@ -27,8 +27,7 @@ public class AutoHideBox : MonoBehaviour
         if (Screen.width * 9 > Screen.height * 16)
         {//左右
             // Half the extra width in engine units. Example, assuming a 1920x1080 engine size on a
-            // 2560x1080 screen: (1080*2560/1080-1920)/2 = 320, plus 180 = 500. The expression is
-            // int until the division by 2.0f, so it truncates first.
+            // 2560x1080 screen: (1080*2560/1080-1920)/2 = 320, plus 180 = 500.
             X = (MyResolutionSystem.EngineResolutionY * Screen.width / Screen.height - MyResolutionSystem.EngineResolutionX) / 2.0f;
             X += yobun;
         }

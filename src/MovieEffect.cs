@@ -86,9 +86,6 @@ public class MovieEffect : MonoBehaviour
             if (videoPlayer.clip.width * MyResolutionSystem.EngineResolutionY > videoPlayer.clip.height * MyResolutionSystem.EngineResolutionX)
             {
                 w = MyResolutionSystem.EngineResolutionX;
-                // clip.width and clip.height are unsigned, so the product and the division here
-                // are integer operations and the result is truncated before it is stored in the
-                // float.
                 h = videoPlayer.clip.height * MyResolutionSystem.EngineResolutionX / videoPlayer.clip.width;
             }
             else
