@@ -133,26 +133,25 @@ public class ADV_BGControll : MonoBehaviour
             bgBack = null;
         }
 
-        string pass = "";
+        string path = "";
 
         if (ViewController.BG_PATH.ContainsKey(n))
         {
-            pass = ViewController.BG_PATH[n];
+            path = ViewController.BG_PATH[n];
         }
 
         //背景を表示
-        bgBack = Game.NewSprite(x, y, pass, 10, centerPos);
+        bgBack = Game.NewSprite(x, y, path, PriorityManager.PRIORITY_BG, centerPos);
 
         if (!plane)
         {
-            float rate = 1;
             // Scales the image so its height fills 720 units; e.g. a 1080-tall image gets rate
             // 0.667, stored times 100.
-            rate = (720) / bgBack.Size.y;
+            float rate = 720 / bgBack.Size.y;
 
             Vector3 s = bgBack.transform.localScale;
-            s.x = rate * 100;
-            s.y = rate * 100;
+            s.x = rate * Game.UNITY_SCALE;
+            s.y = rate * Game.UNITY_SCALE;
             bgBack.transform.localScale = s;
         }
 

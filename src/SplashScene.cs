@@ -65,10 +65,9 @@ public class SplashScene : SceneBase {
     }
 
     IEnumerator Logo(string[] logoList, string[] voiceList, bool resize = false, System.Action next = null) {
-        int i = Mathf.Max(logoList.Length, voiceList.Length);
         // The loop runs over logos only, so voices beyond the logo count are ignored. An empty
         // logo entry is skipped along with its voice.
-        for (i = 0; i < logoList.Length; i++) {
+        for (int i = 0; i < logoList.Length; i++) {
             string logo = logoList[i];
             string voice = null;
             if (i < voiceList.Length) {
@@ -97,14 +96,13 @@ public class SplashScene : SceneBase {
 
         if (resize) {
             float frame = 862.5f;
-            float scale = 1f;
             // The logo is scaled to fit a width of 862.5. For example, a width of 1725 gives scale
             // 0.5 and localScale 50.
-            scale = frame / logo.Size.x;
+            float scale = frame / logo.Size.x;
 
             var scl = logo.transform.localScale;
-            scl.x = scale * 100f;
-            scl.y = scale * 100f;
+            scl.x = scale * Game.UNITY_SCALE;
+            scl.y = scale * Game.UNITY_SCALE;
             logo.transform.localScale = scl;
         }
 
@@ -112,8 +110,7 @@ public class SplashScene : SceneBase {
         logo.gameObject.SetAlpha(0f);
         iTween.FadeTo(logo.gameObject, 1f, 0.5f);
 
-        float wait = 0;
-        wait = 0.5f;
+        float wait = 0.5f;
         while (!logoSkip && wait > 0) {
             wait -= Time.deltaTime;
             yield return null;
@@ -165,11 +162,11 @@ public class SplashScene : SceneBase {
     }
 
     /// <summary>
-    /// Waits for a click or submit. n clears itself on its first call, so repeated clicks run next
-    /// only once. The objects are destroyed after the 0.5 s fade.
+    /// Waits for a click or submit. goNext clears itself on its first call, so repeated clicks run
+    /// next only once. The objects are destroyed after the 0.5 s fade.
     /// </summary>
     IEnumerator LogoWithClick(string name, System.Action next = null) {
-        System.Action n = null;
+        System.Action goNext = null;
 
         yield return new WaitForEndOfFrame();
 
@@ -190,9 +187,9 @@ public class SplashScene : SceneBase {
             "loopType", "pingpong",
             "alpha", 0f));
 
-        n = () => {
+        goNext = () => {
             Debug.Log("Next");
-            n = null;
+            goNext = null;
             bg.gameObject.SetColor(Color.black);
 
             GameObject.Destroy(logo.gameObject, 0.5f);
@@ -204,7 +201,7 @@ public class SplashScene : SceneBase {
         };
 
         logo.OnClicked = () => {
-            n?.Invoke();
+            goNext?.Invoke();
         };
     }
 
