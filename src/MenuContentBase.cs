@@ -317,12 +317,11 @@ public abstract class MenuContentBase : MonoBehaviour
 
         foreach (var sprite in spriteList)
         {
-            var target = (Component)sprite;
             // Each SpriteBase must carry a SpriteRenderer, otherwise GetComponent returns null and
             // this line throws.
-            Color c = target.GetComponent<SpriteRenderer>().color;
+            Color c = sprite.GetComponent<SpriteRenderer>().color;
             c.a = Alpha;
-            target.GetComponent<SpriteRenderer>().color = c;
+            sprite.GetComponent<SpriteRenderer>().color = c;
         }
     }
 }

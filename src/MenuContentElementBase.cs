@@ -80,19 +80,19 @@ public class MenuContentElementBase : MonoBehaviour
         meshList.Add(mesh_title);
 
         // 背景
-        SpriteBase yazirushi_l = Game.NewSpriteSlice(0, 0, "selbg_on", priority + 1,
+        SpriteBase selectBg = Game.NewSpriteSlice(0, 0, "selbg_on", priority + 1,
         new Vector2(380 * 1.0f, 50 * 1.0f), new Vector4(40 * 1.0f, 0 * 1.0f, 40 * 1.0f, 0 * 1.0f), SpriteDrawMode.Sliced, false);
-        yazirushi_l.transform.SetParent(transform);
-        yazirushi_l.transform.localPosition = new Vector3(200.0f, 0.0f, yazirushi_l.transform.localPosition.z);
+        selectBg.transform.SetParent(transform);
+        selectBg.transform.localPosition = new Vector3(200.0f, 0.0f, selectBg.transform.localPosition.z);
         // Fades the highlight alpha back and forth without end; it stays visible only while the
         // row is Selected.
-        iTween.ColorTo(yazirushi_l.gameObject, iTween.Hash("a", GameInitialize.ButtonAnimation_iTweenAlpha, "time", 1.0f, "loopType", "pingpong"));
+        iTween.ColorTo(selectBg.gameObject, iTween.Hash("a", GameInitialize.ButtonAnimation_iTweenAlpha, "time", 1.0f, "loopType", "pingpong"));
 
         // Creates the Selected list only if missing, so CreateTypeA can share it with other
         // builders.
         if (!statusObjects.ContainsKey(MenuElementStatus.Selected)) statusObjects.Add(MenuElementStatus.Selected, new List<GameObject>());
-        statusObjects[MenuElementStatus.Selected].Add(yazirushi_l.gameObject);
-        spriteList.Add(yazirushi_l);
+        statusObjects[MenuElementStatus.Selected].Add(selectBg.gameObject);
+        spriteList.Add(selectBg);
 
         // 説明ポップアップ
         if (!string.IsNullOrEmpty(text_popup))
@@ -146,14 +146,14 @@ public class MenuContentElementBase : MonoBehaviour
     public void CreateTypeC(int priority)
     {
         // 決定ボタン
-        SpriteBase box_s = Game.NewEmptyButton(0f, 0, 280 * 1.0f, 40 * 1.0f, priority);
+        Button box_s = Game.NewEmptyButton(0f, 0, 280 * 1.0f, 40 * 1.0f, priority);
         box_s.transform.SetParent(transform);
         box_s.transform.localPosition = new Vector3(200.0f, 0.0f, box_s.transform.localPosition.z);
-        ((Button)box_s).OnPressed = SelectThis;
-        ((Button)box_s).OnClicked = Submit;
+        box_s.OnPressed = SelectThis;
+        box_s.OnClicked = Submit;
         spriteList.Add(box_s);
 
-        SubmitButton = (Button)box_s;
+        SubmitButton = box_s;
     }
 
     public void CreateOneButton(string text_button, int priority, System.Action OnClick)
@@ -435,10 +435,9 @@ public class MenuContentElementBase : MonoBehaviour
         }
         foreach (var sprite in spriteList)
         {
-            Component component = ((Component)sprite);
-            Color temp = component.GetComponent<SpriteRenderer>().color;
+            Color temp = sprite.GetComponent<SpriteRenderer>().color;
             temp.a = parentMenu.Alpha;
-            component.GetComponent<SpriteRenderer>().color = temp;
+            sprite.GetComponent<SpriteRenderer>().color = temp;
         }
     }
 }

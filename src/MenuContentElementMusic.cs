@@ -68,20 +68,20 @@ public class MenuContentElementMusic : MenuContentElementBase
 			alpha = maxAlpha * (1 - Mathf.PingPong(Time.time / time_cycle, alpha_reduction));
 		}
 
-		Color color = button.GetComponent<SpriteRenderer>().color;
-		color.a = alpha;
-		button.GetComponent<SpriteRenderer>().color = color;
+		Color buttonColor = button.GetComponent<SpriteRenderer>().color;
+		buttonColor.a = alpha;
+		button.GetComponent<SpriteRenderer>().color = buttonColor;
 
-		Color color1 = selected.GetComponent<SpriteRenderer>().color;
-		color1.a = alpha;
-		selected.GetComponent<SpriteRenderer>().color = color1;
+		Color selectedColor = selected.GetComponent<SpriteRenderer>().color;
+		selectedColor.a = alpha;
+		selected.GetComponent<SpriteRenderer>().color = selectedColor;
 
-		Color color2 = indexText.color;
-		color2.a = alpha;
-		indexText.color = color2;
+		Color indexColor = indexText.color;
+		indexColor.a = alpha;
+		indexText.color = indexColor;
 
-		Color color3 = musicTitleText.color;
-		color3.a = alpha;
-		musicTitleText.color = color3;
+		Color titleColor = musicTitleText.color;
+		titleColor.a = alpha;
+		musicTitleText.color = titleColor;
 	}
 }

@@ -62,11 +62,10 @@ public class MenuContentElementSaveLoad : MenuContentElementBase
 			//Thumb
 			if( slot == 0 ) {
 				Texture2D tex = Game.LoadImage("save_auto", true);
-				if( autoThumb == null ) autoThumb = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), 100);
+				if( autoThumb == null ) autoThumb = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE);
 				thumb.sprite = autoThumb;
 			} else {
-				Sprite sp = SaveData.GetThumbSprite(this.slot);
-				thumb.sprite = sp;
+				thumb.sprite = SaveData.GetThumbSprite(this.slot);
 			}
 			thumb.gameObject.SetActive(true);
 
@@ -106,7 +105,7 @@ public class MenuContentElementSaveLoad : MenuContentElementBase
 			}
 			if( iconTex != null ) {
 				// A new sprite only when the icon's image changes.
-				if( icon.sprite == null || icon.sprite.texture != iconTex ) icon.sprite = Sprite.Create(iconTex, new Rect(0f, 0f, iconTex.width, iconTex.height), new Vector2(0.5f, 0.5f), 100);
+				if( icon.sprite == null || icon.sprite.texture != iconTex ) icon.sprite = Sprite.Create(iconTex, new Rect(0f, 0f, iconTex.width, iconTex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE);
 				icon.gameObject.SetActive(true);
 			} else {
 				icon.gameObject.SetActive(false);

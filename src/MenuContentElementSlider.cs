@@ -33,17 +33,17 @@ public class MenuContentElementSlider : MenuContentElementBase
 		float maxSize = 42f;
 		TextMesh helpLow = Game.CreateText(72.5f, 1.0f, text_low, Color.white, TextAnchor.MiddleCenter, 56, priority + 2, transform);
 		Bounds bounds = helpLow.GetComponent<Renderer>().bounds;
-		float size = bounds.size.x;
-		if( size > maxSize ) {
-			float scale = maxSize / size;
+		float lowSize = bounds.size.x;
+		if( lowSize > maxSize ) {
+			float scale = maxSize / lowSize;
 			helpLow.transform.localScale = new Vector3(scale, scale, 1);
 		}
 
 		TextMesh helpHigh = Game.CreateText(327.5f, 1.0f, text_high, Color.white, TextAnchor.MiddleCenter, 56, priority + 2, transform);
 		bounds = helpHigh.GetComponent<Renderer>().bounds;
-		float size0 = bounds.size.x;
-		if( size0 > maxSize ) {
-			float scale = maxSize / size0;
+		float highSize = bounds.size.x;
+		if( highSize > maxSize ) {
+			float scale = maxSize / highSize;
 			helpHigh.transform.localScale = new Vector3(scale, scale, 1);
 		}
 		meshList.Add(helpLow);
@@ -60,16 +60,16 @@ public class MenuContentElementSlider : MenuContentElementBase
 		// 300, each 50 wide.
 		float slice = 200f / split;
 		for( int i = 0; i <= split; i++ ) {
-			float value1 = 1f * i / split;
-			float posX = 100f + value1 * 200f;
+			float stepValue = 1f * i / split;
+			float posX = 100f + stepValue * 200f;
 			float posY = 0;
 			Button button = Game.NewEmptyButton(0, 0, slice, 40, priority + 2);
 			button.transform.SetParent(transform);
 			button.transform.localPosition = new Vector3(posX, posY, button.transform.localPosition.z);
 			button.OnPressed = () => {
 				SelectThis();
-				// Each button captures its own value1, so clicking sets the exact step.
-				value = value1;
+				// Each button captures its own stepValue, so clicking sets the exact step.
+				value = stepValue;
 				OnValueChange(value);
 				if( GameInitialize.DEFINITION.SE.submit_default >= 0 ) {
 					SoundController.PlaySE_OneShot(GameInitialize.DEFINITION.SE.submit_default);
@@ -80,16 +80,16 @@ public class MenuContentElementSlider : MenuContentElementBase
 			if( phase == KeyInput.KeyPhase.Press ) {
 				// Rounding to the nearest step first snaps an off-grid value, e.g. 0.3 with split
 				// 4 becomes step 1, then 0.5 after a right press.
-				int numValue = Mathf.RoundToInt(value * split);
-				value = 1f * (numValue + 1) / split;
+				int step = Mathf.RoundToInt(value * split);
+				value = 1f * (step + 1) / split;
 				if( value > 1 ) { value = 1; }
 				OnValueChange(value);
 			}
 		};
 		OnLeft = (phase) => {
 			if( phase == KeyInput.KeyPhase.Press ) {
-				int numValue = Mathf.RoundToInt(value * split);
-				value = 1f * (numValue - 1) / split;
+				int step = Mathf.RoundToInt(value * split);
+				value = 1f * (step - 1) / split;
 				if( value < 0 ) { value = 0; }
 				OnValueChange(value);
 			}

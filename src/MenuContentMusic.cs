@@ -32,7 +32,7 @@ internal class MenuContentMusic : MenuContentBase
         {
             foreach (var element in musicElements)
             {
-                if((object)element.Key == (object)musicPlayer.LastMusicData)
+                if(element.Key == musicPlayer.LastMusicData)
                     element.Value.Select(false);
                 else
                     element.Value.UnSelect(false);
@@ -50,25 +50,25 @@ internal class MenuContentMusic : MenuContentBase
 
         scroll.Add(obj);
 
-        // Columns: 1 = number, 2 = path, 3 = name, 4 = artist, 5 = kind. A line with fewer than
-        // six fields throws.
+        // Columns: 1 = number, 2 = path, 3 = music file, 4 = title, 5 = kind. A line with fewer
+        // than six fields throws.
         string[] lines = Script.LoadTextAndSplit("def/mediadef");
         for(int i=0; i<lines.Length; i++)
         {
             string[] data = Script.SplitCSV(lines[i]);
             int No = int.Parse(data[1]);
             string path = data[2];
-            string name = data[3];
-            string artist = data[4];
+            string musicName = data[3];
+            string musicTitle = data[4];
             string kind = data[5];
 
             float x = 0;
             // Rows are 50 units apart going down, so row i sits at y = -50i.
             float y = -50 * i;
 
-            MusicData musicData = new MusicData(artist, name);
+            MusicData musicData = new MusicData(musicTitle, musicName);
             musicPlayer.AddMusicData(musicData);
-            MenuContentElementMusic element = ContentElementMusic(0, 0, priority, i+1, artist);
+            MenuContentElementMusic element = ContentElementMusic(0, 0, priority, i+1, musicTitle);
             element.transform.SetParent(obj.transform);
             element.transform.localPosition = new Vector3(x,y,element.transform.localPosition.z);
             element.OnSelect = (() =>

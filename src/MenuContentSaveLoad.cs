@@ -184,12 +184,12 @@ class MenuContentSaveLoad : MenuContentPage
             GameObject go = Game.FindRootObject("MainScene");
             if (go != null)
             {
-                bool a = go.activeSelf;
+                bool wasActive = go.activeSelf;
                 // The main scene is shown briefly so the screenshot can capture it, then its
                 // earlier active state is restored.
                 if (!go.activeSelf) { go.SetActive(true); }
                 StartCoroutine(Game.TakeScreenshot(go, null, delegate (Texture2D texture) {
-                    go.SetActive(a);
+                    go.SetActive(wasActive);
                     // The steps run in order, each in the previous one's callback: save the slot,
                     // then the thumbnail, then the common data, and only then hide the loading
                     // indicator and refresh the grid.

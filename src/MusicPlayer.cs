@@ -541,11 +541,11 @@ public class MusicPlayer : MonoBehaviour
             // The shuffle order holds MusicList indices, so the current track is first mapped to
             // its position in that order. If it is not found (-1), the next track is the first
             // entry of the order.
-            int currentIndex2 = shuffleIndex.IndexOf(currentIndex);
+            int shuffleCurrentIndex = shuffleIndex.IndexOf(currentIndex);
             int nextIndex;
-            if (currentIndex2 + 1 < shuffleIndex.Count)
+            if (shuffleCurrentIndex + 1 < shuffleIndex.Count)
             {
-                nextIndex = shuffleIndex[currentIndex2 + 1];
+                nextIndex = shuffleIndex[shuffleCurrentIndex + 1];
             }
             else
             {
@@ -576,18 +576,18 @@ public class MusicPlayer : MonoBehaviour
         }
         else if (mode == PlayMode.Shuffle)
         {
-            int currentIndex2 = shuffleIndex.IndexOf(currentIndex);
+            int shuffleCurrentIndex = shuffleIndex.IndexOf(currentIndex);
             int nextIndex;
 
             // A position of -1 (track not found) also lands here and wraps to the last entry of
             // the shuffle order.
-            if (currentIndex2 - 1 < 0)
+            if (shuffleCurrentIndex - 1 < 0)
             {
                 nextIndex = shuffleIndex.Count > 0 ? shuffleIndex[shuffleIndex.Count - 1] : -1;
             }
             else
             {
-                nextIndex = shuffleIndex[currentIndex2 - 1];
+                nextIndex = shuffleIndex[shuffleCurrentIndex - 1];
             }
 
             Play(nextIndex);

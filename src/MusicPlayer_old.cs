@@ -125,20 +125,20 @@ public class MusicPlayer_old : MonoBehaviour
     /// </summary>
     private void CreateButtons(int priority)
     {
-        var buttonObjec = Game.NewGameObject();
-        buttonObjec.transform.SetParent(transform);
+        var buttonObj = Game.NewGameObject();
+        buttonObj.transform.SetParent(transform);
 
-        buttonObjec.transform.localScale = Vector3.one;
-        buttonObjec.transform.localPosition = new Vector3(0, -95);
+        buttonObj.transform.localScale = Vector3.one;
+        buttonObj.transform.localPosition = new Vector3(0, -95);
 
         PlayButton = Game.NewButton_ByCenterXY(0, 0, "mpbt_Play_on", priority: priority, enableAutoPressedSound: true, sePressedOverride_seNumber: 32);
-        PlayButton.transform.SetParent(buttonObjec.transform);
+        PlayButton.transform.SetParent(buttonObj.transform);
         PlayButton.transform.localPosition = new Vector3(0, 0, PlayButton.transform.localPosition.z);
         PlayButton.SetPressedImage("mpbt_Play_off");
         PlayButton.OnClicked = OnPlayButtonClick;
 
         NextButton = Game.NewButton_ByCenterXY(0, 0, "mpbt_faw_off", priority: priority, enableAutoPressedSound: true, sePressedOverride_seNumber: 32);
-        NextButton.transform.SetParent(buttonObjec.transform);
+        NextButton.transform.SetParent(buttonObj.transform);
         // The offsets 59 / 0.3 * 0.5 and 111 / 0.3 * 0.5 give about ±98 and ±185, so previous and
         // next sit inside and shuffle and repeat sit outside.
         NextButton.transform.localPosition = new Vector3(59f / 0.3f * 0.5f, 0, NextButton.transform.localPosition.z);
@@ -149,7 +149,7 @@ public class MusicPlayer_old : MonoBehaviour
         };
 
         BeforeButton = Game.NewButton_ByCenterXY(0, 0, "mpbt_res_off", priority: priority, enableAutoPressedSound: true, sePressedOverride_seNumber: 32);
-        BeforeButton.transform.SetParent(buttonObjec.transform);
+        BeforeButton.transform.SetParent(buttonObj.transform);
         BeforeButton.transform.localPosition = new Vector3(-59f / 0.3f * 0.5f, 0, BeforeButton.transform.localPosition.z);
         BeforeButton.SetPressedImage("mpbt_res_on");
         BeforeButton.OnClicked = () =>
@@ -158,7 +158,7 @@ public class MusicPlayer_old : MonoBehaviour
         };
 
         ShuffleButton = Game.NewButton_ByCenterXY(0, 0, "mpbt_off", priority: priority, enableAutoPressedSound: true, sePressedOverride_seNumber: 32);
-        ShuffleButton.transform.SetParent(buttonObjec.transform);
+        ShuffleButton.transform.SetParent(buttonObj.transform);
         ShuffleButton.transform.localPosition = new Vector3(-111f / 0.3f * 0.5f, 0, ShuffleButton.transform.localPosition.z);
         ShuffleButton.OnClicked = Shuffle;
 
@@ -167,7 +167,7 @@ public class MusicPlayer_old : MonoBehaviour
         ShuffleImage.transform.localPosition = new Vector3(0, 0, ShuffleImage.transform.localPosition.z);
 
         RepeatButton = Game.NewButton_ByCenterXY(0, 0, "mpbt_off", priority: priority, enableAutoPressedSound: true, sePressedOverride_seNumber: 32);
-        RepeatButton.transform.SetParent(buttonObjec.transform);
+        RepeatButton.transform.SetParent(buttonObj.transform);
         RepeatButton.transform.localPosition = new Vector3(111f / 0.3f * 0.5f, 0, RepeatButton.transform.localPosition.z);
         RepeatButton.OnClicked = Repeat;
 
