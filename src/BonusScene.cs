@@ -55,7 +55,7 @@ public class BonusScene : SceneBase
     GameObject overText;
     GameObject destroyText;
 
-    PageIndicator p;
+    PageIndicator pageIndicator;
 
     bool showImageLock = false;
 
@@ -67,9 +67,9 @@ public class BonusScene : SceneBase
 
         Game.NewSprite(0, 0, "bg01", 0, false);
 
-        Button b2 = Game.BackButton(10, 10, 50);
+        Button backButton = Game.BackButton(10, 10, 50);
         // Back does nothing while an image is open.
-        b2.OnClicked = () =>
+        backButton.OnClicked = () =>
         {
             if (bg == null)
             {
@@ -77,75 +77,75 @@ public class BonusScene : SceneBase
             }
         };
 
-        string[] thg = Script.LoadTextAndSplit("def/bonusdef");
+        string[] lines = Script.LoadTextAndSplit("def/bonusdef");
 
         int n = -1;
         int c = 0;
         BonusGalleryLine l = new BonusGalleryLine();
 
-        foreach (string text in thg)
+        foreach (string text in lines)
         {
             // Each row is CSV; resizing to 10 turns missing trailing columns into null, so the
             // TryParse calls fail and the defaults stay.
-            string[] tex = Script.SplitCSV(text);
+            string[] columns = Script.SplitCSV(text);
 
-            Array.Resize(ref tex, 10);
+            Array.Resize(ref columns, 10);
 
             // Only consecutive rows with the same id join one entry. int.Parse throws if column 1
             // is not a number.
-            if (n != int.Parse(tex[1]))
+            if (n != int.Parse(columns[1]))
             {
-                n = int.Parse(tex[1]);
+                n = int.Parse(columns[1]);
                 l = new BonusGalleryLine();
                 c = 0;
                 l.id = n;
                 GalleryList[n] = l;
             }
 
-            l.thumb.Add(tex[2]);
-            l.image.Add(tex[3]);
+            l.thumb.Add(columns[2]);
+            l.image.Add(columns[3]);
 
-            BonusGalleryText text2 = new BonusGalleryText();
+            BonusGalleryText caption = new BonusGalleryText();
 
             int fontsize = 0;
             int outline = 0;
             int x = 0;
             int y = 0;
 
-            if (int.TryParse(tex[4], out fontsize))
+            if (int.TryParse(columns[4], out fontsize))
             {
-                text2.fontsize = fontsize;
+                caption.fontsize = fontsize;
             }
 
             // Unknown colour names keep the default black.
-            switch (tex[5])
+            switch (columns[5])
             {
-                case "black": text2.TextColor = Color.black; break;
-                case "white": text2.TextColor = Color.white; break;
-                case "red": text2.TextColor = Color.red; break;
-                case "green": text2.TextColor = Color.green; break;
-                case "blue": text2.TextColor = Color.blue; break;
+                case "black": caption.TextColor = Color.black; break;
+                case "white": caption.TextColor = Color.white; break;
+                case "red": caption.TextColor = Color.red; break;
+                case "green": caption.TextColor = Color.green; break;
+                case "blue": caption.TextColor = Color.blue; break;
             }
 
-            if (int.TryParse(tex[6], out outline))
+            if (int.TryParse(columns[6], out outline))
             {
                 // Any value other than 1 means no outline.
-                text2.outline = outline == 1;
+                caption.outline = outline == 1;
             }
 
-            if(int.TryParse(tex[7], out x))
+            if(int.TryParse(columns[7], out x))
             {
-                text2.posX = x;
+                caption.posX = x;
             }
 
-            if (int.TryParse(tex[8], out y))
+            if (int.TryParse(columns[8], out y))
             {
-                text2.posY = y;
+                caption.posY = y;
             }
 
-            text2.text = tex[9];
+            caption.text = columns[9];
 
-            l.galleryText.Add(text2);
+            l.galleryText.Add(caption);
 
             c++;
             l.count = c;
@@ -154,9 +154,9 @@ public class BonusScene : SceneBase
         // 12 per page, rounded up: 25 entries give 3 pages.
         pageMax = (int)Math.Ceiling((float)GalleryList.Count / 12);
 
-        p = PageIndicator.NewPageIndicator(key, pageMax, 30);
+        pageIndicator = PageIndicator.NewPageIndicator(key, pageMax, 30);
         // Page changes are ignored while an image is open.
-        p.OnChangePage = (pi) =>
+        pageIndicator.OnChangePage = (pi) =>
         {
             if (bg == null)
             {
@@ -165,7 +165,7 @@ public class BonusScene : SceneBase
             }
         };
 
-        key.ShortcutCancel = b2;
+        key.ShortcutCancel = backButton;
         Game.NewSprite(440, 10, "l11", 50);
 
         key.OnSubmitKey = () =>
@@ -211,17 +211,17 @@ public class BonusScene : SceneBase
         ThumbList = Game.NewGameObject();
 
 
-        // page2 counts from 1 and is used as the GalleryList key, so page 1 covers keys 13 to 24.
-        int page2 = page * 12;
+        // entryId counts from 1 and is used as the GalleryList key, so page 1 covers keys 13 to 24.
+        int entryId = page * 12;
 
         for (int y = 0; y < 3; y++)
             for (int x = 0; x < 4; x++)
             {
 
-                page2++;
-                if (page2 > GalleryList.Count)
+                entryId++;
+                if (entryId > GalleryList.Count)
                 {
-                    // Ends only the inner loop; each later row stops at once, because page2 keeps
+                    // Ends only the inner loop; each later row stops at once, because entryId keeps
                     // growing.
                     break;
                 }
@@ -229,50 +229,50 @@ public class BonusScene : SceneBase
                 float thumbX = 199 + 294 * x;
                 float thumbY = 210 + 170 * y;
 
-                BonusGalleryLine l = GalleryList[page2];
+                BonusGalleryLine l = GalleryList[entryId];
 
                 //サムネ背景
                 Game.NewSprite_ByCenterXY(thumbX, thumbY, "c10", 29).gameObject.transform.parent = ThumbList.transform;//サムネ領域
 
                 //同一idであるもののから検索している
 
-                string iii = "";
+                string thumbImage = "";
                 int count = 0;
                 int first = 0;
                 // Takes the first non-empty thumbnail as the tile image; count ends up equal to
                 // the number of images.
                 for (int i = 0; i < l.image.Count; i++)
                 {
-                    if (iii == "")
+                    if (thumbImage == "")
                     {
-                        iii = l.thumb[i];
+                        thumbImage = l.thumb[i];
                         first = i;
                     }
 
                     count++;
                 }
 
-                if (iii != "")
+                if (thumbImage != "")
                 {//隠さない　隠す所も作りたいときはパスを何とかしてください
-                    Button tyu = Game.NewButton_ByCenterXY(thumbX, thumbY, iii, false, 30);
-                    tyu.OnClicked = () =>
+                    Button thumbButton = Game.NewButton_ByCenterXY(thumbX, thumbY, thumbImage, false, 30);
+                    thumbButton.OnClicked = () =>
                     {
                         if (bg == null)
                         {
-                            lastClickButton = tyu;
+                            lastClickButton = thumbButton;
                             ShowImage(l,first);
                         }
                     };
-                    tyu.gameObject.transform.parent = ThumbList.transform;
-                    galButton.Add(tyu);
+                    thumbButton.gameObject.transform.parent = ThumbList.transform;
+                    galButton.Add(thumbButton);
 
                 }
                 else
                 {
-                    Button tyu = Game.NewButton_ByCenterXY(thumbX, thumbY, "c10", false, 30);
+                    Button thumbButton = Game.NewButton_ByCenterXY(thumbX, thumbY, "c10", false, 30);
                     //コントローラーに100以上の物理番号を与えたくないのでゲームオブジェクトでの登録
-                    tyu.gameObject.transform.parent = ThumbList.transform;
-                    galButton.Add(tyu);
+                    thumbButton.gameObject.transform.parent = ThumbList.transform;
+                    galButton.Add(thumbButton);
                 }
 
                 // The "n / max" badge appears only on entries with more than one image.
@@ -330,7 +330,7 @@ public class BonusScene : SceneBase
             destroyBg = bg;
             bg = null;
 
-            p.active = true;
+            pageIndicator.active = true;
 
             iTween.FadeTo(destroyBg.gameObject, 0, 0.3F);
             Destroy(destroyBg.gameObject, 0.3F);
@@ -355,7 +355,7 @@ public class BonusScene : SceneBase
         if (num >= bonus.image.Count)
         {//最後の画像を見せてからもう一度クリックした場合、またギャラリーモードに戻る処理
             bg = null;
-            p.active = true;
+            pageIndicator.active = true;
 
             // Released by the delayed callback below, matching the 0.3 s fade.
             showImageLock = true;
@@ -394,7 +394,7 @@ public class BonusScene : SceneBase
             }
         };
 
-        p.active = false;
+        pageIndicator.active = false;
 
         // The near-instant fade to 0 hides the new image before it fades in over 0.3 s.
         iTween.FadeTo(bg.gameObject, 0, 0.0001F);
@@ -483,11 +483,11 @@ public class BonusScene : SceneBase
         // Scales so the image height fills 720. A Size.y of 1440 gives f = 0.5 and a scale of 50.
         f = 720F / bg.Size.y;
 
-        Vector3 ByeByeWorld = bg.transform.localScale;
-        ByeByeWorld.x = f * 100;
-        ByeByeWorld.y = f * 100;
+        Vector3 localScale = bg.transform.localScale;
+        localScale.x = f * Game.UNITY_SCALE;
+        localScale.y = f * Game.UNITY_SCALE;
 
-        bg.transform.localScale = ByeByeWorld;
+        bg.transform.localScale = localScale;
     }
 
 }

@@ -62,7 +62,7 @@ public class Ihanashi_GalleryScene : SceneBase
             key.CreateCursor(100);
         }
 
-        int i = 30;
+        int basePriority = 30;
 
         int cancelBackX = GameInitialize.DEFINITION.GALLERY.back_posX;
         int cancelBackY = GameInitialize.DEFINITION.GALLERY.back_posY;
@@ -86,7 +86,7 @@ public class Ihanashi_GalleryScene : SceneBase
         CreateImage(etc_visual03, 10);
 
         //3枚目の背景
-        Game.NewSprite(0, 30, "l04", i);
+        Game.NewSprite(0, 30, "l04", basePriority);
 
         int posX = GameInitialize.DEFINITION.GALLERY.content_posX;
         int posY = GameInitialize.DEFINITION.GALLERY.content_posY;
@@ -111,7 +111,7 @@ public class Ihanashi_GalleryScene : SceneBase
                 if (GalleryDataManager.GetGalleryCount(number, out openNo, out maxNo)){
                     GalleryData galleryData = GalleryDataManager.GetGalleryData(number);
 
-                    Button galleryGameButton = CreateGalleryButton(pos_x, pos_y, i + 1);
+                    Button galleryGameButton = CreateGalleryButton(pos_x, pos_y, basePriority + 1);
                     galleryGameButton.name = "gallery_" + number.ToString();
                     galleryGameButton.SetPressedImage("c10_c", false);
                     gallery_buttons.Add(galleryGameButton);
@@ -121,18 +121,18 @@ public class Ihanashi_GalleryScene : SceneBase
                     if (maxNo > 0) {
                         galleryGameButton.SetNormalImage(galleryData.thumb, false);
 
-                        SpriteBase bookImage = Game.NewSpriteSlice(0, 0, galleryData.thumb, i, new Vector2(width, height), null, SpriteDrawMode.Tiled);
+                        SpriteBase bookImage = Game.NewSpriteSlice(0, 0, galleryData.thumb, basePriority, new Vector2(width, height), null, SpriteDrawMode.Tiled);
                         bookImage.transform.SetParent(galleryGameButton.transform);
                         bookImage.transform.localPosition = new Vector3(0, 0, bookImage.transform.localPosition.z);
 
                         if (isFrame) {
-                            SpriteBase bookFrame = Game.NewSpriteSlice(0, 0, "c10_b", i + 3, new Vector2(width + 20, height + 20), null, SpriteDrawMode.Tiled);
+                            SpriteBase bookFrame = Game.NewSpriteSlice(0, 0, "c10_b", basePriority + 3, new Vector2(width + 20, height + 20), null, SpriteDrawMode.Tiled);
                             bookFrame.transform.SetParent(galleryGameButton.transform);
                             bookFrame.transform.localPosition = new Vector3(0, 0, bookFrame.transform.localPosition.z);
                         }
 
                         if (maxNo >= 2) {
-                            SpriteBase movieCover = Game.NewSprite(0, 0, "c10_d", i + 2);
+                            SpriteBase movieCover = Game.NewSprite(0, 0, "c10_d", basePriority + 2);
                             movieCover.transform.SetParent(galleryGameButton.transform);
                             // With width 200 and height 150, the mark sits at (80, -55) from the
                             // button centre.
@@ -149,15 +149,15 @@ public class Ihanashi_GalleryScene : SceneBase
                     } else {
                         galleryGameButton.SetNormalImage("c10", false);
 
-                        SpriteBase bookImage = Game.NewSpriteSlice(0, 0, "c10", i + 3, new Vector2(width, height), null, SpriteDrawMode.Tiled);
+                        SpriteBase bookImage = Game.NewSpriteSlice(0, 0, "c10", basePriority + 3, new Vector2(width, height), null, SpriteDrawMode.Tiled);
                         bookImage.transform.SetParent(galleryGameButton.transform);
                         bookImage.transform.localPosition = new Vector3(0, 0, bookImage.transform.localPosition.z);
                     }
 
-                    SpriteBase galleryButton = Game.NewSpriteSlice(0, 0, "c10_c", i + 4, new Vector2(width, height), null, SpriteDrawMode.Tiled);
-                    galleryGameButton.SetSelectedObject(galleryButton.gameObject);
+                    SpriteBase selectedFrame = Game.NewSpriteSlice(0, 0, "c10_c", basePriority + 4, new Vector2(width, height), null, SpriteDrawMode.Tiled);
+                    galleryGameButton.SetSelectedObject(selectedFrame.gameObject);
 
-                    galleryButton.transform.localPosition = new Vector3(0, 0, galleryButton.transform.localPosition.z);
+                    selectedFrame.transform.localPosition = new Vector3(0, 0, selectedFrame.transform.localPosition.z);
                 }
             }
         }
@@ -268,8 +268,8 @@ public class Ihanashi_GalleryScene : SceneBase
                 rate = 720 / bg.Size.y;
 
                 Vector3 bg_scale = bg.transform.localScale;
-                bg_scale.x = rate * 100;
-                bg_scale.y = rate * 100;
+                bg_scale.x = rate * Game.UNITY_SCALE;
+                bg_scale.y = rate * Game.UNITY_SCALE;
                 bg.transform.localScale = bg_scale;
             }
             else if (fileData.type == GalleryType.Movie) {

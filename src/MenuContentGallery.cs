@@ -235,8 +235,8 @@ internal class MenuContentGallery : MenuContentPage
             scale = 720f / bg.Size.y;
         
             var localScale = bg.transform.localScale;
-            localScale.x = scale * 100;
-            localScale.y = scale * 100;
+            localScale.x = scale * Game.UNITY_SCALE;
+            localScale.y = scale * Game.UNITY_SCALE;
             bg.transform.localScale = localScale;
         }
         else
