@@ -43,7 +43,7 @@ public class CustomMenuManager : MonoBehaviour {
         content.transform.SetParent(CONTENT.transform);
         content.transform.localPosition = new Vector3(0, 0, content.transform.localPosition.z);
 
-        int countA = 0;
+        int tabIndex = 0;
         foreach (var menuType in menuTypes)
         {
             // A disabled tab still takes up a slot, so the spacing stays the same. It is not added
@@ -51,10 +51,10 @@ public class CustomMenuManager : MonoBehaviour {
             if( disableType.Contains(menuType) )
             {
                 //ボタンのみ
-                float x = (common_tab_button_plusX * countA);
+                float x = (common_tab_button_plusX * tabIndex);
                 // The 360 turns a top-edge y into centred coordinates. Each tab is offset by plusX
                 // and plusY times its slot index.
-                float y = (360 - common_tab_button_startY) - (common_tab_button_plusY * countA);
+                float y = (360 - common_tab_button_startY) - (common_tab_button_plusY * tabIndex);
 
                 MenuTabButton tabButton = Game.NewGameObject().AddComponent<MenuTabButton>();
                 tabButton.name = menuType.ToString();
@@ -62,7 +62,7 @@ public class CustomMenuManager : MonoBehaviour {
                 tabButton.transform.localPosition = new Vector3(x, y);
                 tabButton.CreateDisableButton(menuType, priority+10);
 
-                countA++;
+                tabIndex++;
                 continue;
             }
 
@@ -107,24 +107,24 @@ public class CustomMenuManager : MonoBehaviour {
                 }
             }
 
-            float XX = (common_tab_button_plusX * countA);
-            float YY = (360 - common_tab_button_startY) - (common_tab_button_plusY * countA);
+            float tabX = (common_tab_button_plusX * tabIndex);
+            float tabY = (360 - common_tab_button_startY) - (common_tab_button_plusY * tabIndex);
 
-            MenuTabButton XXX = Game.NewGameObject().AddComponent<MenuTabButton>();
-            XXX.name = menuType.ToString();
-            XXX.transform.SetParent(TAB_BUTTON.transform);
-            XXX.transform.localPosition = new Vector3(XX, YY);
+            MenuTabButton tab = Game.NewGameObject().AddComponent<MenuTabButton>();
+            tab.name = menuType.ToString();
+            tab.transform.SetParent(TAB_BUTTON.transform);
+            tab.transform.localPosition = new Vector3(tabX, tabY);
             // If no panel matches the type, menuContent stays null and the button is still created
             // with it.
-            XXX.Create(menuContent, menuType, priority + 10, delegate()
+            tab.Create(menuContent, menuType, priority + 10, delegate()
             {
                 // Clicking a tab opens its panel and focuses the panel's first element, playing
                 // the submit sound.
                 SelectFirstElement(menuType, true);
             });
-            tabButtons.Add(XXX);
+            tabButtons.Add(tab);
 
-            countA++;
+            tabIndex++;
         }
     }
 

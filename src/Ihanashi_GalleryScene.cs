@@ -104,11 +104,11 @@ public class Ihanashi_GalleryScene : SceneBase
                 int pos_x = posX + (width + space) * x;
                 int pos_y = posY + (height + space) * y;
 
-                int openNo = -1;
-                int maxNo = -1;
+                int count = -1;
+                int opened = -1;
                 // A button is only created when the entry has count data, so a missing cell shifts
                 // every later button in the list.
-                if (GalleryDataManager.GetGalleryCount(number, out openNo, out maxNo)){
+                if (GalleryDataManager.GetGalleryCount(number, out count, out opened)){
                     GalleryData galleryData = GalleryDataManager.GetGalleryData(number);
 
                     Button galleryGameButton = CreateGalleryButton(pos_x, pos_y, basePriority + 1);
@@ -116,9 +116,9 @@ public class Ihanashi_GalleryScene : SceneBase
                     galleryGameButton.SetPressedImage("c10_c", false);
                     gallery_buttons.Add(galleryGameButton);
 
-                    // maxNo 0 shows the placeholder "c10" tile with no click handler; maxNo 2 or
+                    // opened 0 shows the placeholder "c10" tile with no click handler; opened 2 or
                     // more also adds the "c10_d" mark in the lower-right corner.
-                    if (maxNo > 0) {
+                    if (opened > 0) {
                         galleryGameButton.SetNormalImage(galleryData.thumb, false);
 
                         SpriteBase bookImage = Game.NewSpriteSlice(0, 0, galleryData.thumb, basePriority, new Vector2(width, height), null, SpriteDrawMode.Tiled);
@@ -131,12 +131,12 @@ public class Ihanashi_GalleryScene : SceneBase
                             bookFrame.transform.localPosition = new Vector3(0, 0, bookFrame.transform.localPosition.z);
                         }
 
-                        if (maxNo >= 2) {
-                            SpriteBase movieCover = Game.NewSprite(0, 0, "c10_d", basePriority + 2);
-                            movieCover.transform.SetParent(galleryGameButton.transform);
+                        if (opened >= 2) {
+                            SpriteBase sabun = Game.NewSprite(0, 0, "c10_d", basePriority + 2);
+                            sabun.transform.SetParent(galleryGameButton.transform);
                             // With width 200 and height 150, the mark sits at (80, -55) from the
                             // button centre.
-                            movieCover.transform.localPosition = new Vector3((width - 40) / 2 / galleryGameButton.transform.localScale.x, -(height - 40) / 2 / galleryGameButton.transform.localScale.y, movieCover.transform.localPosition.z);
+                            sabun.transform.localPosition = new Vector3((width - 40) / 2 / galleryGameButton.transform.localScale.x, -(height - 40) / 2 / galleryGameButton.transform.localScale.y, sabun.transform.localPosition.z);
                         }
 
                         galleryGameButton.OnClicked = () => {

@@ -60,9 +60,9 @@ public class MenuContentElementGallery : MenuContentElementBase
 	{
 		number = n;
 		int count = -1;
-		int hcg = -1;
+		int opened = -1;
 		//回想に出さない画像の場合非表示にする
-		if( GalleryDataManager.GetGalleryCount(number, out count, out hcg) ) {
+		if( GalleryDataManager.GetGalleryCount(number, out count, out opened) ) {
 			gameObject.SetActive(true);
 		} else {
 			gameObject.SetActive(false);
@@ -70,7 +70,7 @@ public class MenuContentElementGallery : MenuContentElementBase
 		}
 		GalleryData data = GalleryDataManager.GetGalleryData(number);
 		thumb.SetTexture(data.thumb);
-		SetSecret(hcg);
+		SetSecret(opened);
 	}
 
 	/// <summary>
