@@ -19,9 +19,9 @@ public class CreditScene : SceneBase
     protected override void SceneStart()
     {
         // Full-screen black button so a tap anywhere toggles speed, the same as the submit key.
-        var targetLoad = Game.NewButton(0, 0, "black", false, 0f, null, true);
-        targetLoad.Scale(new Vector3(80, 45, 1));
-        targetLoad.OnClicked = () =>
+        var tapArea = Game.NewButton(0, 0, "black", false, 0f, null, true);
+        tapArea.Scale(new Vector3(80, 45, 1));
+        tapArea.OnClicked = () =>
         {
             changeScrollSpeed();
         };
@@ -31,7 +31,7 @@ public class CreditScene : SceneBase
         };
 
         script.LoadFile("script/credit");
-        int columnNumber = 0;
+        int rowNumber = 0;
         foreach (var item in script.Data)
         {
             GameObject Message = null;
@@ -42,38 +42,38 @@ public class CreditScene : SceneBase
                 if (item.StartsWith("%r"))
                 {
                     var text = item.Substring(2);
-                    Message = Game.NewText(0, 960 + columnNumber*64, 22, text, 32,
-                        new Rect(0, 960 + columnNumber*64, 1280, 128), Color.red);
+                    Message = Game.NewText(0, 960 + rowNumber*64, 22, text, 32,
+                        new Rect(0, 960 + rowNumber*64, 1280, 128), Color.red);
                 }
                 else
                 {
                     // Each row sits 64 units below the previous one, starting at 960, so the roll
                     // begins off screen.
-                    Message = Game.NewText(0, 960 + columnNumber*64, 22, item, 32,
-                        new Rect(0, 960 + columnNumber*64, 1280, 128), Color.white);
+                    Message = Game.NewText(0, 960 + rowNumber*64, 22, item, 32,
+                        new Rect(0, 960 + rowNumber*64, 1280, 128), Color.white);
                 }
                 if (Message != null)
                 {
                     MessageBuffer.Add(Message);
                 }
 
-                columnNumber++;
+                rowNumber++;
             }
         }
         // Total height of the rows, e.g. 30 lines give 1920; the roll is over once scroll exceeds
         // this plus the 960 start offset.
-        lineLength = columnNumber*64;
+        lineLength = rowNumber*64;
         base.SceneStart();
         // Set after base.SceneStart so this skip handler is the one kept; it jumps every line by
         // the full distance, which trips the end check on the next frame.
         key.OnR1Key = () =>
         {
-            float tmpScroll = lineLength + 960;
+            float skipDistance = lineLength + 960;
             foreach (var item in MessageBuffer)
             {
-                item.transform.Translate(new Vector3(0, tmpScroll, 0));
+                item.transform.Translate(new Vector3(0, skipDistance, 0));
             }
-            scroll += tmpScroll;
+            scroll += skipDistance;
         };
     }
 

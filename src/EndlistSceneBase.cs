@@ -216,23 +216,23 @@ public abstract class EndlistSceneBase : SceneBase
 			// ﾍﾟｰｼﾞ切り替え用の矢印を表示する.
 			{
 				// 左矢印
-				Button button = Game.NewButton(arrowL_posX, arrowL_posY, "bs01_l_off", false, depth);
-				button.transform.SetParent(transform);
-				button.SetPressedImage("bs01_l_on");
-				button.OnClicked = PageDown;
-				Game.keyAssignSprite(button.gameObject, "", "bs01_l_off_sub", KeyAssignType.Swap, depth + 1).SetBasePosition(-0.15f, 0.2f);
+				Button leftArrow = Game.NewButton(arrowL_posX, arrowL_posY, "bs01_l_off", false, depth);
+				leftArrow.transform.SetParent(transform);
+				leftArrow.SetPressedImage("bs01_l_on");
+				leftArrow.OnClicked = PageDown;
+				Game.keyAssignSprite(leftArrow.gameObject, "", "bs01_l_off_sub", KeyAssignType.Swap, depth + 1).SetBasePosition(-0.15f, 0.2f);
 				// 右矢印
-				Button button2 = Game.NewButton(arrowR_posX, arrowR_posY, "bs01_r_off", false, depth);
-				button2.transform.SetParent(transform);
-				button2.SetPressedImage("bs01_r_on");
-				button2.OnClicked = PageUp;
-				Game.keyAssignSprite(button2.gameObject, "", "bs01_r_off_sub", KeyAssignType.Swap, depth + 1).SetBasePosition(0.15f, 0.2f);
+				Button rightArrow = Game.NewButton(arrowR_posX, arrowR_posY, "bs01_r_off", false, depth);
+				rightArrow.transform.SetParent(transform);
+				rightArrow.SetPressedImage("bs01_r_on");
+				rightArrow.OnClicked = PageUp;
+				Game.keyAssignSprite(rightArrow.gameObject, "", "bs01_r_off_sub", KeyAssignType.Swap, depth + 1).SetBasePosition(0.15f, 0.2f);
 
-				key.ShortcutL1 = button;
-				key.ShortcutR1 = button2;
+				key.ShortcutL1 = leftArrow;
+				key.ShortcutR1 = rightArrow;
 
-				float posX = (button.transform.localPosition.x + button2.transform.localPosition.x) / 2;
-				float posY = (button.transform.localPosition.y + button2.transform.localPosition.y) / 2;
+				float posX = (leftArrow.transform.localPosition.x + rightArrow.transform.localPosition.x) / 2;
+				float posY = (leftArrow.transform.localPosition.y + rightArrow.transform.localPosition.y) / 2;
 				pageText = Game.CreateText(posX, posY, "1/1", Color.white, TextAnchor.MiddleCenter, 56, depth + 3, transform);
 			}
 		}
@@ -310,14 +310,14 @@ public abstract class EndlistSceneBase : SceneBase
 				{
 					var data = EndList[id];
 
-					bool flgFlag = false;
+					bool unlocked = false;
 					string offImage = "";
 					string onImage = "";
 					string noImage = "";
 
 					if (SaveData.GetFlag(FlagType.Global, data.flag))
 					{
-						flgFlag = true;
+						unlocked = true;
 
 						// Read-state images are used only for unlocked entries whose read flag is
 						// also set.
@@ -339,7 +339,7 @@ public abstract class EndlistSceneBase : SceneBase
 
 					Button button;
 
-					if (flgFlag)
+					if (unlocked)
 					{
 						button = Game.NewButton(posX, posY, offImage, false, 21);
 						button.SetPressedImage(onImage);

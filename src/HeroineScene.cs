@@ -9,7 +9,7 @@ using System;
 /// </summary>
 public class HeroineScene : SceneBase{
     private struct Heroine{
-        public int num;
+        public int slot;
         public int id;
         public int flag;
         public string thumb;
@@ -90,20 +90,20 @@ public class HeroineScene : SceneBase{
             h.flag = int.Parse(line[1]);
             // The first character of the slot column is dropped before parsing, so the value is
             // read as a prefix letter followed by the slot number.
-            h.num = int.Parse(line[2].Substring(1));
+            h.slot = int.Parse(line[2].Substring(1));
             h.thumb = line[3];
             h.background = line[4];
             h.image = line[5];
             h.name = line[6];
             h.detail = line[7];
-            CharaDef[h.num].Add(h);
+            CharaDef[h.slot].Add(h);
             // pageMax grows only for unlocked entries, so pages with nothing unlocked stay hidden.
             // The small epsilon makes an exact multiple count on the next page: slot 15 gives
             // ceil(1.000001) = 2, while slot 14 gives ceil(0.933) = 1.
             if ( SaveData.GetFlag(FlagType.Global, h.flag) &&
-                 Math.Ceiling(h.num / 15.0f + 0.000001f) > pageMax ) {
+                 Math.Ceiling(h.slot / 15.0f + 0.000001f) > pageMax ) {
                 pageMax = (int)Math.Ceiling(
-                    h.num / 15.0f + 0.000001f);
+                    h.slot / 15.0f + 0.000001f);
             }
         }
 
@@ -135,10 +135,10 @@ public class HeroineScene : SceneBase{
         }
         PageTitleImage = Game.NewSprite(
             440,10,PageTitle[page],50).gameObject;
-        int num = page*15;
+        int firstSlot = page*15;
         // Grid of 5 columns by 3 rows; for example, slot i=7 sits at column 2, row 1.
         for (int i=0 ; i<15 ; i++){
-            List<Heroine> heroin = CharaDef[i+num];
+            List<Heroine> heroin = CharaDef[i+firstSlot];
             if( heroin.Count == 0 ) {
                 continue;
             }
@@ -193,8 +193,8 @@ public class HeroineScene : SceneBase{
         if (pageList.Count <= 0) return;
         Sub = Game.NewGameObject();
         HeroinPageList = pageList;
-        GameObject log = Game.NewSprite(530,40,"f03",110).transform.gameObject;
-        log.transform.parent = Sub.transform;
+        GameObject frame = Game.NewSprite(530,40,"f03",110).transform.gameObject;
+        frame.transform.parent = Sub.transform;
         // Full-screen empty button at priority 100 under the sub-view, which appears to keep
         // clicks off the grid below.
         GameObject allClick = Game.NewEmptyButton(0,0,1280,720,100).transform.gameObject;
