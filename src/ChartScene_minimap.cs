@@ -146,7 +146,7 @@ public partial class ChartScene
         {
             for (int x = 0; x < x_num; x++)
             {
-                Button b = Game.NewButton(window_width + x_adjust * (float)x, window_height + y_adjust * (float)y, "black", false, 300);
+                Button b = Game.NewButton(window_width + x_adjust * x, window_height + y_adjust * y, "black", false, 300);
                 b.name = "chip_" + y.ToString() + "_" + x.ToString();
                 GameExtention.SetAlpha(b.gameObject, 0.75f);
                 b.gameObject.transform.SetParent(minimapButtons.transform);
@@ -167,7 +167,7 @@ public partial class ChartScene
                 {
                     if (x_num - 1 > 0)
                     {
-                        jump_x = ((float)x / (float)(x_num - 1));
+                        jump_x = ((float)x / (x_num - 1));
                     }
                 }
 
@@ -183,7 +183,7 @@ public partial class ChartScene
                 {
                     if (y_num - 1 > 0)
                     {
-                        jump_y = ((float)y / (float)(y_num - 1));
+                        jump_y = ((float)y / (y_num - 1));
                     }
                 }
 

@@ -87,8 +87,8 @@ public class Shogi : MonoBehaviour {
 		string[] line = v.text.Split(new[] {"\r\n", "\n", "\r"}, System.StringSplitOptions.None);
 
 		string section = "";
-		int lvl = 0;
-		int lvl2 = 0;
+		int boardRow = 0;
+		int stockRow = 0;
 		for (int i=0; i<line.Length; i++) {
 			string s = line[i].Trim();
 			if (s.Length == 0 || s.StartsWith("//"))
@@ -102,9 +102,9 @@ public class Shogi : MonoBehaviour {
 			if (section == "BOARD") {
 				string[] cols = Script.SplitCSV(s);
 				for (int j=0; j<9; j++) {
-					DefaultBoard[j,lvl] = Convert.ToInt32(cols[j]);
+					DefaultBoard[j,boardRow] = Convert.ToInt32(cols[j]);
 				}
-				lvl++;
+				boardRow++;
 				continue;
 			}
 			// The first STOCK line fills the opponent's hand and the second fills the player's;
@@ -112,12 +112,12 @@ public class Shogi : MonoBehaviour {
 			if (section == "STOCK") {
 				string[] cols = Script.SplitCSV(s);
 				for (int j=0; j<7; j++) {
-					if (lvl2==0)
+					if (stockRow==0)
 						OpHand[j]= int.Parse(cols[j]);
-					if (lvl2==1)
+					if (stockRow==1)
 						PlHand[j]= int.Parse(cols[j]);
 				}
-				lvl2++;
+				stockRow++;
 				continue;
 			}
 			if (section == "LOG") {
@@ -165,7 +165,7 @@ public class Shogi : MonoBehaviour {
 			for (int x=0; x<9; x++) {
 				// This temporary sprite is used only to get the on-screen position of each square,
 				// then it is destroyed.
-				SpriteBase S = Game.NewSprite (429+x*47, 24+y*47, KomaImage[1].ToString(), PRI+2);
+				SpriteBase S = Game.NewSprite (429+x*47, 24+y*47, KomaImage[1], PRI+2);
 				S.Scale (new Vector3(0.5f, 0.5f));
 				var go = new GameObject("shogipos_"+x.ToString()+"_"+y.ToString());
 				go.transform.position = S.transform.position;
@@ -190,7 +190,7 @@ public class Shogi : MonoBehaviour {
 		
 		for (int i=0; i<7; i++) {
 			if (OpHand[i]>=1) {
-				SpriteBase SC = Game.NewSprite (322, 29+47*i, KomaImage[i+21].ToString(), PRI+2);
+				SpriteBase SC = Game.NewSprite (322, 29+47*i, KomaImage[i+21], PRI+2);
 				SC.Scale (0.5f);
 				SC.transform.parent = ShogiHand.transform;
 				// The count sprite sheet is indexed by count minus one, so a count of 1 shows
@@ -203,7 +203,7 @@ public class Shogi : MonoBehaviour {
 		for (int i=0; i<7; i++) {
 			// The player's hand is drawn in reverse order, with the last slot at the top.
 			if (PlHand[7-i-1]>=1) {
-				SpriteBase SC = Game.NewSprite (892, 119+47*i, KomaImage[7-i].ToString(), PRI+2);
+				SpriteBase SC = Game.NewSprite (892, 119+47*i, KomaImage[7-i], PRI+2);
 				SC.Scale (0.5f);
 				SC.transform.parent = ShogiHand.transform;
 				SpriteBase SC2 = Game.NewSplitSprite (938, 131+47*i, "shogi/mochi_no", PRI+3, 10, 2, PlHand[7-i-1]-1);
@@ -223,7 +223,7 @@ public class Shogi : MonoBehaviour {
 				int p = board[x, y];
 				if (KomaImage.ContainsKey(p)) {
 					string koma = KomaImage[p];
-					SpriteBase S = Game.NewSprite (429+x*47, 24+y*47, koma.ToString(), PRI+2);
+					SpriteBase S = Game.NewSprite (429+x*47, 24+y*47, koma, PRI+2);
 					S.transform.parent = transform;
 					KomaSprite[x,y] = S;
 					S.GetComponent<SpriteRenderer>().maskInteraction = SpriteMaskInteraction.VisibleInsideMask;

@@ -85,12 +85,12 @@ public class WordScene : SceneBase
     {
         SceneBase.AddSceneChangeTask(delegate
         {
-            GameObject gameObject = GameObject.Find("WordScene");
-            if (gameObject != null)
+            GameObject obj = GameObject.Find("WordScene");
+            if (obj != null)
             {
-                WordScene component = gameObject.GetComponent<WordScene>();
-                component.InitialId = id;
-                component.Data = d;
+                WordScene scene = obj.GetComponent<WordScene>();
+                scene.InitialId = id;
+                scene.Data = d;
             }
         });
         Game.ChangeScene("WordScene", Game.SceneMode.Additive);
@@ -327,18 +327,18 @@ public class WordScene : SceneBase
 
         for (int i = 0; i < list.Count; i++)
         {
-            var tmp1 = Mathf.Min(i + count, list.Count - 1);
-            var tmp2 = Mathf.Max(i - count, 0);
+            var rightIndex = Mathf.Min(i + count, list.Count - 1);
+            var leftIndex = Mathf.Max(i - count, 0);
 
 
-            if (tmp1 != i)
+            if (rightIndex != i)
             {
-                list[i].Right = list[tmp1].gameObject;
+                list[i].Right = list[rightIndex].gameObject;
             }
 
-            if (tmp2 != i)
+            if (leftIndex != i)
             {
-                list[i].Left = list[tmp2].gameObject;
+                list[i].Left = list[leftIndex].gameObject;
             }
         }
 
@@ -436,7 +436,7 @@ public class WordScene : SceneBase
             // by zero.
             if(scrollButtons.Length > 1)
             {
-                var pos = (float)i / (float)(scrollButtons.Length - 1);
+                var pos = (float)i / (scrollButtons.Length - 1);
                 scrollButtons[i].OnClicked = delegate
                 {
                     scrollTo(pos);
@@ -775,11 +775,11 @@ public class WordScene : SceneBase
         var dialog = Dialog.NewDialog(Localize.StringData.DIALOG_WORD_ALREADY_READ);
         dialog.OnYes = delegate
         {
-            foreach (var i in list)
+            foreach (var word in list)
             {
                 // This re-checks the unlock flag, although list already holds only unlocked terms.
-                if (SaveData.GetFlag(FlagType.Tips, i.flag))
-                    SaveData.SetFlag(FlagType.Tips, i.kidokuFlag, true);
+                if (SaveData.GetFlag(FlagType.Tips, word.flag))
+                    SaveData.SetFlag(FlagType.Tips, word.kidokuFlag, true);
             }
             Game.ShowToast(Localize.StringData.TOAST_WORD_ALREADY_READ);
             foreach (var w in buttonList.Values)
