@@ -581,9 +581,7 @@ public partial class ChartScene : SceneBase
                             {
                                 if (chipData.requirement.check())
                                 {
-                                    var c1 = ListChips[l][c];
-                                    c1 = CreateGrid(c, l, chipID, chipData);
-                                    ListChips[l][c] = c1;
+                                    ListChips[l][c] = CreateGrid(c, l, chipID, chipData);
                                     break;
                                 }
                             }
@@ -594,9 +592,7 @@ public partial class ChartScene : SceneBase
                             {
                                 if (chipData.requirement.check())
                                 {
-                                    var c1 = ListChips[l][c];
-                                    c1 = CreateLine(c, l, chipID, chipData);
-                                    ListChips[l][c] = c1;
+                                    ListChips[l][c] = CreateLine(c, l, chipID, chipData);
 
                                     break;
                                 }
@@ -698,61 +694,61 @@ public partial class ChartScene : SceneBase
                             //ここからスタートのとき
                             for (int i = 1; i <= 4; i++)
                             {
-                                GameObject TargetScene = null;
+                                GameObject target = null;
 
                                 // Priority is a connected line first, then the nearest button in a
                                 // straight line, then the line leaving by the opposite side, so a
                                 // dead end still moves the cursor somewhere.
-                                if (TargetScene == null)
+                                if (target == null)
                                 {
-                                    TargetScene = getGoToObj_route(ListChips, c, l, i);
+                                    target = getGoToObj_route(ListChips, c, l, i);
                                 }
 
-                                if (TargetScene == null)
+                                if (target == null)
                                 {
-                                    TargetScene = getGoToObj_way(ListChips, c, l, i);
+                                    target = getGoToObj_way(ListChips, c, l, i);
                                 }
 
-                                if (TargetScene == null)
+                                if (target == null)
                                 {
                                     if (i == 1)
                                     {
-                                        TargetScene = getGoToObj_route(ListChips, c, l, 4);
+                                        target = getGoToObj_route(ListChips, c, l, 4);
                                     }
                                     else if (i == 2)
                                     {
-                                        TargetScene = getGoToObj_route(ListChips, c, l, 3);
+                                        target = getGoToObj_route(ListChips, c, l, 3);
                                     }
                                     else if (i == 3)
                                     {
-                                        TargetScene = getGoToObj_route(ListChips, c, l, 2);
+                                        target = getGoToObj_route(ListChips, c, l, 2);
                                     }
                                     else if (i == 4)
                                     {
-                                        TargetScene = getGoToObj_route(ListChips, c, l, 1);
+                                        target = getGoToObj_route(ListChips, c, l, 1);
                                     }
                                 }
 
-                                if (TargetScene != null)
+                                if (target != null)
                                 {
                                     // Direction codes map to cursor links as 1 Down, 2 Left, 3 Up,
                                     // 4 Right; chart rows grow downward on screen, so code 1,
                                     // which steps to y+1, is wired to Down.
                                     if (i == 1)
                                     {
-                                        ListChips[l][c].btn.Down = TargetScene;
+                                        ListChips[l][c].btn.Down = target;
                                     }
                                     else if (i == 2)
                                     {
-                                        ListChips[l][c].btn.Left = TargetScene;
+                                        ListChips[l][c].btn.Left = target;
                                     }
                                     else if (i == 3)
                                     {
-                                        ListChips[l][c].btn.Up = TargetScene;
+                                        ListChips[l][c].btn.Up = target;
                                     }
                                     else if (i == 4)
                                     {
-                                        ListChips[l][c].btn.Right = TargetScene;
+                                        ListChips[l][c].btn.Right = target;
                                     }
                                 }
                             }
