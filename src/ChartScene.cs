@@ -403,18 +403,18 @@ public partial class ChartScene : SceneBase
                         // A type ID that repeats keeps only its first row.
                         if (!ChartPositionList.ContainsKey(typeID))
                         {
-                            var posTmp = new Dictionary<string, string>();
+                            var positions = new Dictionary<string, string>();
                             for (int j = 1; j < ss.Length; j++)
                             {
                                 if (j < chartIDList.Count)
                                 {
-                                    posTmp.Add(chartIDList[j], ss[j]);
+                                    positions.Add(chartIDList[j], ss[j]);
                                 }
                             }
 
-                            if (posTmp.Count > 0)
+                            if (positions.Count > 0)
                             {
-                                ChartPositionList.Add(typeID, posTmp);
+                                ChartPositionList.Add(typeID, positions);
                             }
                         }
                     }
@@ -488,15 +488,15 @@ public partial class ChartScene : SceneBase
                     {
                         JumpChartID = kvp.Key;
 
-                        int tmp_x;
-                        int tmp_y;
-                        if (int.TryParse(values[0], out tmp_x) && int.TryParse(values[1], out tmp_y))
+                        int posX;
+                        int posY;
+                        if (int.TryParse(values[0], out posX) && int.TryParse(values[1], out posY))
                         {
-                            tmp_x = tmp_x - 1;
-                            tmp_y = tmp_y - 1;
+                            posX = posX - 1;
+                            posY = posY - 1;
 
-                            JumpGridX = tmp_x;
-                            JumpGridY = tmp_y;
+                            JumpGridX = posX;
+                            JumpGridY = posY;
                         }
                     }
                 }
@@ -659,9 +659,9 @@ public partial class ChartScene : SceneBase
                             {
                                 // The marker sits 70 units above the chip centre; with 80-unit
                                 // chips, cell (2,1) gives (200, 50).
-                                var tmpobj = Game.NewSprite_ByCenterXY(NowPos_X * ChipWidth + ChipWidth / 2, NowPos_Y * ChipHeight + ChipHeight / 2 - 70, "ui_chart/ch_no01", 290);
-                                tmpobj.SetAnimation(3, new string[] { "ui_chart/ch_no01", "ui_chart/ch_no02", "ui_chart/ch_no03", "ui_chart/ch_no04", "ui_chart/ch_no05", "ui_chart/ch_no06", "ui_chart/ch_no07", "ui_chart/ch_no08" });
-                                scroll.Add(tmpobj);
+                                var marker = Game.NewSprite_ByCenterXY(NowPos_X * ChipWidth + ChipWidth / 2, NowPos_Y * ChipHeight + ChipHeight / 2 - 70, "ui_chart/ch_no01", 290);
+                                marker.SetAnimation(3, new string[] { "ui_chart/ch_no01", "ui_chart/ch_no02", "ui_chart/ch_no03", "ui_chart/ch_no04", "ui_chart/ch_no05", "ui_chart/ch_no06", "ui_chart/ch_no07", "ui_chart/ch_no08" });
+                                scroll.Add(marker);
 								var c1 = ListChips[l][c];
 								c1.isNowPos = true;
 								ListChips[l][c] = c1;

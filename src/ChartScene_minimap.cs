@@ -280,23 +280,23 @@ public partial class ChartScene
 
                         // Cells are placed from base_posX leftward as maxX - minX - x grows, so
                         // the rightmost occupied column sits at base_posX.
-                        var tmp = Game.NewSprite(base_posX - chipscale * MinimapChipSize * (ListChips_maxX - ListChips_minX - x), base_posY + chipscale * MinimapChipSize * y, typeName, 301);
-                        GameExtention.SetColor(tmp.gameObject, chipColor);
-                        GameExtention.SetAlpha(tmp.gameObject, 0.75f);
-                        tmp.gameObject.transform.SetParent(minimapChips.transform);
-                        tmp.Scale(chipscale);
+                        var chipSprite = Game.NewSprite(base_posX - chipscale * MinimapChipSize * (ListChips_maxX - ListChips_minX - x), base_posY + chipscale * MinimapChipSize * y, typeName, 301);
+                        GameExtention.SetColor(chipSprite.gameObject, chipColor);
+                        GameExtention.SetAlpha(chipSprite.gameObject, 0.75f);
+                        chipSprite.gameObject.transform.SetParent(minimapChips.transform);
+                        chipSprite.Scale(chipscale);
 
                         if (isNowPos)
                         {
-                            var tmp2 = Game.NewSprite(base_posX - chipscale * MinimapChipSize * (ListChips_maxX - ListChips_minX - x), base_posY + chipscale * MinimapChipSize * y, "_debug/mini_grid", 302);
-                            GameExtention.SetColor(tmp2.gameObject, Color.red);
-                            GameExtention.SetAlpha(tmp2.gameObject, 0.75f);
-                            tmp2.gameObject.transform.SetParent(minimapChips.transform);
-                            tmp2.Scale(chipscale);
+                            var nowPosSprite = Game.NewSprite(base_posX - chipscale * MinimapChipSize * (ListChips_maxX - ListChips_minX - x), base_posY + chipscale * MinimapChipSize * y, "_debug/mini_grid", 302);
+                            GameExtention.SetColor(nowPosSprite.gameObject, Color.red);
+                            GameExtention.SetAlpha(nowPosSprite.gameObject, 0.75f);
+                            nowPosSprite.gameObject.transform.SetParent(minimapChips.transform);
+                            nowPosSprite.Scale(chipscale);
 
                             // The current-position marker fades its alpha to 0 and back in a 0.8
                             // second ping-pong loop.
-                            iTween.ColorTo(tmp2.gameObject, iTween.Hash("a", 0f, "time", 0.8f, "loopType", "pingpong"));
+                            iTween.ColorTo(nowPosSprite.gameObject, iTween.Hash("a", 0f, "time", 0.8f, "loopType", "pingpong"));
                         }
                     }
                 }

@@ -104,17 +104,17 @@ public class MenuContentElementBase : MonoBehaviour
             // Sizes the popup background from the rendered text width plus 20 padding on each
             // side.
             float width = mesh_query.gameObject.GetComponent<MeshRenderer>().bounds.size.x;
-            SpriteBase backobj2 = Game.NewSpriteSlice(0, 0, "notice_back_01", priority + 5,
+            SpriteBase popupBack = Game.NewSpriteSlice(0, 0, "notice_back_01", priority + 5,
             new Vector2(width + 40, 40 * 1.0f), new Vector4(20 * 1.0f, 20 * 1.0f, 20 * 1.0f, 20 * 1.0f), SpriteDrawMode.Sliced, false);
-            backobj2.transform.SetParent(transform);
-            backobj2.transform.localPosition = new Vector3(200.0f, 30.0f, backobj2.transform.localPosition.z);
+            popupBack.transform.SetParent(transform);
+            popupBack.transform.localPosition = new Vector3(200.0f, 30.0f, popupBack.transform.localPosition.z);
 
             // The text is parented to the popup background so that both move together.
-            mesh_query.transform.SetParent(backobj2.transform);
+            mesh_query.transform.SetParent(popupBack.transform);
             mesh_query.transform.localPosition = new Vector3(0.0f, 0, mesh_query.transform.localPosition.z);
 
-            statusObjects[MenuElementStatus.Selected].Add(backobj2.gameObject);
-            spriteList.Add(backobj2);
+            statusObjects[MenuElementStatus.Selected].Add(popupBack.gameObject);
+            spriteList.Add(popupBack);
         }
     }
 

@@ -56,7 +56,7 @@ public sealed class WordFilterScene : SceneBase
 		
 		WordScene.Filter list = wordScene.FilterList[index];
 		
-		int num = 0;
+		int shown = 0;
 		for(int i = 0; i < list.condition.Count; i++)
 		{
 			string word = list.condition[i];
@@ -64,7 +64,7 @@ public sealed class WordFilterScene : SceneBase
 			// row 0 for the no-filter button.
 			if(wordScene.ConditionList[word] != 0)
 			{
-				btn = Game.NewButton(348, 20+80*num+80, "ch_b_off", false, 2, word, true);
+				btn = Game.NewButton(348, 20+80*shown+80, "ch_b_off", false, 2, word, true);
 				btn.OnClicked = ()=>
 				{
 					wordOptionScene.CurrentFilter[index] = word;
@@ -72,7 +72,7 @@ public sealed class WordFilterScene : SceneBase
 				};
 				scroll.Add(btn);
 				btns.Add(btn);
-				num++;
+				shown++;
 			}
 		}
 		

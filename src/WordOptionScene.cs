@@ -10,8 +10,8 @@ public sealed class WordOptionScene : SceneBase
 {
 	private Button up;
 	private Button down;
-	private Button button1;
-	private Button button2;
+	private Button sortButtonS0;
+	private Button sortButtonS1;
 	private Button[] filterButton;
 	private GameObject[] filterText;
 	
@@ -115,21 +115,21 @@ public sealed class WordOptionScene : SceneBase
 		
 		Game.NewSprite(303, 160, "as_l00", 2);
 		
-		button1 = Game.NewButton(90, 200, "as_b00_off", false, 2);
-		button1.OnClicked = ()=>
+		sortButtonS0 = Game.NewButton(90, 200, "as_b00_off", false, 2);
+		sortButtonS0.OnClicked = ()=>
 		{
 			order = WordScene.SortOrder.S0;
 			Refresh();
 		};
-		btns.Add(button1);
+		btns.Add(sortButtonS0);
 		
-		button2 = Game.NewButton(390, 200, "as_b02_off", false, 2);
-		button2.OnClicked = ()=>
+		sortButtonS1 = Game.NewButton(390, 200, "as_b02_off", false, 2);
+		sortButtonS1.OnClicked = ()=>
 		{
 			order = WordScene.SortOrder.S1;
 			Refresh();
 		};
-		btns.Add(button2);
+		btns.Add(sortButtonS1);
 		
 		Game.NewSprite(990, 160, "as_l01", 2);
 		
@@ -226,16 +226,16 @@ public sealed class WordOptionScene : SceneBase
 		
 		if(order == WordScene.SortOrder.S0)
 		{
-			button1.SetImage("as_b00_on");
-			button2.SetImage("as_b02_gray");
+			sortButtonS0.SetImage("as_b00_on");
+			sortButtonS1.SetImage("as_b02_gray");
 		}else if(order == WordScene.SortOrder.S1)
 		{
-			button1.SetImage("as_b00_gray");
-			button2.SetImage("as_b02_on");
+			sortButtonS0.SetImage("as_b00_gray");
+			sortButtonS1.SetImage("as_b02_on");
 		}else if(order == WordScene.SortOrder.S2)
 		{
-			button1.SetImage("as_b00_gray");
-			button2.SetImage("as_b02_gray");
+			sortButtonS0.SetImage("as_b00_gray");
+			sortButtonS1.SetImage("as_b02_gray");
 		}
 		
 		for(int i = 0; i < 6; i++)

@@ -38,20 +38,20 @@ namespace AdvChart {
 
 		//C2=ON
 		private bool checkRequirement(string requirement){
-			string[] requiStr = requirement.Split (new string[]{ "=" }, System.StringSplitOptions.None);
-			if (requiStr.Length == 2) {
-				string tmpStr1 = requiStr [0].Replace (" ","");
-				string tmpStr2 = requiStr [1].Replace (" ","");
+			string[] parts = requirement.Split (new string[]{ "=" }, System.StringSplitOptions.None);
+			if (parts.Length == 2) {
+				string flagKey = parts [0].Replace (" ","");
+				string flagValue = parts [1].Replace (" ","");
 				int flagNum = -1;
 
 				//グローバルフラグ
-				if (tmpStr1.StartsWith ("C")) {
-					if (int.TryParse (tmpStr1.Substring (1), out flagNum)) {
-						if (tmpStr2.Equals ("ON")) {
+				if (flagKey.StartsWith ("C")) {
+					if (int.TryParse (flagKey.Substring (1), out flagNum)) {
+						if (flagValue.Equals ("ON")) {
 							if (!MyChartFunction.GetFlag_Global (flagNum)) {
 								return false;
 							}
-						} else if (tmpStr2.Equals ("OFF")) {
+						} else if (flagValue.Equals ("OFF")) {
 							if (MyChartFunction.GetFlag_Global (flagNum)) {
 								return false;
 							}
@@ -59,13 +59,13 @@ namespace AdvChart {
 					}
 				} 
 				//ローカルフラグ
-				else if (tmpStr1.StartsWith ("S")) {
-					if (int.TryParse (tmpStr1.Substring (1), out flagNum)) {
-						if (tmpStr2.Equals ("ON")) {
+				else if (flagKey.StartsWith ("S")) {
+					if (int.TryParse (flagKey.Substring (1), out flagNum)) {
+						if (flagValue.Equals ("ON")) {
 							if (!MyChartFunction.GetFlag_Local (flagNum)) {
 								return false;
 							}
-						} else if (tmpStr2.Equals ("OFF")) {
+						} else if (flagValue.Equals ("OFF")) {
 							if (MyChartFunction.GetFlag_Local (flagNum)) {
 								return false;
 							}
