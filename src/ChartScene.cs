@@ -403,18 +403,18 @@ public partial class ChartScene : SceneBase
                         // A type ID that repeats keeps only its first row.
                         if (!ChartPositionList.ContainsKey(typeID))
                         {
-                            var posTmp = new Dictionary<string, string>();
+                            var positions = new Dictionary<string, string>();
                             for (int j = 1; j < ss.Length; j++)
                             {
                                 if (j < chartIDList.Count)
                                 {
-                                    posTmp.Add(chartIDList[j], ss[j]);
+                                    positions.Add(chartIDList[j], ss[j]);
                                 }
                             }
 
-                            if (posTmp.Count > 0)
+                            if (positions.Count > 0)
                             {
-                                ChartPositionList.Add(typeID, posTmp);
+                                ChartPositionList.Add(typeID, positions);
                             }
                         }
                     }
@@ -488,15 +488,15 @@ public partial class ChartScene : SceneBase
                     {
                         JumpChartID = kvp.Key;
 
-                        int tmp_x;
-                        int tmp_y;
-                        if (int.TryParse(values[0], out tmp_x) && int.TryParse(values[1], out tmp_y))
+                        int posX;
+                        int posY;
+                        if (int.TryParse(values[0], out posX) && int.TryParse(values[1], out posY))
                         {
-                            tmp_x = tmp_x - 1;
-                            tmp_y = tmp_y - 1;
+                            posX = posX - 1;
+                            posY = posY - 1;
 
-                            JumpGridX = tmp_x;
-                            JumpGridY = tmp_y;
+                            JumpGridX = posX;
+                            JumpGridY = posY;
                         }
                     }
                 }
@@ -581,9 +581,7 @@ public partial class ChartScene : SceneBase
                             {
                                 if (chipData.requirement.check())
                                 {
-                                    var c1 = ListChips[l][c];
-                                    c1 = CreateGrid(c, l, chipID, chipData);
-                                    ListChips[l][c] = c1;
+                                    ListChips[l][c] = CreateGrid(c, l, chipID, chipData);
                                     break;
                                 }
                             }
@@ -594,9 +592,7 @@ public partial class ChartScene : SceneBase
                             {
                                 if (chipData.requirement.check())
                                 {
-                                    var c1 = ListChips[l][c];
-                                    c1 = CreateLine(c, l, chipID, chipData);
-                                    ListChips[l][c] = c1;
+                                    ListChips[l][c] = CreateLine(c, l, chipID, chipData);
 
                                     break;
                                 }
@@ -663,9 +659,9 @@ public partial class ChartScene : SceneBase
                             {
                                 // The marker sits 70 units above the chip centre; with 80-unit
                                 // chips, cell (2,1) gives (200, 50).
-                                var tmpobj = Game.NewSprite_ByCenterXY(NowPos_X * ChipWidth + ChipWidth / 2, NowPos_Y * ChipHeight + ChipHeight / 2 - 70, "ui_chart/ch_no01", 290);
-                                tmpobj.SetAnimation(3, new string[] { "ui_chart/ch_no01", "ui_chart/ch_no02", "ui_chart/ch_no03", "ui_chart/ch_no04", "ui_chart/ch_no05", "ui_chart/ch_no06", "ui_chart/ch_no07", "ui_chart/ch_no08" });
-                                scroll.Add(tmpobj);
+                                var marker = Game.NewSprite_ByCenterXY(NowPos_X * ChipWidth + ChipWidth / 2, NowPos_Y * ChipHeight + ChipHeight / 2 - 70, "ui_chart/ch_no01", 290);
+                                marker.SetAnimation(3, new string[] { "ui_chart/ch_no01", "ui_chart/ch_no02", "ui_chart/ch_no03", "ui_chart/ch_no04", "ui_chart/ch_no05", "ui_chart/ch_no06", "ui_chart/ch_no07", "ui_chart/ch_no08" });
+                                scroll.Add(marker);
 								var c1 = ListChips[l][c];
 								c1.isNowPos = true;
 								ListChips[l][c] = c1;
@@ -698,61 +694,61 @@ public partial class ChartScene : SceneBase
                             //ここからスタートのとき
                             for (int i = 1; i <= 4; i++)
                             {
-                                GameObject TargetScene = null;
+                                GameObject target = null;
 
                                 // Priority is a connected line first, then the nearest button in a
                                 // straight line, then the line leaving by the opposite side, so a
                                 // dead end still moves the cursor somewhere.
-                                if (TargetScene == null)
+                                if (target == null)
                                 {
-                                    TargetScene = getGoToObj_route(ListChips, c, l, i);
+                                    target = getGoToObj_route(ListChips, c, l, i);
                                 }
 
-                                if (TargetScene == null)
+                                if (target == null)
                                 {
-                                    TargetScene = getGoToObj_way(ListChips, c, l, i);
+                                    target = getGoToObj_way(ListChips, c, l, i);
                                 }
 
-                                if (TargetScene == null)
+                                if (target == null)
                                 {
                                     if (i == 1)
                                     {
-                                        TargetScene = getGoToObj_route(ListChips, c, l, 4);
+                                        target = getGoToObj_route(ListChips, c, l, 4);
                                     }
                                     else if (i == 2)
                                     {
-                                        TargetScene = getGoToObj_route(ListChips, c, l, 3);
+                                        target = getGoToObj_route(ListChips, c, l, 3);
                                     }
                                     else if (i == 3)
                                     {
-                                        TargetScene = getGoToObj_route(ListChips, c, l, 2);
+                                        target = getGoToObj_route(ListChips, c, l, 2);
                                     }
                                     else if (i == 4)
                                     {
-                                        TargetScene = getGoToObj_route(ListChips, c, l, 1);
+                                        target = getGoToObj_route(ListChips, c, l, 1);
                                     }
                                 }
 
-                                if (TargetScene != null)
+                                if (target != null)
                                 {
                                     // Direction codes map to cursor links as 1 Down, 2 Left, 3 Up,
                                     // 4 Right; chart rows grow downward on screen, so code 1,
                                     // which steps to y+1, is wired to Down.
                                     if (i == 1)
                                     {
-                                        ListChips[l][c].btn.Down = TargetScene;
+                                        ListChips[l][c].btn.Down = target;
                                     }
                                     else if (i == 2)
                                     {
-                                        ListChips[l][c].btn.Left = TargetScene;
+                                        ListChips[l][c].btn.Left = target;
                                     }
                                     else if (i == 3)
                                     {
-                                        ListChips[l][c].btn.Up = TargetScene;
+                                        ListChips[l][c].btn.Up = target;
                                     }
                                     else if (i == 4)
                                     {
-                                        ListChips[l][c].btn.Right = TargetScene;
+                                        ListChips[l][c].btn.Right = target;
                                     }
                                 }
                             }
