@@ -30,7 +30,7 @@ public class DefData
     {
         get
         {
-            var defaultValue = this.defaultValue;
+            var value = defaultValue;
 
             // The first key in the dictionary's order whose global flag is set wins. If more than
             // one flag is on, the result depends on that order, not on the flag number.
@@ -38,12 +38,12 @@ public class DefData
             {
                 if (SaveData.GetFlag(FlagType.Global, flagNumber) == true)
                 {
-                    defaultValue = overwriteValues[flagNumber];
+                    value = overwriteValues[flagNumber];
                     break;
                 }
             }
 
-            return defaultValue;
+            return value;
         }
     }
 

@@ -23,7 +23,7 @@ public sealed class Game : MonoBehaviour
 	public static Dictionary<string, AssetBundle> bundleList = new Dictionary<string, AssetBundle>();
 	public const float UNITY_SCALE = 100.0f;
 
-	private static string lastChar = "";
+	private static string lastText = "";
 	public static bool requestFlag = false;
 	public static MonoBehaviour Mono;
 	public static ViewController ActiveViewController;
@@ -837,7 +837,7 @@ public sealed class Game : MonoBehaviour
 		Color color = new Color(),
 		Game.TextAlign align = Game.TextAlign.Center
 	) {
-		lastChar = str;
+		lastText = str;
 		str = str.Replace("@n", "\n");
 		if (color == new Color()) {
 			color = new Color(1, 1, 1, 1);
@@ -942,7 +942,7 @@ public sealed class Game : MonoBehaviour
 		return NewText_Center(FontManager.GetSystemFontResource(), x, y, priority, str, fontsize, color, maxwidth);
 	}
 	public static GameObject NewText_Center(FontResource fontResource, float x, float y, int priority, string str, float fontsize, Color color = new Color(), int maxwidth = -1) {
-		lastChar = str;
+		lastText = str;
 		str = str.Replace("@n", "\n");
 		if (color == new Color()) {
 			color = new Color(1, 1, 1, 1);
@@ -1377,15 +1377,15 @@ public sealed class Game : MonoBehaviour
 	public static void Vibrate() {
 	}
 
-	public static void ShowLoading(bool t){
+	public static void ShowLoading(bool show){
 		if (StaticViewController.Loading != null) {
-			if (t) {
+			if (show) {
 				StaticViewController.Loading.gameObject.SetAlpha(1.0f);
 				iTween.FadeTo(StaticViewController.Loading.gameObject, iTween.Hash("loopType", "pingpong", "alpha", 0.2f, "time", 1));
 			} else {
 				iTween.Stop(StaticViewController.Loading.gameObject);
 			}
-			StaticViewController.Loading.gameObject.SetActive(t);
+			StaticViewController.Loading.gameObject.SetActive(show);
 		}
 	}
 
