@@ -894,94 +894,94 @@ public class SoundController : MonoBehaviour {
 	{
 		if(sound != null){
 			if(sound.Player != null && sound.Player.clip != null){
-				string tName = sound.Player.clip.name;
+				string clipName = sound.Player.clip.name;
 				// Only the part after the last '/' is compared, case-insensitively, against each
 				// clip name, playing or queued.
 				soundName = soundName.Substring(soundName.LastIndexOf("/") + 1);
-				string t = tName.ToLower();
+				string lowerClipName = clipName.ToLower();
 				soundName = soundName.ToLower();
-				if(t.Equals(soundName)){
+				if(lowerClipName.Equals(soundName)){
 					return true;
 				}
 			}
 			if(sound.SePlayer != null && sound.SePlayer.clip != null){
-				string tName = sound.SePlayer.clip.name;
+				string clipName = sound.SePlayer.clip.name;
 				soundName = soundName.Substring(soundName.LastIndexOf("/") + 1);
-				string t = tName.ToLower();
+				string lowerClipName = clipName.ToLower();
 				soundName = soundName.ToLower();
-				if(t.Equals(soundName)){
+				if(lowerClipName.Equals(soundName)){
 					return true;
 				}
 			}
 			if(sound.MePlayer != null && sound.MePlayer.clip != null){
-				string tName = sound.MePlayer.clip.name;
+				string clipName = sound.MePlayer.clip.name;
 				soundName = soundName.Substring(soundName.LastIndexOf("/") + 1);
-				string t = tName.ToLower();
+				string lowerClipName = clipName.ToLower();
 				soundName = soundName.ToLower();
-				if(t.Equals(soundName)){
+				if(lowerClipName.Equals(soundName)){
 					return true;
 				}
 			}
 			if(sound.VoicePlayer1 != null && sound.VoicePlayer1.clip != null){
-				string tName = sound.VoicePlayer1.clip.name;
+				string clipName = sound.VoicePlayer1.clip.name;
 				soundName = soundName.Substring(soundName.LastIndexOf("/") + 1);
-				string t = tName.ToLower();
+				string lowerClipName = clipName.ToLower();
 				soundName = soundName.ToLower();
-				if(t.Equals(soundName)){
+				if(lowerClipName.Equals(soundName)){
 					return true;
 				}
 			}
 			if(sound.VoicePlayer2 != null && sound.VoicePlayer2.clip != null){
-				string tName = sound.VoicePlayer2.clip.name;
+				string clipName = sound.VoicePlayer2.clip.name;
 				soundName = soundName.Substring(soundName.LastIndexOf("/") + 1);
-				string t = tName.ToLower();
+				string lowerClipName = clipName.ToLower();
 				soundName = soundName.ToLower();
-				if(t.Equals(soundName)){
+				if(lowerClipName.Equals(soundName)){
 					return true;
 				}
 			}
 			if(sound.SystemSePlayer != null && sound.SystemSePlayer.clip != null){
-				string tName = sound.SystemSePlayer.clip.name;
+				string clipName = sound.SystemSePlayer.clip.name;
 				soundName = soundName.Substring(soundName.LastIndexOf("/") + 1);
-				string t = tName.ToLower();
+				string lowerClipName = clipName.ToLower();
 				soundName = soundName.ToLower();
-				if(t.Equals(soundName)){
+				if(lowerClipName.Equals(soundName)){
 					return true;
 				}
 			}
 			if(sound.VideoSoundPlayer != null && sound.VideoSoundPlayer.clip != null){
-				string tName = sound.VideoSoundPlayer.clip.name;
+				string clipName = sound.VideoSoundPlayer.clip.name;
 				soundName = soundName.Substring(soundName.LastIndexOf("/") + 1);
-				string t = tName.ToLower();
+				string lowerClipName = clipName.ToLower();
 				soundName = soundName.ToLower();
-				if(t.Equals(soundName)){
+				if(lowerClipName.Equals(soundName)){
 					return true;
 				}
 			}
 			if(sound.nextSE != null){
-				string tName = sound.nextSE.name;
+				string clipName = sound.nextSE.name;
 				soundName = soundName.Substring(soundName.LastIndexOf("/") + 1);
-				string t = tName.ToLower();
+				string lowerClipName = clipName.ToLower();
 				soundName = soundName.ToLower();
-				if(t.Equals(soundName)){
+				if(lowerClipName.Equals(soundName)){
 					return true;
 				}
 			}
 			if(sound.nextVoice1 != null){
-				string tName = sound.nextVoice1.name;
+				string clipName = sound.nextVoice1.name;
 				soundName = soundName.Substring(soundName.LastIndexOf("/") + 1);
-				string t = tName.ToLower();
+				string lowerClipName = clipName.ToLower();
 				soundName = soundName.ToLower();
-				if(t.Equals(soundName)){
+				if(lowerClipName.Equals(soundName)){
 					return true;
 				}
 			}
 			if(sound.nextVoice2 != null){
-				string tName = sound.nextVoice2.name;
+				string clipName = sound.nextVoice2.name;
 				soundName = soundName.Substring(soundName.LastIndexOf("/") + 1);
-				string t = tName.ToLower();
+				string lowerClipName = clipName.ToLower();
 				soundName = soundName.ToLower();
-				if(t.Equals(soundName)){
+				if(lowerClipName.Equals(soundName)){
 					return true;
 				}
 			}
