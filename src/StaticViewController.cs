@@ -113,9 +113,9 @@ public class StaticViewController : MonoBehaviour
         if (Loading == null)
         {
             Loading = Game.NewSprite(1140, 592, "loading", 0, false, false);
-            // Shares sortingOrder 100 with the fade sprite; its z of -1001 is one less than the
+            // Shares Game.LayerUI with the fade sprite; its z of -1001 is one less than the
             // fade layer's -1000.
-            Loading.GetComponent<SpriteRenderer>().sortingOrder = 100;
+            Loading.GetComponent<SpriteRenderer>().sortingOrder = Game.LayerUI;
             Loading.gameObject.SetZ(-1001f);
             Loading.transform.parent = null;
             Loading.gameObject.SetActive(false);
@@ -136,7 +136,7 @@ public class StaticViewController : MonoBehaviour
             fade.transform.position = new Vector3(0, 0, -1000);
             fade.transform.parent = null;
             fade.name = "FadeSprite";
-            fade.GetComponent<SpriteRenderer>().sortingOrder = 100;
+            fade.GetComponent<SpriteRenderer>().sortingOrder = Game.LayerUI;
             fade.GetComponent<SpriteRenderer>().color = Color.black;
             // A zero-time fade to alpha 0 leaves the black layer fully transparent until a later
             // fade raises it.
