@@ -52,7 +52,7 @@ public class BacklogScene : SceneBase
         Game.Layer += 1;
         UnityEngine.SceneManagement.SceneManager.SetActiveScene(UnityEngine.SceneManagement.SceneManager.GetSceneByName("BacklogScene"));
 
-        black = Game.NewButton(0, 0, "black", false, 200 + 20);
+        black = Game.NewButton(0, 0, "black", false, PriorityManager.PRIORITY_BACKLOG);
         black.gameObject.SetAlpha(0.75f);
 
         int backX = GameInitialize.DEFINITION.BACKLOG.back_posX;
@@ -133,8 +133,7 @@ public class BacklogScene : SceneBase
                         // A voice entry with four or more '|' fields uses the four-argument
                         // PlayVoice; otherwise only the first two fields are passed.
                         string[] strs = line.voice.Split('|');
-                        int effect = line.voiceEffect;
-                        controller.sound.SoundEffect("Voice", effect);
+                        controller.sound.SoundEffect("Voice", line.voiceEffect);
                         if (strs.Length >= 4)
                         {
                             SoundController.PlayVoice(strs[0], strs[1], strs[2], strs[3], null);

@@ -87,14 +87,14 @@ public class EffectManager : MonoBehaviour
         var pos = Blur.transform.localPosition;
         if (layer < 0)
         {
-            pos.z = -200;
+            pos.z = -PriorityManager.PRIORITY_EFFECT;
         }
         else
         {
             // Places the quad just in front of the given layer: layer 0 gives z=-39, layer 1 gives
             // -59, each layer 20 units apart. A negative layer puts it at -200, in front of all
             // layers.
-            pos.z = -(20 + (layer + 1) * 20 - 1);
+            pos.z = -(PriorityManager.PRIORITY_SLOT0 + (layer + 1) * PriorityManager.PRIORITY_SLOT_RANGE - 1);
         }
         
         Blur.transform.localPosition = pos;
@@ -115,11 +115,11 @@ public class EffectManager : MonoBehaviour
 
         if (layer < 0)
         {
-            pos.z = -200;
+            pos.z = -PriorityManager.PRIORITY_EFFECT;
         }
         else
         {
-            pos.z = -(20 + (layer + 1) * 20 - 1);
+            pos.z = -(PriorityManager.PRIORITY_SLOT0 + (layer + 1) * PriorityManager.PRIORITY_SLOT_RANGE - 1);
         }
         
 
@@ -139,11 +139,11 @@ public class EffectManager : MonoBehaviour
 
         if (layer < 0)
         {
-            pos.z = -200;
+            pos.z = -PriorityManager.PRIORITY_EFFECT;
         }
         else
         {
-            pos.z = -(20 + (layer + 1) * 20 - 1);
+            pos.z = -(PriorityManager.PRIORITY_SLOT0 + (layer + 1) * PriorityManager.PRIORITY_SLOT_RANGE - 1);
         }
        
 
@@ -163,11 +163,11 @@ public class EffectManager : MonoBehaviour
 
         if (layer < 0)
         {
-            pos.z = -200;
+            pos.z = -PriorityManager.PRIORITY_EFFECT;
         }
         else
         {
-            pos.z = -(20 + (layer + 1) * 20 - 1);
+            pos.z = -(PriorityManager.PRIORITY_SLOT0 + (layer + 1) * PriorityManager.PRIORITY_SLOT_RANGE - 1);
         }
        
 
@@ -196,11 +196,11 @@ public class EffectManager : MonoBehaviour
         var pos = Overlay.transform.localPosition;
         if (layer < 0)
         {
-            pos.z = -200;
+            pos.z = -PriorityManager.PRIORITY_EFFECT;
         }
         else
         {
-            pos.z = -(20 + (layer + 1) * 20 - 1);
+            pos.z = -(PriorityManager.PRIORITY_SLOT0 + (layer + 1) * PriorityManager.PRIORITY_SLOT_RANGE - 1);
         }
        
         Overlay.transform.localPosition = pos;

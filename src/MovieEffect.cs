@@ -165,7 +165,7 @@ public class MovieEffect : MonoBehaviour
         Vector3 pos = renderTarget.transform.localPosition;
         if (layer < 0)
         {
-            pos.z = -200.0f;
+            pos.z = -PriorityManager.PRIORITY_EFFECT;
         }
         else
         {

@@ -181,7 +181,7 @@ public class SplashScene : SceneBase {
             }
         };
 
-        SpriteBase a01 = Game.NewSprite(1380f - 207f, 1079 - 468f, "a01_1", 550);
+        SpriteBase a01 = Game.NewSprite(1380f - 207f, 1079 - 468f, "a01_1", PriorityManager.PRIORITY_TOAST_MESSAGE_END);
         a01.SetAnimation(3, new string[] { "a01_1", "a01_2", "a01_3", "a01_4" });
         iTween.FadeTo(a01.gameObject, iTween.Hash(
             "loopType", "pingpong",
