@@ -145,7 +145,7 @@ public class Button : SpriteBase
         if (str != "" && str != null && str != PressedImageName)
         {
             Texture2D tex = Game.LoadImage(str);
-            PressedImage_NotKeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, System.UInt32.MinValue, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
+            PressedImage_NotKeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, 0, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
             PressedImage = PressedImage_NotKeyAssign;
             PressedImageName = str;
             if (setKeyAssign)
@@ -173,7 +173,7 @@ public class Button : SpriteBase
             // version is not set.
             if (tex.height > 1 && tex.width > 1)
             {
-                PressedImage_KeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, System.UInt32.MinValue, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
+                PressedImage_KeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, 0, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
                 if (SaveData.Common.KeyAssign)
                 {
                     PressedImage = PressedImage_KeyAssign;
@@ -188,7 +188,7 @@ public class Button : SpriteBase
         if (str != "" && str != null && str != NormalImageName)
         {
             Texture2D tex = Game.LoadImage(str);
-            NormalImage_NotKeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, System.UInt32.MinValue, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
+            NormalImage_NotKeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, 0, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
             NormalImage = NormalImage_NotKeyAssign;
             NormalImageName = str;
             if (setKeyAssign)
@@ -207,7 +207,7 @@ public class Button : SpriteBase
             Texture2D tex = Game.LoadImage(str);
             if (tex.height > 1 && tex.width > 1)
             {
-                NormalImage_KeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, System.UInt32.MinValue, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
+                NormalImage_KeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, 0, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
                 if (SaveData.Common.KeyAssign)
                 {
                     NormalImage = NormalImage_KeyAssign;
@@ -222,7 +222,7 @@ public class Button : SpriteBase
         if (str != "" && str != null && str != SelectedImageName)
         {
             Texture2D tex = Game.LoadImage(str);
-            SelectedImage_NotKeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, System.UInt32.MinValue, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
+            SelectedImage_NotKeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, 0, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
             SelectedImage = SelectedImage_NotKeyAssign;
             SelectedImageName = str;
             if (setKeyAssign)
@@ -246,7 +246,7 @@ public class Button : SpriteBase
             Texture2D tex = Game.LoadImage(str);
             if (tex.height > 1 && tex.width > 1)
             {
-                SelectedImage_KeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, System.UInt32.MinValue, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
+                SelectedImage_KeyAssign = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), Game.UNITY_SCALE, 0, SpriteMeshType.Tight, GetComponent<SpriteRenderer>().sprite.border);
                 if (SaveData.Common.KeyAssign)
                 {
                     SelectedImage = SelectedImage_KeyAssign;

@@ -23,9 +23,8 @@ public class VideoPlayer : MonoBehaviour
             return null;
         }
         playLock = true;
-        GameObject target = null;
         Debug.Log("PlayVideo" + movieName);
-        target = new GameObject();
+        GameObject target = new GameObject();
         if (target != null)
         {
             target.transform.localScale = new Vector3(1280f, 720f, 1);

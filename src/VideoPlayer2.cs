@@ -67,7 +67,7 @@ public class VideoPlayer2 : MonoBehaviour
         VP.aspectRatio = UnityEngine.Video.VideoAspectRatio.FitInside;
         VP.Play();
         // Reaching the clip end raises loopPointReached, which ends playback as a click does.
-        VP.loopPointReached += new UnityEngine.Video.VideoPlayer.EventHandler(V_loopPointReached);
+        VP.loopPointReached += V_loopPointReached;
         return empty_Button.gameObject;
     }
 
