@@ -116,7 +116,7 @@ public class ADV_BGControll : MonoBehaviour
     /// only act when type gives no transition and skip is false; changeTime below zero uses a
     /// default length.
     /// </summary>
-    public void ImgBack(bool skip, string type, int changeTime, int n, float x, float y, bool centerPos, bool plane, int direction, int fade, int time)
+    public void ImgBack(bool skip, string type, int changeTime, int n, float x, float y, bool centerPos, bool plane, int direction, int fade, int slideTime)
     {
         //古い背景は消す
         if (bgBack_old != null)
@@ -231,7 +231,7 @@ public class ADV_BGControll : MonoBehaviour
                 }
 
                 iTween.MoveTo(gameObject, iTween.Hash("x", xy.x, "y", xy.y, "isLocal", true
-                       , "time", Game.ConvertScriptTime(time)));
+                       , "time", Game.ConvertScriptTime(slideTime)));
             }
 
             if (fade != 0 && skip == false)

@@ -171,9 +171,9 @@ public class Dialog : SpriteBase
 
 		// The backdrop and the content fade in over 0.1 s after a 0.1 s delay. This finishes
 		// before the buttons enable at 0.3 s.
-		iTween.FadeFrom( dia.Black.gameObject, iTween.Hash("alpha", 0.4f, "amount", 0f, "time", 0.1f, "delay", 0.1f));
-		iTween.MoveTo( message_pivot.gameObject, iTween.Hash("y", 60f, "time",  0.1f, "delay",  0.1f)); 
-		iTween.FadeFrom( message_pivot.gameObject, iTween.Hash("alpha", 1f, "amount",  0f, "time",  0.1f, "delay",  0.1f));
+		iTween.FadeFrom( dia.Black, iTween.Hash("alpha", 0.4f, "amount", 0f, "time", 0.1f, "delay", 0.1f));
+		iTween.MoveTo( message_pivot, iTween.Hash("y", 60f, "time",  0.1f, "delay",  0.1f)); 
+		iTween.FadeFrom( message_pivot, iTween.Hash("alpha", 1f, "amount",  0f, "time",  0.1f, "delay",  0.1f));
 
 		switch(type)
 		{

@@ -51,19 +51,19 @@ public class KeyAssignScript : MonoBehaviour {
 			if (this.keyAssignParent.activeSelf) {
 				// Falls back to the gamepad sprite when there is no keyboard sprite. If both are
 				// null, or the fallback is null, this line throws.
-				SpriteRenderer sprite = (this.IsGamepad || this.keyAssignSprite_Keyboard == null ? this.keyAssignSprite_GamePad : this.keyAssignSprite_Keyboard).GetComponent<SpriteRenderer>();
+				SpriteRenderer guideRenderer = (this.IsGamepad || this.keyAssignSprite_Keyboard == null ? this.keyAssignSprite_GamePad : this.keyAssignSprite_Keyboard).GetComponent<SpriteRenderer>();
 
 				if (this.targetSprite != null && this.targetSprite.gameObject.activeSelf) {
 					switch (this.assignType) {
 					case KeyAssignType.Left:
 						// 画面左へ
 						this.keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x - this.targetSprite.GetComponent<SpriteRenderer>().sprite.bounds.size.x / 2f, this.basePosition.y, this.keyAssignParent.transform.localPosition.z) + this.shift;
-						this.targetSprite.transform.localPosition = new Vector3(this.basePosition.x + sprite.sprite.bounds.size.x / 2f, this.basePosition.y, this.targetSprite.transform.localPosition.z);
+						this.targetSprite.transform.localPosition = new Vector3(this.basePosition.x + guideRenderer.sprite.bounds.size.x / 2f, this.basePosition.y, this.targetSprite.transform.localPosition.z);
 						break;
 					case KeyAssignType.Right:
 						// 画面右へ
 						this.keyAssignParent.transform.localPosition = new Vector3(this.basePosition.x + this.targetSprite.GetComponent<SpriteRenderer>().sprite.bounds.size.x / 2f, this.basePosition.y, this.keyAssignParent.transform.localPosition.z) + this.shift;
-						this.targetSprite.transform.localPosition = new Vector3(this.basePosition.x - sprite.sprite.bounds.size.x / 2f, this.basePosition.y, this.targetSprite.transform.localPosition.z);
+						this.targetSprite.transform.localPosition = new Vector3(this.basePosition.x - guideRenderer.sprite.bounds.size.x / 2f, this.basePosition.y, this.targetSprite.transform.localPosition.z);
 						break;
 					case KeyAssignType.Overlap:
 						// 重ねて表示

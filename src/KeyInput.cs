@@ -1218,13 +1218,13 @@ public class KeyInput : MonoBehaviour
 	
 	void OnEnable()
 	{
-		if(Cursor != null) Cursor.gameObject.SetActive(true);
+		if(Cursor != null) Cursor.SetActive(true);
 		lastMousePosition = Input.mousePosition;
 	}
 	
 	void OnDisable()
 	{
-		if(Cursor != null) Cursor.gameObject.SetActive(false);
+		if(Cursor != null) Cursor.SetActive(false);
 	}
 	
 	private KeyInput(){}

@@ -29,7 +29,7 @@ public class MenuTabButton : MonoBehaviour
 
         var image_off = GameInitialize.DEFINITION.CUSTOM_MENU_SETTING.GetButtonOff(menuType);
         var image_on = GameInitialize.DEFINITION.CUSTOM_MENU_SETTING.GetButtonOn(menuType);
-        var imaeg_text = GameInitialize.DEFINITION.CUSTOM_MENU_SETTING.GetButtonText(menuType);
+        var image_text = GameInitialize.DEFINITION.CUSTOM_MENU_SETTING.GetButtonText(menuType);
 
 
         button = Game.NewButton(0, 0, image_off, priority: priority, enableAutoPressedSound: true, sePressedOverride_seNumber: 32);
@@ -57,7 +57,7 @@ public class MenuTabButton : MonoBehaviour
         // active.
         iTween.ColorTo(selected_animation.gameObject, iTween.Hash("a", GameInitialize.ButtonAnimation_iTweenAlpha, "time", 1f, "loopType", "pingpong"));
 
-        var menuText = Game.NewSprite_ByCenterXY(0, 0, imaeg_text, priority + 2);
+        var menuText = Game.NewSprite_ByCenterXY(0, 0, image_text, priority + 2);
         menuText.transform.SetParent(button.transform);
         menuText.transform.localPosition = new Vector3(0, 0, menuText.transform.localPosition.z);
     }
@@ -75,7 +75,7 @@ public class MenuTabButton : MonoBehaviour
 
         var image_off = GameInitialize.DEFINITION.CUSTOM_MENU_SETTING.GetButtonOff(menuType);
         var image_on = GameInitialize.DEFINITION.CUSTOM_MENU_SETTING.GetButtonOn(menuType);
-        var imaeg_text = GameInitialize.DEFINITION.CUSTOM_MENU_SETTING.GetButtonText(menuType);
+        var image_text = GameInitialize.DEFINITION.CUSTOM_MENU_SETTING.GetButtonText(menuType);
 
         var backButton = Game.NewSprite(0, 0, image_off, priority: priority);
         backButton.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0.4f);
@@ -84,7 +84,7 @@ public class MenuTabButton : MonoBehaviour
         backButton.transform.localPosition = new Vector3(0, 0, backButton.transform.localPosition.z);
 
 
-        var menuText = Game.NewSprite_ByCenterXY(0, 0, imaeg_text, priority + 2);
+        var menuText = Game.NewSprite_ByCenterXY(0, 0, image_text, priority + 2);
         menuText.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0.4f);
         menuText.transform.SetParent(backButton.transform);
         menuText.transform.localPosition = new Vector3(0, 0, menuText.transform.localPosition.z);
@@ -126,7 +126,7 @@ public class MenuTabButton : MonoBehaviour
     public void Select(bool playSound = true)
     {
         isSelect = true;
-        selected.gameObject.SetActive(true);
+        selected.SetActive(true);
 
         //ここでplaySoundセットしているから、MenuControllerでステート切り替えても音が鳴らない
         if (playSound && button.SE_Selected >= 0)
@@ -137,7 +137,7 @@ public class MenuTabButton : MonoBehaviour
     public void UnSelect()
     {
         isSelect = false;
-        selected.gameObject.SetActive(false);
+        selected.SetActive(false);
     }
 
 
