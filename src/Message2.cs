@@ -83,11 +83,11 @@ public class Message2 : MessageBase
 			// default spot is used instead.
 			if(MesLastX != 0 || MesLastY != 0)
 			{
-				Vector3 messagePos = messageToast.transform.localPosition;
+				Vector3 toastPos = messageToast.transform.localPosition;
 				// The icon sits 25 right of and 15 above the last character.
-				messagePos.x = MesLastX + 25;
-				messagePos.y = MesLastY + 15;
-				messageToast.transform.localPosition = messagePos;
+				toastPos.x = MesLastX + 25;
+				toastPos.y = MesLastY + 15;
+				messageToast.transform.localPosition = toastPos;
 			}
 			else
 			{
