@@ -138,7 +138,6 @@ public partial class ChartScene : SceneBase
         {
             if (key.target == null) { return; }
 
-            Vector3 pos = -key.target.transform.position;
             scroll.CenterToObject(key.target.GetComponent<SpriteBase>());
 
             key.SetCursor(key.target, true, true);
@@ -529,13 +528,13 @@ public partial class ChartScene : SceneBase
                 string[] values = thisChartMap.ChartBackButton.Split(new string[] { "|" }, StringSplitOptions.None);
                 if (values.Length >= 3)
                 {
-                    string toCartID = values[0];
+                    string toChartID = values[0];
                     int toX = -1;
                     int toY = -1;
 
                     // The back button is only created when its target chart exists and both
                     // coordinates parse; its 1-based coordinates are converted to 0-based.
-                    if (ChartMapList.ContainsKey(toCartID))
+                    if (ChartMapList.ContainsKey(toChartID))
                     {
                         if (int.TryParse(values[1], out toX) && int.TryParse(values[2], out toY))
                         {
@@ -547,7 +546,7 @@ public partial class ChartScene : SceneBase
                             b.SetPressedImage(chartBack_fName_on);
                             b.OnClicked = () =>
                             {
-                                OpenChartScene(toCartID, toX, toY, Game.SceneMode.Replace);
+                                OpenChartScene(toChartID, toX, toY, Game.SceneMode.Replace);
                             };
                             key.ShortcutMenu = b;
                         }
@@ -662,9 +661,7 @@ public partial class ChartScene : SceneBase
                                 var marker = Game.NewSprite_ByCenterXY(NowPos_X * ChipWidth + ChipWidth / 2, NowPos_Y * ChipHeight + ChipHeight / 2 - 70, "ui_chart/ch_no01", 290);
                                 marker.SetAnimation(3, new string[] { "ui_chart/ch_no01", "ui_chart/ch_no02", "ui_chart/ch_no03", "ui_chart/ch_no04", "ui_chart/ch_no05", "ui_chart/ch_no06", "ui_chart/ch_no07", "ui_chart/ch_no08" });
                                 scroll.Add(marker);
-								var c1 = ListChips[l][c];
-								c1.isNowPos = true;
-								ListChips[l][c] = c1;
+								ListChips[l][c].isNowPos = true;
                             }
 
                             // ToChip must be filled for every button before the link pass below,
@@ -673,9 +670,7 @@ public partial class ChartScene : SceneBase
                             {
                                 if (ListChips[l][c].ToChip[i] == null)
                                 {
-                                    var tmp = ListChips[l][c];
-                                    tmp.ToChip[i] = getGoToChip_route(ListChips, c, l, i + 1);
-                                    ListChips[l][c] = tmp;
+                                    ListChips[l][c].ToChip[i] = getGoToChip_route(ListChips, c, l, i + 1);
                                 }
                             }
                         }
@@ -1139,7 +1134,7 @@ public partial class ChartScene : SceneBase
             }
         }
 
-        string grahic_ImageName = "";
+        string graphic_ImageName = "";
         int textWidth = -1;
 
         if (GridGraphicList.ContainsKey(chipGrid.GridGraphicID))
@@ -1148,18 +1143,18 @@ public partial class ChartScene : SceneBase
 
             if (isLockdown)
             {
-                grahic_ImageName = graphic.stopImageName;
+                graphic_ImageName = graphic.stopImageName;
             }
             else
             {
-                grahic_ImageName = graphic.ImageName;
+                graphic_ImageName = graphic.ImageName;
             }
 
             textWidth = graphic.textWidth;
         }
 
         //グラフィックの作成
-        var gridButton = Game.NewButton_ByCenterXY(center.x, center.y, grahic_ImageName, false, 200);
+        var gridButton = Game.NewButton_ByCenterXY(center.x, center.y, graphic_ImageName, false, 200);
         gridButton.name = gridID;
         scroll.Add(gridButton);
 
@@ -1194,35 +1189,35 @@ public partial class ChartScene : SceneBase
             var args = chipGrid.JumpTo.Split(new string[] { "|" }, StringSplitOptions.None);
             if (args.Length >= 3)
             {
-                var pos1 = args[0];
-                int pos2 = -1;
-                int pos3 = -1;
+                var toChartID = args[0];
+                int toX = -1;
+                int toY = -1;
 
-                if (int.TryParse(args[1], out pos2))
+                if (int.TryParse(args[1], out toX))
                 {
-                    pos2 = pos2 - 1;
+                    toX = toX - 1;
                 }
                 else
                 {
-                    pos2 = -1;
+                    toX = -1;
                 }
 
-                if (int.TryParse(args[2], out pos3))
+                if (int.TryParse(args[2], out toY))
                 {
-                    pos3 = pos3 - 1;
+                    toY = toY - 1;
                 }
                 else
                 {
-                    pos3 = -1;
+                    toY = -1;
                 }
 
-                if (ChartMapList.ContainsKey(pos1))
+                if (ChartMapList.ContainsKey(toChartID))
                 {
 
                     //ジャンプ先設定
                     gridButton.OnClicked = () =>
                     {
-                        OpenChartScene(pos1, pos2, pos3, Game.SceneMode.Replace);
+                        OpenChartScene(toChartID, toX, toY, Game.SceneMode.Replace);
                     };
                 }
                 else
@@ -1242,7 +1237,6 @@ public partial class ChartScene : SceneBase
         var m_G = Regex.Match(JumpTo, reg_G);
         if (m_G.Success)
         {
-            var v_G = m_G.Result("${date}");
             gridTextData = m_G.Result("${text}");
         }
         else
@@ -1276,15 +1270,15 @@ public partial class ChartScene : SceneBase
 
         // These colours tint the minimap copy of the chip; any other image keeps the default
         // white.
-        if (grahic_ImageName.Equals("ui_chart/ch_elm04") || grahic_ImageName.Equals("ui_chart/ch_elm05"))
+        if (graphic_ImageName.Equals("ui_chart/ch_elm04") || graphic_ImageName.Equals("ui_chart/ch_elm05"))
         {
             ret.color = Color.green;
         }
-        else if (grahic_ImageName.Equals("ui_chart/ch_elm02"))
+        else if (graphic_ImageName.Equals("ui_chart/ch_elm02"))
         {
             ret.color = Color.cyan;
         }
-        else if (grahic_ImageName.Equals("ui_chart/ch_elm08"))
+        else if (graphic_ImageName.Equals("ui_chart/ch_elm08"))
         {
             ret.color = new Color(1f, 0.49803922f, 0.65882355f);
         }
@@ -1311,15 +1305,15 @@ public partial class ChartScene : SceneBase
         if (LineGraphicList.ContainsKey(lineData.LineGraphicID))
         {
             LineGraphic graphic = LineGraphicList[lineData.LineGraphicID];
-            string grahic_ImageName = "";
+            string graphic_ImageName = "";
 
             if (isLockdown)
             {
-                grahic_ImageName = graphic.stopImageName;
+                graphic_ImageName = graphic.stopImageName;
             }
             else
             {
-                grahic_ImageName = graphic.ImageName;
+                graphic_ImageName = graphic.ImageName;
             }
 
             // line types draw a plain sprite with no button; grid types get a button so the cursor
@@ -1339,7 +1333,7 @@ public partial class ChartScene : SceneBase
                 case LineType.line134:
                 case LineType.line234:
                 case LineType.line1234: //どれも同じ
-                    var obj = Game.NewSprite_ByCenterXY(center.x, center.y, grahic_ImageName, 100);
+                    var obj = Game.NewSprite_ByCenterXY(center.x, center.y, graphic_ImageName, 100);
                     obj.name = lineID;
                     scroll.Add(obj);
                     ret.type = graphic.type;
@@ -1353,7 +1347,7 @@ public partial class ChartScene : SceneBase
                 case LineType.grid134:
                 case LineType.grid234:
                 case LineType.grid1234: //どれも同じ
-                    var objb = Game.NewButton_ByCenterXY(center.x, center.y, grahic_ImageName, false, 100);
+                    var objb = Game.NewButton_ByCenterXY(center.x, center.y, graphic_ImageName, false, 100);
                     objb.name = lineID;
                     scroll.Add(objb);
                     ret.type = graphic.type;
@@ -1595,13 +1589,13 @@ public partial class ChartScene : SceneBase
                 {
                     // Each renderer counts as one chip-sized box around its bounds centre, so
                     // oversized sprites do not widen the scroll area beyond one chip.
-                    float child_min_x = (renderer.bounds.min.x + renderer.bounds.max.x) / 2;
-                    float child_min_y = (renderer.bounds.min.y + renderer.bounds.max.y) / 2;
+                    float child_center_x = (renderer.bounds.min.x + renderer.bounds.max.x) / 2;
+                    float child_center_y = (renderer.bounds.min.y + renderer.bounds.max.y) / 2;
 
-                    if (shapesMinX > child_min_x - ChipWidth / 2) { shapesMinX = child_min_x - ChipWidth / 2; }
-                    if (shapesMaxX < child_min_x + ChipWidth / 2) { shapesMaxX = child_min_x + ChipWidth / 2; }
-                    if (shapesMinY > child_min_y - ChipHeight / 2) { shapesMinY = child_min_y - ChipHeight / 2; }
-                    if (shapesMaxY < child_min_y + ChipHeight / 2) { shapesMaxY = child_min_y + ChipHeight / 2; }
+                    if (shapesMinX > child_center_x - ChipWidth / 2) { shapesMinX = child_center_x - ChipWidth / 2; }
+                    if (shapesMaxX < child_center_x + ChipWidth / 2) { shapesMaxX = child_center_x + ChipWidth / 2; }
+                    if (shapesMinY > child_center_y - ChipHeight / 2) { shapesMinY = child_center_y - ChipHeight / 2; }
+                    if (shapesMaxY < child_center_y + ChipHeight / 2) { shapesMaxY = child_center_y + ChipHeight / 2; }
                 }
             }
 
