@@ -26,16 +26,16 @@ public class MenuContentElementSaveLoad : MenuContentElementBase
 		frame.transform.SetParent(transform);
 		frame.transform.localPosition = new Vector3(0, 0, frame.transform.localPosition.z);
 		frame.OnClicked = Submit;
-		var frame_2 = Game.NewSpriteSlice(0f, 0f, "c05_on", priority + 1, new Vector2(520, 130), new Vector4(50, 50, 50, 50));
-		frame_2.transform.SetParent(transform);
-		frame_2.transform.localPosition = new Vector3(0, 0, frame_2.transform.localPosition.z);
+		var selectedFrame = Game.NewSpriteSlice(0f, 0f, "c05_on", priority + 1, new Vector2(520, 130), new Vector4(50, 50, 50, 50));
+		selectedFrame.transform.SetParent(transform);
+		selectedFrame.transform.localPosition = new Vector3(0, 0, selectedFrame.transform.localPosition.z);
 		// Pulses the highlight alpha back and forth once a second for as long as the object lives.
-		global::iTween.ColorTo(frame_2.gameObject, global::iTween.Hash("a", GameInitialize.ButtonAnimation_iTweenAlpha, "time", 1f, "loopType", "pingpong"));
+		global::iTween.ColorTo(selectedFrame.gameObject, global::iTween.Hash("a", GameInitialize.ButtonAnimation_iTweenAlpha, "time", 1f, "loopType", "pingpong"));
 
 		if( !statusObjects.ContainsKey(MenuElementStatus.Selected) ) {
 			statusObjects.Add(MenuElementStatus.Selected, new System.Collections.Generic.List<GameObject>());
 		}
-		statusObjects[MenuElementStatus.Selected].Add(frame_2.gameObject);
+		statusObjects[MenuElementStatus.Selected].Add(selectedFrame.gameObject);
 
 
 		// 177.67 by 100 keeps a 16:9 thumbnail at 100 units high.

@@ -26,12 +26,12 @@ internal class MenuContentGallery : MenuContentPage
 
         // Cell size fills a 920x500 area with 10-unit gaps. For example, lengthX = 4 gives (920 -
         // 30) / 4 = 222 per cell.
-        int ofsX = (920 - space * (lengthX - 1)) / lengthX;
-        int ofsY = (500 - space * (lengthY - 1)) / lengthY;
+        int cellWidth = (920 - space * (lengthX - 1)) / lengthX;
+        int cellHeight = (500 - space * (lengthY - 1)) / lengthY;
         // Base position is the centre of the top-left cell, since the area spans x -460..460 and y
         // 285 down to -215.
-        int baseX = -460 + ofsX / 2;
-        int baseY = 285 - ofsY / 2;
+        int baseX = -460 + cellWidth / 2;
+        int baseY = 285 - cellHeight / 2;
         int max = GalleryDataManager.GetGalleryMaxNumber();
         // Ceiling division. For example, 25 entries in a 4x3 grid give 2 full pages plus 1, so 3
         // pages.
@@ -46,8 +46,8 @@ internal class MenuContentGallery : MenuContentPage
                 // The cell index is fixed per slot. The gallery number is worked out when the
                 // callback fires, so it follows the current Page and stays 1-based.
                 int num = i * lengthX + j;
-                float x = baseX + (ofsX + space) * j;
-                float y = baseY - (ofsY + space) * i;
+                float x = baseX + (cellWidth + space) * j;
+                float y = baseY - (cellHeight + space) * i;
                 MenuContentElementGallery item = ContentElementGallery(x, y, priority);
                 item.OnUpdate = (() =>
                 {

@@ -32,44 +32,43 @@ internal class MenuContentHelp : MenuContentPage
 
     void LoadHelpDatas()
     {
-        string ti = "";
         // Uses the first non-empty of three bundled licence files.
-        ti = Game.readText("license/license_steam");
-        if (String.IsNullOrEmpty(ti))
-            ti = Game.readText("license/license_pc");
-        if (String.IsNullOrEmpty(ti))
-            ti = Game.readText("license/license");
+        string licenseText = Game.readText("license/license_steam");
+        if (String.IsNullOrEmpty(licenseText))
+            licenseText = Game.readText("license/license_pc");
+        if (String.IsNullOrEmpty(licenseText))
+            licenseText = Game.readText("license/license");
             
         // Splits on all three line-ending styles so files from any platform parse the same way.
-        string[] datas = ti.Split(new string[]{"\r\n", "\n", "\r"}, StringSplitOptions.None);
+        string[] lines = licenseText.Split(new string[]{"\r\n", "\n", "\r"}, StringSplitOptions.None);
         string title = "";
-        string te = "";
+        string body = "";
 
-        for(int i=0;i<datas.Length;i++)
+        for(int i=0;i<lines.Length;i++)
         {
-            string line = datas[i];
+            string line = lines[i];
             // A ■ marks a new section title. Text before ■ on the same line still belongs to the
             // previous body.
             if(line.Contains("■"))
             {
-                te += line.Substring(0,line.IndexOf("■"));
-                te = te.TrimEnd();
+                body += line.Substring(0,line.IndexOf("■"));
+                body = body.TrimEnd();
                 // Sections with an empty title or body are dropped. This also skips any text
                 // before the first ■.
-                if(!String.IsNullOrEmpty(title) && !String.IsNullOrEmpty(te))
-                    helpDatas.Add(new LicensePageData(title,te));
+                if(!String.IsNullOrEmpty(title) && !String.IsNullOrEmpty(body))
+                    helpDatas.Add(new LicensePageData(title,body));
                 title = "";
-                te = "";
+                body = "";
                 title += line.Substring(line.IndexOf("■")+1);
             }
             else
             {
-                te += line + "\n"; 
+                body += line + "\n"; 
             }
         }
         // Flushes the last section, which has no closing ■ after it.
-        if(!String.IsNullOrEmpty(title) && !String.IsNullOrEmpty(te))
-            helpDatas.Add(new LicensePageData(title,te));
+        if(!String.IsNullOrEmpty(title) && !String.IsNullOrEmpty(body))
+            helpDatas.Add(new LicensePageData(title,body));
             
         SetPageMax(helpDatas.Count);
     }

@@ -577,30 +577,30 @@ public class MusicPlayer : MonoBehaviour
         else if (mode == PlayMode.Shuffle)
         {
             int shuffleCurrentIndex = shuffleIndex.IndexOf(currentIndex);
-            int nextIndex;
+            int prevIndex;
 
             // A position of -1 (track not found) also lands here and wraps to the last entry of
             // the shuffle order.
             if (shuffleCurrentIndex - 1 < 0)
             {
-                nextIndex = shuffleIndex.Count > 0 ? shuffleIndex[shuffleIndex.Count - 1] : -1;
+                prevIndex = shuffleIndex.Count > 0 ? shuffleIndex[shuffleIndex.Count - 1] : -1;
             }
             else
             {
-                nextIndex = shuffleIndex[shuffleCurrentIndex - 1];
+                prevIndex = shuffleIndex[shuffleCurrentIndex - 1];
             }
 
-            Play(nextIndex);
+            Play(prevIndex);
         }
         else
         {
-            var nextIndex = currentIndex - 1;
-            if (nextIndex < 0)
+            var prevIndex = currentIndex - 1;
+            if (prevIndex < 0)
             {
                 // If MusicList is empty this gives -1, which Play(int) ignores.
-                nextIndex = MusicList.Count - 1;
+                prevIndex = MusicList.Count - 1;
             }
-            Play(nextIndex);
+            Play(prevIndex);
         }
     }
 

@@ -573,31 +573,31 @@ public class MusicPlayer_old : MonoBehaviour
         else if (modeShuffle)
         {
             var shuffleCurrentIndex = shuffleIndex.IndexOf(currentIndex);
-            int nextIndex;
+            int prevIndex;
 
             // Going back from the first shuffled entry, or from -1, wraps to the last one.
             if (shuffleCurrentIndex - 1 < 0)
             {
-                nextIndex = shuffleIndex.Count > 0 ? shuffleIndex[shuffleIndex.Count - 1] : -1;
+                prevIndex = shuffleIndex.Count > 0 ? shuffleIndex[shuffleIndex.Count - 1] : -1;
             }
             else
             {
-                nextIndex = shuffleIndex[shuffleCurrentIndex - 1];
+                prevIndex = shuffleIndex[shuffleCurrentIndex - 1];
             }
 
-            Play(nextIndex);
+            Play(prevIndex);
         }
         else
         {
-            var nextIndex = currentIndex - 1;
+            var prevIndex = currentIndex - 1;
 
-            if (nextIndex < 0)
+            if (prevIndex < 0)
             {
                 // With an empty list this gives -1, which Play(int) ignores.
-                nextIndex = MusicList.Count - 1;
+                prevIndex = MusicList.Count - 1;
             }
 
-            Play(nextIndex);
+            Play(prevIndex);
         }
     }
 
