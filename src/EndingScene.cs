@@ -711,14 +711,14 @@ public class EndingScene : SceneBase
                 if (script.StartsWith("#"))
                 {
                     script = script.Substring(1);
-                    int hStrat = script.IndexOf("(");
+                    int hStart = script.IndexOf("(");
                     int hEnd = script.IndexOf(")");
                     // Lines that fail to parse keep an empty key and are skipped by RunScript; the
                     // time stays 0 if unparsed.
-                    if (hEnd > hStrat && hStrat > 0)
+                    if (hEnd > hStart && hStart > 0)
                     {
-                        key = script.Substring(0, hStrat);
-                        string argText = script.Substring(hStrat + 1, hEnd - hStrat - 1);
+                        key = script.Substring(0, hStart);
+                        string argText = script.Substring(hStart + 1, hEnd - hStart - 1);
                         if (argText.Length > 0)
                         {
                             //カンマ区切りで配列に格納

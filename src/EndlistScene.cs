@@ -86,19 +86,19 @@ public class EndlistScene: SceneBase
             // row also needs at least four fields.
             if (int.TryParse(data[0], out id) && int.TryParse(data[1], out flag))
             {
-                EndList list = new EndList();
-                list.id = id;
-                list.flag = flag;
-                list.script = data[2];
-                list.label = data[3];
+                EndList ending = new EndList();
+                ending.id = id;
+                ending.flag = flag;
+                ending.script = data[2];
+                ending.label = data[3];
                 // 最大数に達するまでをグッドとして、それ以降のデータはバッドとして扱う
                 if (goodFlagList.Count < 6)
                 {
-                    goodFlagList.Add(list);
+                    goodFlagList.Add(ending);
                 }
                 else
                 {
-                    badFlagList.Add(list);
+                    badFlagList.Add(ending);
                 }
             }
         }
@@ -130,18 +130,18 @@ public class EndlistScene: SceneBase
                     // リストより個数が多ければ出力しない
                     if (listNum < goodFlagList.Count)
                     {
-                        var list = goodFlagList[listNum];
+                        var ending = goodFlagList[listNum];
                         float posX = 870 + 250 * j;
                         float posY = 200 + 200 * i;
-                        if (SaveData.GetFlag(FlagType.Global, list.flag))
+                        if (SaveData.GetFlag(FlagType.Global, ending.flag))
                         {
                             Button button = Game.NewButton_ByCenterXY(posX, posY, goodImage_off[listNum], false, 20f);
                             button.SetPressedImage(goodImage_on[listNum]);
                             button.OnClicked = () =>
                             {
-                                // list is a fresh copy each loop pass, so every button captures
+                                // ending is a fresh copy each loop pass, so every button captures
                                 // its own ending.
-                                MainScene.StartMain(list.script, list.label, false, true);
+                                MainScene.StartMain(ending.script, ending.label, false, true);
                             };
                             SpriteBase select = Game.NewSprite_ByCenterXY(posX, posY, goodImage_on[listNum], 21f);
                             button.SetSelectedObject(select.gameObject);
@@ -181,16 +181,16 @@ public class EndlistScene: SceneBase
                     // リストより個数が多ければ出力しない
                     if (listNum < badFlagList.Count)
                     {
-                        var list = badFlagList[listNum];
+                        var ending = badFlagList[listNum];
                         float posX = 110 + 140 * j;
                         float posY = 190 + 140 * i;
-                        if (SaveData.GetFlag(FlagType.Global, list.flag))
+                        if (SaveData.GetFlag(FlagType.Global, ending.flag))
                         {
                             Button button = Game.NewButton_ByCenterXY(posX, posY, "ui_endlist/el_ic01_off", false, 40f);
                             button.SetPressedImage("ui_endlist/el_ic01_on");
                             button.OnClicked = () =>
                             {
-                                MainScene.StartMain(list.script, list.label, false, true);
+                                MainScene.StartMain(ending.script, ending.label, false, true);
                             };
                             badList[i].Add(button);
 

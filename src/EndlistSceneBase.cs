@@ -399,14 +399,14 @@ public abstract class EndlistSceneBase : SceneBase
 		).ToArray());
 
 		// 十字キー設定.
-		foreach (int key in ButtonList.Keys)
+		foreach (int slot in ButtonList.Keys)
 		{
 			// Each enabled button is linked both ways to the nearest enabled button on its left
 			// and above it. Empty or locked slots are skipped over.
-			if (ButtonList[key].Enabled)
+			if (ButtonList[slot].Enabled)
 			{
-				int ix = key % lengthX;
-				int iy = key / lengthX;
+				int ix = slot % lengthX;
+				int iy = slot / lengthX;
 
 				for (int x = (ix - 1); x >= 0; x--)
 				{
@@ -417,8 +417,8 @@ public abstract class EndlistSceneBase : SceneBase
 						Button button = ButtonList[prevKey];
 						if (button.Enabled)
 						{
-							button.Right = ButtonList[key].gameObject;
-							ButtonList[key].Left = button.gameObject;
+							button.Right = ButtonList[slot].gameObject;
+							ButtonList[slot].Left = button.gameObject;
 							break;
 						}
 					}
@@ -433,8 +433,8 @@ public abstract class EndlistSceneBase : SceneBase
 						Button button = ButtonList[prevKey];
 						if (button.Enabled)
 						{
-							button.Down = ButtonList[key].gameObject;
-							ButtonList[key].Up = button.gameObject;
+							button.Down = ButtonList[slot].gameObject;
+							ButtonList[slot].Up = button.gameObject;
 							break;
 						}
 					}
@@ -486,14 +486,14 @@ public abstract class EndlistSceneBase : SceneBase
 	private void DeleteButtons()
 	{
 		// The keys are copied first because entries are removed while looping.
-		foreach (int key in new List<int>(ButtonList.Keys))
+		foreach (int slot in new List<int>(ButtonList.Keys))
 		{
-			if (ButtonList[key] != null)
+			if (ButtonList[slot] != null)
 			{
-				UnityEngine.Object.Destroy(ButtonList[key].gameObject);
+				UnityEngine.Object.Destroy(ButtonList[slot].gameObject);
 			}
 
-			ButtonList.Remove(key);
+			ButtonList.Remove(slot);
 		}
 	}
 

@@ -394,9 +394,9 @@ public class ExtraScene : SceneBase
 
 		// The keys come out in ascending order, turned into 0-based chapter indices: chapters 1
 		// and 3 give [0, 2].
-		foreach (int key in countList.Keys)
+		foreach (int chapter in countList.Keys)
 		{
-			pageList.Add(key - 1);
+			pageList.Add(chapter - 1);
 		}
 	}
 }

@@ -83,19 +83,19 @@ public class HeroineScene : SceneBase{
         for (int i=0 ; i<15*3 ; i++){
             CharaDef.Add(new List<Heroine>());
         }
-        foreach (string l in lines) {
+        foreach (string line in lines) {
             Heroine h = default(Heroine);
-            string[] line = Script.SplitCSV(l);
-            h.id = int.Parse(line[0]);
-            h.flag = int.Parse(line[1]);
+            string[] columns = Script.SplitCSV(line);
+            h.id = int.Parse(columns[0]);
+            h.flag = int.Parse(columns[1]);
             // The first character of the slot column is dropped before parsing, so the value is
             // read as a prefix letter followed by the slot number.
-            h.slot = int.Parse(line[2].Substring(1));
-            h.thumb = line[3];
-            h.background = line[4];
-            h.image = line[5];
-            h.name = line[6];
-            h.detail = line[7];
+            h.slot = int.Parse(columns[2].Substring(1));
+            h.thumb = columns[3];
+            h.background = columns[4];
+            h.image = columns[5];
+            h.name = columns[6];
+            h.detail = columns[7];
             CharaDef[h.slot].Add(h);
             // pageMax grows only for unlocked entries, so pages with nothing unlocked stay hidden.
             // The small epsilon makes an exact multiple count on the next page: slot 15 gives
