@@ -54,12 +54,12 @@ public sealed class WordFilterScene : SceneBase
 		scroll.Add(btn);
 		btns.Add(btn);
 		
-		WordScene.Filter list = wordScene.FilterList[index];
+		WordScene.Filter filter = wordScene.FilterList[index];
 		
 		int shown = 0;
-		for(int i = 0; i < list.condition.Count; i++)
+		for(int i = 0; i < filter.condition.Count; i++)
 		{
-			string word = list.condition[i];
+			string word = filter.condition[i];
 			// Only words whose ConditionList count is nonzero are listed; the offset of 80 keeps
 			// row 0 for the no-filter button.
 			if(wordScene.ConditionList[word] != 0)

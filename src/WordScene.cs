@@ -287,11 +287,11 @@ public class WordScene : SceneBase
 
         // activeList.Values is used as display order. This holds because entries are added in
         // ascending index order and are only cleared, never removed.
-        var list = new List<Button>(activeList.Values);
-        KeyInput.SetStraightOrder(list.ToArray(), KeyInput.Direction.Down);
+        var buttons = new List<Button>(activeList.Values);
+        KeyInput.SetStraightOrder(buttons.ToArray(), KeyInput.Direction.Down);
         scroll.SetAutoBounds(new Rect(86, 200, 584, 500), new Rect(0, 0, 0, 30));
         key.ClearCursor();
-        key.FirstTarget = list[0].gameObject;
+        key.FirstTarget = buttons[0].gameObject;
         key.OnArrowKeyPress = delegate (KeyInput.Direction dir)
         {
             scroll.CenterToObject(key.target.GetComponent<SpriteBase>());
@@ -318,27 +318,27 @@ public class WordScene : SceneBase
         // with 5 segments gives 40/4 = 10 items per jump, clamped to the list ends.
         if (scrollButtons.Length > 1)
         {
-            count = list.Count / (scrollButtons.Length - 1);
+            count = buttons.Count / (scrollButtons.Length - 1);
         }
         if (count < 1)
         {
             count = 1;
         }
 
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < buttons.Count; i++)
         {
-            var rightIndex = Mathf.Min(i + count, list.Count - 1);
+            var rightIndex = Mathf.Min(i + count, buttons.Count - 1);
             var leftIndex = Mathf.Max(i - count, 0);
 
 
             if (rightIndex != i)
             {
-                list[i].Right = list[rightIndex].gameObject;
+                buttons[i].Right = buttons[rightIndex].gameObject;
             }
 
             if (leftIndex != i)
             {
-                list[i].Left = list[leftIndex].gameObject;
+                buttons[i].Left = buttons[leftIndex].gameObject;
             }
         }
 
@@ -365,19 +365,19 @@ public class WordScene : SceneBase
         scroll.ScrollToPosition(new Vector2(scroll.xMin, fypos));
         key.ClearCursor();
 
-        var list = new List<Button>(activeList.Values);
+        var buttons = new List<Button>(activeList.Values);
 
         // When pos is neither 0 nor 1, this assumes at least one visible item. Scroll buttons with
         // a click handler exist only when there are two or more segments.
         if(pos == 0)
         {
-            key.FirstTarget = list[0].gameObject;
+            key.FirstTarget = buttons[0].gameObject;
 
             return;
         }
         else if(pos == 1)
         {
-            key.FirstTarget = list[list.Count - 1].gameObject;
+            key.FirstTarget = buttons[buttons.Count - 1].gameObject;
             return;
         }
         else
@@ -390,12 +390,12 @@ public class WordScene : SceneBase
             {
                 offsetNum = 0;
             }
-            if(offsetNum >= list.Count)
+            if(offsetNum >= buttons.Count)
             {
-                offsetNum = list.Count - 1;
+                offsetNum = buttons.Count - 1;
             }
 
-            key.FirstTarget = list[offsetNum].gameObject;
+            key.FirstTarget = buttons[offsetNum].gameObject;
         }
 
     }
@@ -498,7 +498,7 @@ public class WordScene : SceneBase
     /// </summary>
     private void ShowText(int index)
     {
-        var f = Find(index);
+        var word = Find(index);
 
         // *** Text ***
         if (rightText != null)
@@ -509,7 +509,7 @@ public class WordScene : SceneBase
 
         foreach (var w in buttonList.Values)
         {
-            if (w.id == f.s0 && !f.Equals(default(Word)))
+            if (w.id == word.s0 && !word.Equals(default(Word)))
             {
                 w.button.SetImage("ch_c_on", "ch_c_on");
                 if (w.newSprite != null)
@@ -527,32 +527,32 @@ public class WordScene : SceneBase
             }
         }
 
-        if (f.Equals(default(Word))) return;
+        if (word.Equals(default(Word))) return;
 
         rightText = Game.NewGameObject();
-        Game.NewText(540, 235, 32, f.name, fontsize: 32, inRect: new Rect(0, 0, 640, 48), color: new Color(255f / 255f, 63f / 255f, 127f / 255f), align: Game.TextAlign.Center).transform.parent = rightText.transform;
-        Game.NewText(540, 235, 32, "No." + f.s0.ToString(), fontsize: 24, inRect: new Rect(0, 0, 640, 48), color: new Color(255f / 255f, 63f / 255f, 127f / 255f)).transform.parent = rightText.transform;
-        Game.NewText(540, 283, 32, f.t1 + "  " + f.t0, fontsize: 24, inRect: new Rect(0, 0, 640, 36), color: new Color(168f / 255f, 168f / 255f, 168f / 255f), align: Game.TextAlign.Right).transform.parent = rightText.transform;
+        Game.NewText(540, 235, 32, word.name, fontsize: 32, inRect: new Rect(0, 0, 640, 48), color: new Color(255f / 255f, 63f / 255f, 127f / 255f), align: Game.TextAlign.Center).transform.parent = rightText.transform;
+        Game.NewText(540, 235, 32, "No." + word.s0.ToString(), fontsize: 24, inRect: new Rect(0, 0, 640, 48), color: new Color(255f / 255f, 63f / 255f, 127f / 255f)).transform.parent = rightText.transform;
+        Game.NewText(540, 283, 32, word.t1 + "  " + word.t0, fontsize: 24, inRect: new Rect(0, 0, 640, 36), color: new Color(168f / 255f, 168f / 255f, 168f / 255f), align: Game.TextAlign.Right).transform.parent = rightText.transform;
 
-        Game.NewText(540, 379, 32, f.body, fontsize: 32, inRect: new Rect(0, 0, 640, 264), color: new Color(255f / 255f, 255f / 255f, 255f / 255f)).transform.parent = rightText.transform;
+        Game.NewText(540, 379, 32, word.body, fontsize: 32, inRect: new Rect(0, 0, 640, 264), color: new Color(255f / 255f, 255f / 255f, 255f / 255f)).transform.parent = rightText.transform;
 
-        if (f.image != null)
+        if (word.image != null)
         {
-            var img = Game.NewSprite(-1000f, -1000f, f.image, 31);
+            var img = Game.NewSprite(-1000f, -1000f, word.image, 31);
             img.setPos(1180f - img.Width(), 595f - img.Height());
             img.transform.parent = rightText.transform;
         }
 
-        SaveData.SetFlag(FlagType.Tips, f.kidokuFlag, true);
+        SaveData.SetFlag(FlagType.Tips, word.kidokuFlag, true);
     }
 
     private void Load()
     {
         // The def file is made of "@@NAME" section headers followed by CSV rows. DATA rows must
         // have at least 14 columns, and any non-numeric flag value throws.
-        var def = Script.LoadTextAndSplit((Data == WordData.Dictionary) ? "def/dicsdef" : "def/notedef");
+        var lines = Script.LoadTextAndSplit((Data == WordData.Dictionary) ? "def/dicsdef" : "def/notedef");
         string category = "";
-        foreach (var item in def)
+        foreach (var item in lines)
         {
             if (item.StartsWith("@@"))
             {
@@ -563,21 +563,21 @@ public class WordScene : SceneBase
             if (category == "DATA")
             {
                 Word data = default;
-                var script = Script.SplitCSV(item);
-                data.flag = Int32.Parse(script[0]);
-                data.kidokuFlag = Int32.Parse(script[1]);
-                Int32.TryParse(script[2], out data.s0);
-                Int32.TryParse(script[3], out data.s1);
-                Int32.TryParse(script[4], out data.s2);
-                data.image = script[5];
-                data.name = script[6];
-                data.body = script[7];
-                data.t0 = script[8];
-                data.t1 = script[9];
-                data.t2 = script[10];
-                data.t3 = script[11];
-                data.t4 = script[12];
-                data.t5 = script[13];
+                var columns = Script.SplitCSV(item);
+                data.flag = Int32.Parse(columns[0]);
+                data.kidokuFlag = Int32.Parse(columns[1]);
+                Int32.TryParse(columns[2], out data.s0);
+                Int32.TryParse(columns[3], out data.s1);
+                Int32.TryParse(columns[4], out data.s2);
+                data.image = columns[5];
+                data.name = columns[6];
+                data.body = columns[7];
+                data.t0 = columns[8];
+                data.t1 = columns[9];
+                data.t2 = columns[10];
+                data.t3 = columns[11];
+                data.t4 = columns[12];
+                data.t5 = columns[13];
 
                 // Only terms whose unlock flag is set are kept.
                 if (SaveData.GetFlag(FlagType.Tips, data.flag))
@@ -587,13 +587,13 @@ public class WordScene : SceneBase
             if (category == "FILTER")
             {
                 Filter filter = default;
-                var script = Script.SplitCSV(item);
+                var columns = Script.SplitCSV(item);
                 // The first two columns are a one-letter prefix followed by a number. Rows that
                 // fail to parse are skipped.
-                if (script[0].Length < 1 || script[1].Length < 1) continue;
-                if (!Int32.TryParse(script[0].Substring(1), out filter.w)) continue;
-                if (!Int32.TryParse(script[1].Substring(1), out filter.t)) continue;
-                filter.name = script[2];
+                if (columns[0].Length < 1 || columns[1].Length < 1) continue;
+                if (!Int32.TryParse(columns[0].Substring(1), out filter.w)) continue;
+                if (!Int32.TryParse(columns[1].Substring(1), out filter.t)) continue;
+                filter.name = columns[2];
                 filter.condition = new List<string>();
                 FilterList[filter.w] = filter;
                 CurrentFilter[filter.w] = "";
@@ -608,9 +608,9 @@ public class WordScene : SceneBase
                 {
                     if (k.t == tname && k.condition != null)
                     {
-                        var script = Script.SplitCSV(item);
-                        k.condition.Add(script[1]);
-                        ConditionList.Add(script[1], 0);
+                        var columns = Script.SplitCSV(item);
+                        k.condition.Add(columns[1]);
+                        ConditionList.Add(columns[1], 0);
                     }
                 }
             }
