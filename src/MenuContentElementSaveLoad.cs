@@ -70,26 +70,26 @@ public class MenuContentElementSaveLoad : MenuContentElementBase
 			thumb.gameObject.SetActive(true);
 
 			SaveData.SlotMeta meta = SaveData.Common.SlotMeta[this.slot];
-			string ダイアログから日付 = meta.DateStringMeta;
-			string ダイアログからラベル = SaveLavelManager.GetSaveLavel(meta.LastSaveLabelMeta);
-			string ダイアログからメッセージ = Localize.ScriptMes(meta.LastMesMeta, meta.LastMesLanguageMeta);
+			string date = meta.DateStringMeta;
+			string label = SaveLavelManager.GetSaveLavel(meta.LastSaveLabelMeta);
+			string message = Localize.ScriptMes(meta.LastMesMeta, meta.LastMesLanguageMeta);
 			// The character class drops every whitespace char and also literal '*' and '|'.
-			ダイアログからメッセージ = System.Text.RegularExpressions.Regex.Replace(ダイアログからメッセージ, @"[\s*|\n*|\r*]", string.Empty);
+			message = System.Text.RegularExpressions.Regex.Replace(message, @"[\s*|\n*|\r*]", string.Empty);
 			string msg_1 = "";
 			string msg_2 = "";
 			// Splits into two lines of 15 chars; text past 30 chars is cut, e.g. 40 chars gives 15
 			// + 15.
-			if( ダイアログからメッセージ.Length > 30 ) {
-				msg_1 = ダイアログからメッセージ.Substring(0, 15);
-				msg_2 = ダイアログからメッセージ.Substring(15, 15);
-			} else if( ダイアログからメッセージ.Length > 15 ) {
-				msg_1 = ダイアログからメッセージ.Substring(0, 15);
-				msg_2 = ダイアログからメッセージ.Substring(15);
+			if( message.Length > 30 ) {
+				msg_1 = message.Substring(0, 15);
+				msg_2 = message.Substring(15, 15);
+			} else if( message.Length > 15 ) {
+				msg_1 = message.Substring(0, 15);
+				msg_2 = message.Substring(15);
 			} else {
-				msg_1 = ダイアログからメッセージ;
+				msg_1 = message;
 			}
-			dateText.text = ダイアログから日付;
-			labelText.text = ダイアログからラベル;
+			dateText.text = date;
+			labelText.text = label;
 			messageText1.text = msg_1;
 			messageText2.text = msg_2;
 
