@@ -47,10 +47,10 @@ public class Shogi : MonoBehaviour {
 		if (KomaImage.Count == 0) {
 			// The piece table is static and loads only once per run, so every board shares it;
 			// lines in the BOARD section are skipped here.
-			var v = Resources.Load<TextAsset> ("script/shogikomadef").text.Split (new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None);
+			var lines = Resources.Load<TextAsset> ("script/shogikomadef").text.Split (new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None);
 			var section = "";
-			for (int i = 0; i < v.Length; i++) {
-				var s = v[i].Trim ();
+			for (int i = 0; i < lines.Length; i++) {
+				var s = lines[i].Trim ();
 				if (s.StartsWith ("@@")) {
 					section = s.Substring (2);
 					continue;
@@ -84,13 +84,13 @@ public class Shogi : MonoBehaviour {
 		}
 		//ファイルの読み込み
 		TextAsset v = Resources.Load<TextAsset>("script/kifu/"+file);
-		string[] line = v.text.Split(new[] {"\r\n", "\n", "\r"}, System.StringSplitOptions.None);
+		string[] lines = v.text.Split(new[] {"\r\n", "\n", "\r"}, System.StringSplitOptions.None);
 
 		string section = "";
 		int boardRow = 0;
 		int stockRow = 0;
-		for (int i=0; i<line.Length; i++) {
-			string s = line[i].Trim();
+		for (int i=0; i<lines.Length; i++) {
+			string s = lines[i].Trim();
 			if (s.Length == 0 || s.StartsWith("//"))
 				continue;
 			//セクションの取得
