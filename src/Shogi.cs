@@ -292,13 +292,13 @@ public class Shogi : MonoBehaviour {
 	public void ShogiTurn(string tl, int animation=1, int te=-1) {
 		List<Log> kifu = FindTurnList(tl);
 		int[,] board = new int[9,9];
-		int[,] board2 = new int[9,9];
+		int[,] prevBoard = new int[9,9];
 		// Hands and board are reset to the start position on every call, and the whole line of
 		// moves is replayed.
 		Array.Copy(DefaultOpHand, OpHand, DefaultOpHand.Length);
 		Array.Copy(DefaultPlHand, PlHand, DefaultPlHand.Length);
 		Array.Copy(DefaultBoard, board, DefaultBoard.Length);
-		Array.Copy(DefaultBoard, board2, DefaultBoard.Length);
+		Array.Copy(DefaultBoard, prevBoard, DefaultBoard.Length);
 		if (tl=="0") {
 			SetKoma(DefaultBoard);
 			SetHand ();
@@ -330,10 +330,10 @@ public class Shogi : MonoBehaviour {
 					board[l.ToX, l.ToY] = l.Kid;
 				board[l.FromX, l.FromY] = 0;
 			}
-			// board2 keeps the position before the last move, so the animation can start from it.
+			// prevBoard keeps the position before the last move, so the animation can start from it.
 			// With a single move it stays at the start position.
 			if (i==kifu.Count-2)
-				Array.Copy(board, board2, board.Length);
+				Array.Copy(board, prevBoard, board.Length);
 		}
 		CurrentBoard = board;
 		//animation
@@ -341,18 +341,18 @@ public class Shogi : MonoBehaviour {
 			SetKoma (CurrentBoard);
 			SetHand();
 		} else {
-			SetKoma(board2);
-			Log l2 = kifu[kifu.Count-1];
-			if (l2.FromX<0 || l2.FromY<0) {
+			SetKoma(prevBoard);
+			Log lastMove = kifu[kifu.Count-1];
+			if (lastMove.FromX<0 || lastMove.FromY<0) {
 				SetHand();
 				//手駒からの表示の場合は表示をずらしてからアニメーション
 				SetKoma(CurrentBoard);
-				MoveAnimation(KomaSprite[l2.ToX, l2.ToY], new[]{l2.ToX, l2.ToY}, new[]{l2.ToX, l2.ToY}, () => {
+				MoveAnimation(KomaSprite[lastMove.ToX, lastMove.ToY], new[]{lastMove.ToX, lastMove.ToY}, new[]{lastMove.ToX, lastMove.ToY}, () => {
 					SetHand ();
 					SetKoma (CurrentBoard);
 				});
 			} else {
-				MoveAnimation(KomaSprite[l2.FromX, l2.FromY], new[]{l2.FromX, l2.FromY}, new[]{l2.ToX, l2.ToY}, () => {
+				MoveAnimation(KomaSprite[lastMove.FromX, lastMove.FromY], new[]{lastMove.FromX, lastMove.FromY}, new[]{lastMove.ToX, lastMove.ToY}, () => {
 					SetKoma (CurrentBoard);
 					SetHand();
 				});
@@ -360,8 +360,8 @@ public class Shogi : MonoBehaviour {
 		}
 		// With no te given, the move number is the leading number of the turn key.
 		if (te==-1) {
-			string[] tl2 = tl.Split('_');
-			ShogiTe (int.Parse(tl2[0]));
+			string[] parts = tl.Split('_');
+			ShogiTe (int.Parse(parts[0]));
 		} else {
 			ShogiTe (te);
 		}
@@ -377,19 +377,19 @@ public class Shogi : MonoBehaviour {
 			return new List<Log>();
 		}
 		List<Log> res = new List<Log>();
-		string[] tl2 = tl.Split('_');
-		int turnnum = int.Parse(tl2[0]);
+		string[] parts = tl.Split('_');
+		int turnnum = int.Parse(parts[0]);
 		string suffix;
-		if (tl2.Length>1) {
-			suffix = "_"+String.Join("_", tl2, 1, tl2.Length-1);
+		if (parts.Length>1) {
+			suffix = "_"+String.Join("_", parts, 1, parts.Length-1);
 		} else {
 			suffix = "";
 		}
 		int turn = turnnum;
 		while (true) {
-			string tl3 = turn.ToString()+suffix;
-			if (Kifu.ContainsKey(tl3))
-				res.Add(Kifu[tl3]);
+			string turnKey = turn.ToString()+suffix;
+			if (Kifu.ContainsKey(turnKey))
+				res.Add(Kifu[turnKey]);
 			if (turn<1) {
 				//_で繋げられた文字を逆順に削ってturnもリセット
 				if (suffix.Contains("_")) {
@@ -415,11 +415,11 @@ public class Shogi : MonoBehaviour {
 				kifu.Add(Kifu[tl+"_"+i]);
 		}
 		for (int i=0; i<kifu.Count; i++) {
-			Log k2 = kifu[i];
+			Log move = kifu[i];
 			int index = i;
 			// The buttons are 270 apart and centered on 495; for example, two buttons sit at 360
 			// and 630.
-			Button B = Game.NewButton (495-135*(kifu.Count-1)+i*270, 540, "shogi/shogisel_off", false, 565, k2.Label, false, 24, Color.black);
+			Button B = Game.NewButton (495-135*(kifu.Count-1)+i*270, 540, "shogi/shogisel_off", false, 565, move.Label, false, 24, Color.black);
 			B.SetPressedImage("shogi/shogisel_on", false);
 			// The first click on a button shows its move cursor, and a second click on the same
 			// button confirms it and reports its index.
@@ -531,22 +531,22 @@ public class Shogi : MonoBehaviour {
 
 		TeObject = Game.NewGameObject();
 		TeObject.transform.parent = ShogiMask.transform;
-		var a = Game.NewSprite(941f, 22f, "te_"+(te%10), PRI+5);
-		a.transform.parent = TeObject.transform;
+		var onesDigit = Game.NewSprite(941f, 22f, "te_"+(te%10), PRI+5);
+		onesDigit.transform.parent = TeObject.transform;
 		if (te>=10) {
-			var a2 = Game.NewSprite(919f, 22f, "te_"+(te/10%10), PRI+5);
-			a2.transform.parent = TeObject.transform;
+			var digit = Game.NewSprite(919f, 22f, "te_"+(te/10%10), PRI+5);
+			digit.transform.parent = TeObject.transform;
 		}
 		if (te>=100) {
-			var a2 = Game.NewSprite(897f, 22f, "te_"+(te/100%10), PRI+5);
-			a2.transform.parent = TeObject.transform;
+			var digit = Game.NewSprite(897f, 22f, "te_"+(te/100%10), PRI+5);
+			digit.transform.parent = TeObject.transform;
 		}
 		if (te>=1000) {
-			var a2 = Game.NewSprite(875f, 22f, "te_"+(te/1000%10), PRI+5);
-			a2.transform.parent = TeObject.transform;
+			var digit = Game.NewSprite(875f, 22f, "te_"+(te/1000%10), PRI+5);
+			digit.transform.parent = TeObject.transform;
 		}
-		var a3 = Game.NewSprite(875f, 50f, "te_me", PRI+5);
-		a3.transform.parent = TeObject.transform;
+		var teLabel = Game.NewSprite(875f, 50f, "te_me", PRI+5);
+		teLabel.transform.parent = TeObject.transform;
 
 
 	}
