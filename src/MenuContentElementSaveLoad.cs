@@ -26,16 +26,16 @@ public class MenuContentElementSaveLoad : MenuContentElementBase
 		frame.transform.SetParent(transform);
 		frame.transform.localPosition = new Vector3(0, 0, frame.transform.localPosition.z);
 		frame.OnClicked = Submit;
-		var frame_2 = Game.NewSpriteSlice(0f, 0f, "c05_on", priority + 1, new Vector2(520, 130), new Vector4(50, 50, 50, 50));
-		frame_2.transform.SetParent(transform);
-		frame_2.transform.localPosition = new Vector3(0, 0, frame_2.transform.localPosition.z);
+		var selectedFrame = Game.NewSpriteSlice(0f, 0f, "c05_on", priority + 1, new Vector2(520, 130), new Vector4(50, 50, 50, 50));
+		selectedFrame.transform.SetParent(transform);
+		selectedFrame.transform.localPosition = new Vector3(0, 0, selectedFrame.transform.localPosition.z);
 		// Pulses the highlight alpha back and forth once a second for as long as the object lives.
-		global::iTween.ColorTo(frame_2.gameObject, global::iTween.Hash("a", GameInitialize.ButtonAnimation_iTweenAlpha, "time", 1f, "loopType", "pingpong"));
+		global::iTween.ColorTo(selectedFrame.gameObject, global::iTween.Hash("a", GameInitialize.ButtonAnimation_iTweenAlpha, "time", 1f, "loopType", "pingpong"));
 
 		if( !statusObjects.ContainsKey(MenuElementStatus.Selected) ) {
 			statusObjects.Add(MenuElementStatus.Selected, new System.Collections.Generic.List<GameObject>());
 		}
-		statusObjects[MenuElementStatus.Selected].Add(frame_2.gameObject);
+		statusObjects[MenuElementStatus.Selected].Add(selectedFrame.gameObject);
 
 
 		// 177.67 by 100 keeps a 16:9 thumbnail at 100 units high.
@@ -70,26 +70,26 @@ public class MenuContentElementSaveLoad : MenuContentElementBase
 			thumb.gameObject.SetActive(true);
 
 			SaveData.SlotMeta meta = SaveData.Common.SlotMeta[this.slot];
-			string ダイアログから日付 = meta.DateStringMeta;
-			string ダイアログからラベル = SaveLavelManager.GetSaveLavel(meta.LastSaveLabelMeta);
-			string ダイアログからメッセージ = Localize.ScriptMes(meta.LastMesMeta, meta.LastMesLanguageMeta);
+			string date = meta.DateStringMeta;
+			string label = SaveLavelManager.GetSaveLavel(meta.LastSaveLabelMeta);
+			string message = Localize.ScriptMes(meta.LastMesMeta, meta.LastMesLanguageMeta);
 			// The character class drops every whitespace char and also literal '*' and '|'.
-			ダイアログからメッセージ = System.Text.RegularExpressions.Regex.Replace(ダイアログからメッセージ, @"[\s*|\n*|\r*]", string.Empty);
+			message = System.Text.RegularExpressions.Regex.Replace(message, @"[\s*|\n*|\r*]", string.Empty);
 			string msg_1 = "";
 			string msg_2 = "";
 			// Splits into two lines of 15 chars; text past 30 chars is cut, e.g. 40 chars gives 15
 			// + 15.
-			if( ダイアログからメッセージ.Length > 30 ) {
-				msg_1 = ダイアログからメッセージ.Substring(0, 15);
-				msg_2 = ダイアログからメッセージ.Substring(15, 15);
-			} else if( ダイアログからメッセージ.Length > 15 ) {
-				msg_1 = ダイアログからメッセージ.Substring(0, 15);
-				msg_2 = ダイアログからメッセージ.Substring(15);
+			if( message.Length > 30 ) {
+				msg_1 = message.Substring(0, 15);
+				msg_2 = message.Substring(15, 15);
+			} else if( message.Length > 15 ) {
+				msg_1 = message.Substring(0, 15);
+				msg_2 = message.Substring(15);
 			} else {
-				msg_1 = ダイアログからメッセージ;
+				msg_1 = message;
 			}
-			dateText.text = ダイアログから日付;
-			labelText.text = ダイアログからラベル;
+			dateText.text = date;
+			labelText.text = label;
 			messageText1.text = msg_1;
 			messageText2.text = msg_2;
 
