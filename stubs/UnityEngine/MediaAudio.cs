@@ -48,8 +48,7 @@ namespace UnityEngine
         float pitchValue = 1f;
         bool playing;       // started and not stopped or ended (may be paused)
         bool paused;
-        double anchorTime;  // clock reading when position was anchorPos
-        double anchorPos;
+        PlayHead head;
 
         public bool loop;
         public bool mute;
@@ -66,21 +65,9 @@ namespace UnityEngine
 
         bool Running => playing && !paused;
 
-        double Now => MediaClock.Now;
+        double CurrentPos() => head.At(Running, pitchValue);
 
-        double CurrentPos()
-        {
-            if (!Running) return anchorPos;
-            double now = Now;
-            if (now < anchorTime) return anchorPos;
-            return anchorPos + (now - anchorTime) * Math.Max(0f, pitchValue);
-        }
-
-        void Anchor(double pos)
-        {
-            anchorPos = pos;
-            anchorTime = Now;
-        }
+        void Anchor(double pos) => head.Set(pos);
 
         void IMediaClocked.MediaSync() => Sync();
 
@@ -184,10 +171,10 @@ namespace UnityEngine
             Sync();
             if (clipValue == null) return;
             Note(this, clipValue);
-            Anchor(Running ? 0 : anchorPos);
+            Anchor(Running ? 0 : head.Pos);
             playing = true;
             paused = false;
-            if (anchorPos >= clipValue.length) Anchor(0);
+            if (head.Pos >= clipValue.length) Anchor(0);
         }
 
         /// <summary>Plays a clip once over whatever plays; it does not change clip or isPlaying.</summary>
@@ -222,7 +209,7 @@ namespace UnityEngine
             Sync();
             if (!paused) return;
             paused = false;
-            Anchor(anchorPos);
+            Anchor(head.Pos);
         }
 
         // Unity starts a source that plays on awake when it becomes active.

@@ -11,6 +11,28 @@ namespace UnityEngine
         void MediaSync();
     }
 
+    // A player's position: where it stood at the clock reading of its last change, so the
+    // current position follows from the clock (AudioSource, VideoPlayer).
+    internal struct PlayHead
+    {
+        double time;    // clock reading when the position was Pos
+        public double Pos { get; private set; }
+
+        public void Set(double pos)
+        {
+            Pos = pos;
+            time = MediaClock.Now;
+        }
+
+        public double At(bool running, float rate)
+        {
+            if (!running) return Pos;
+            double now = MediaClock.Now;
+            if (now < time) return Pos;
+            return Pos + (now - time) * Math.Max(0f, rate);
+        }
+    }
+
     /// <summary>
     /// Playback time is computed from the game clock (Time.time): a player remembers the clock
     /// reading and position at its last change, so reading isPlaying or time is always current

@@ -46,8 +46,7 @@ namespace UnityEngine.Video
         bool preparing;
         bool prepared;
         double prepareStart;    // clock reading when preparing began
-        double anchorTime;
-        double anchorPos;
+        PlayHead head;
         RenderTexture ownTexture;
         readonly Dictionary<ushort, AudioSource> targetAudio = new Dictionary<ushort, AudioSource>();
         readonly Dictionary<ushort, bool> audioTrackEnabled = new Dictionary<ushort, bool>();
@@ -70,19 +69,9 @@ namespace UnityEngine.Video
         double Now => MediaClock.Now;
         bool Running => playing && !paused && prepared;
 
-        double CurrentPos()
-        {
-            if (!Running) return anchorPos;
-            double now = Now;
-            if (now < anchorTime) return anchorPos;
-            return anchorPos + (now - anchorTime) * Math.Max(0f, playbackSpeed);
-        }
+        double CurrentPos() => head.At(Running, playbackSpeed);
 
-        void Anchor(double pos)
-        {
-            anchorPos = pos;
-            anchorTime = Now;
-        }
+        void Anchor(double pos) => head.Set(pos);
 
         void IMediaClocked.MediaSync() => Sync();
 
@@ -225,7 +214,7 @@ namespace UnityEngine.Video
                 return;
             }
             if (playing && !paused) return;
-            double pos = anchorPos;
+            double pos = head.Pos;
             playing = true;
             paused = false;
             BeginPrepare();
